@@ -1,0 +1,63 @@
+using Prism.Modularity;
+using Prism.Regions;
+using Prism.Unity;
+using Microsoft.Practices.Unity;
+using Xceed.Wpf.Toolkit.PropertyGrid;
+using TelvoTra.Modules.Designer.Views;
+using System.Windows;
+
+namespace TelvoTra.Modules.Designer
+{
+    /// <summary>
+    /// Registers the designer views for navigation and places the initial views into the shell's
+    /// named regions.
+    /// </summary>
+    public class DesignerModule : IModule
+    {
+        /// <summary>
+        /// Unity fills this after construction as well, so it ends up with the container's resolved
+        /// instance.
+        /// </summary>
+        [Dependency]
+        public IUnityContainer Container { get; set; }
+
+        [Dependency]
+        public IRegionManager RegionManager { get; set; }
+
+        /// <summary>
+        /// Constructor injection sets both properties before Initialize runs, so they are usable
+        /// there.
+        /// </summary>
+        public DesignerModule(RegionManager regionManager, IUnityContainer container)
+        {
+            this.RegionManager = regionManager;
+            this.Container = container;
+        }
+
+        public void Initialize()
+        {
+            Container.RegisterTypeForNavigation<CentralDesignView>();
+            Container.RegisterTypeForNavigation<ControlPropertyView>();
+            // Qualified because the enclosing namespace is also named Designer.
+            Container.RegisterTypeForNavigation<Views.Designer>();
+            Container.RegisterTypeForNavigation<FormPropertyView>();
+            Container.RegisterTypeForNavigation<FormsView>();
+            Container.RegisterTypeForNavigation<EmptyView>();
+            Container.RegisterTypeForNavigation<MemoView>();
+            Container.RegisterTypeForNavigation<PropertyView>();
+            Container.RegisterTypeForNavigation<ResourceView>();
+            Container.RegisterTypeForNavigation<ResourcePropertyView>();
+
+
+
+            // Region names must match the names the shell declares, or the view is never shown.
+            RegionManager.RegisterViewWithRegion("FormListRegion", typeof(FormsView));
+
+            RegionManager.RegisterViewWithRegion("DesignCentralRegion", typeof(CentralDesignView));
+            RegionManager.RegisterViewWithRegion("ResourceListRegion", typeof(ResourceView));
+            RegionManager.RegisterViewWithRegion("PropertyRegion", typeof(PropertyView));
+            // Both PropertyView and MemoView go into PropertyRegion.
+            RegionManager.RegisterViewWithRegion("PropertyRegion", typeof(MemoView));
+        }
+    }
+}
