@@ -5,6 +5,7 @@ using System.Runtime.Serialization.Json;
 using SyvaRel;
 using static SyvaRel.WindowsRosetta;
 using Dorrafen.Models;
+using ProjectInfo = Dorrafen.Models.ProjectInfo;
 using System.Reflection;
 using System.Collections.Concurrent;
 using System.Windows.Controls;

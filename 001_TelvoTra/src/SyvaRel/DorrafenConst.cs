@@ -169,4 +169,23 @@ namespace SyvaRel
         ASPECT_FILL = 2,
         FILL = 3
     }
+
+    /// <summary>
+    /// The type of a global variable's initial value.
+    /// </summary>
+    public enum UNBOXING_TYPE : long
+    {
+        STRING = 0,
+        NUMBER = 1,
+        DATE = 2
+    }
+
+    /// <summary>
+    /// Resource kinds as ResourceInfo stores them; RESOURCE is a picture held inline, with no file
+    /// in the resource folder.
+    /// </summary>
+    public static class DESIGNER_JID
+    {
+        public const int RESOURCE = 0;
+    }
 }

@@ -164,9 +164,9 @@ namespace SyvaRel
                     break;
                 case CONTROL_TYPE.COMBO:
                     break;
-                case CONTROL_TYPE.IMAGE:
+                case CONTROL_TYPE.ICON:
                     break;
-                case CONTROL_TYPE.FLOW:
+                case CONTROL_TYPE.SUBFORM:
                     break;
             }
 
@@ -517,6 +517,20 @@ namespace SyvaRel
             {
                 return Color.GetHashCode() ^ Percent.GetHashCode();
             }
+        }
+
+        /// <summary>
+        /// How a background's brush patterns are laid: none, a linear gradation in one of four
+        /// directions, or a radial one. Stored as a byte.
+        /// </summary>
+        public enum BRUSH_DIRECTION : byte
+        {
+            NONE,
+            Horizontal,
+            Vertical,
+            DiagonalUpperRight,
+            DiagonalLowerRight,
+            Radial,
         }
 
         public class ColorParam : RollbackableModel

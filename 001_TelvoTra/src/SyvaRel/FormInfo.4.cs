@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml.Serialization;
 using TelvoTra.Infrastructure;
-using TelvoTra.Infrastructure.Commands;
 using TelvoTra.Infrastructure.Notifications;
 
 namespace SyvaRel
@@ -82,7 +81,7 @@ namespace SyvaRel
                     temp.WriteProperty(UNIJID.CONTROL_FORMAT_TEXT, FormatText);
 
                     // データ種別（リレーションデータ種別）
-                    temp.WriteProperty(UNIJID.CONTROL_DATA_TYPE, (byte)RelationDataType == 0 ? (byte)0 : (byte)1);
+                    temp.WriteProperty(UNIJID.CONTROL_DATALINK_TYPE, (byte)RelationDataType == 0 ? (byte)0 : (byte)1);
 
                     // データウェア連携ソース（テーブルID）
                     temp.WriteProperty(UNIJID.CONTROL_TABLE_ID, DisplayRelationTableId);

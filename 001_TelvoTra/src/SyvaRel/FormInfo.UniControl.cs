@@ -594,6 +594,298 @@ namespace SyvaRel {
                 set { SetProperty(val => _Bound = val, _Bound, value, true, "Bound"); }
             }
 
+            #region [描画ビュー]DrawView
+            [XmlAttribute]
+            public string DrawViewPenSize {
+                get { return _DrawViewPenSize; }
+                set { SetProperty(val => _DrawViewPenSize = val, _DrawViewPenSize, value, true, "DrawViewPenSize"); }
+            }
+
+            [XmlAttribute]
+            public bool DrawViewShort {
+                get { return _DrawViewShort; }
+                set { SetProperty(val => _DrawViewShort = val, _DrawViewShort, value, true, "DrawViewShort"); }
+            }
+
+            [XmlAttribute]
+            public bool DrawViewHide {
+                get { return _DrawViewHide; }
+                set { SetProperty(val => _DrawViewHide = val, _DrawViewHide, value, true, "DrawViewHide"); }
+            }
+
+            [XmlAttribute]
+            public bool DrawViewFinger {
+                get { return _DrawViewFinger; }
+                set { SetProperty(val => _DrawViewFinger = val, _DrawViewFinger, value, true, "DrawViewFinger"); }
+            }
+
+            [XmlAttribute]
+            public bool DrawViewPen {
+                get { return _DrawViewPen; }
+                set { SetProperty(val => _DrawViewPen = val, _DrawViewPen, value, true, "DrawViewPen"); }
+            }
+
+            [XmlAttribute]
+            public bool DrawViewGrab {
+                get { return _DrawViewGrab; }
+                set { SetProperty(val => _DrawViewGrab = val, _DrawViewGrab, value, true, "DrawViewGrab"); }
+            }
+
+            [XmlAttribute]
+            public bool DrawViewZoom {
+                get { return _DrawViewZoom; }
+                set { SetProperty(val => _DrawViewZoom = val, _DrawViewZoom, value, true, "DrawViewZoom"); }
+            }
+
+            [XmlAttribute]
+            public bool DrawViewTrash {
+                get { return _DrawViewTrash; }
+                set { SetProperty(val => _DrawViewTrash = val, _DrawViewTrash, value, true, "DrawViewTrash"); }
+            }
+
+            /// <summary>
+            /// Built from the settings above each time the control is written, so it is neither
+            /// saved nor recorded for undo.
+            /// </summary>
+            [XmlIgnore]
+            public string DrawViewJsonEnv {
+                get { return _DrawViewJsonEnv; }
+                set { _DrawViewJsonEnv = value; }
+            }
+
+            /// <summary>
+            /// The draw view's settings as the JSON object its page reads.
+            /// </summary>
+            public string jsonEnvFromUniControl() {
+                return Newtonsoft.Json.JsonConvert.SerializeObject(new {
+                    type = (byte)DrawViewType,
+                    backImage = DrawViewBackImage,
+                    marker = DrawViewMarker,
+                    palette = DrawViewPalette,
+                    penSize = DrawViewPenSize,
+                    shortButton = DrawViewShort,
+                    hide = DrawViewHide,
+                    finger = DrawViewFinger,
+                    pen = DrawViewPen,
+                    grab = DrawViewGrab,
+                    zoom = DrawViewZoom,
+                    trash = DrawViewTrash,
+                });
+            }
+            #endregion
+
+            #region [サブフォーム]Swipe
+            [XmlAttribute]
+            public long SwipeDownMethodId {
+                get { return _SwipeDownMethodId; }
+                set { SetProperty(val => _SwipeDownMethodId = val, _SwipeDownMethodId, value, true, "SwipeDownMethodId"); }
+            }
+
+            [XmlAttribute]
+            public long SwipeUpMethodId {
+                get { return _SwipeUpMethodId; }
+                set { SetProperty(val => _SwipeUpMethodId = val, _SwipeUpMethodId, value, true, "SwipeUpMethodId"); }
+            }
+            #endregion
+
+            #region レイアウトと親
+            /// <summary>
+            /// This control's layout in the form's active layout, looked up on every read; null
+            /// before SetupParent or when the active layout has none for it.
+            /// </summary>
+            [XmlIgnore]
+            public ControlLayout ActiveLayout {
+                get { return ParentForm?.ActiveLayout?.ControlLayoutList.FirstOrDefault(l => l.ModelId == UniId); }
+            }
+
+            /// <summary>
+            /// Raised by the form when its active layout changes.
+            /// </summary>
+            public void NotifyActiveLayoutUpdate() {
+                RaisePropertyChanged(nameof(ActiveLayout));
+            }
+
+            /// <summary>
+            /// Eight bytes per layout id, one for this control in each form layout, in LayoutList
+            /// order. A form layout without one for this control adds nothing.
+            /// </summary>
+            public byte[] GetControlLayoutIdBytes() {
+                var ids = ParentForm.LayoutList
+                    .Select(l => l.ControlLayoutList.FirstOrDefault(cl => cl.ModelId == UniId))
+                    .Where(cl => cl != null)
+                    .Select(cl => cl.LayoutId)
+                    .ToList();
+                var bytes = new byte[ids.Count * 8];
+                for (int i = 0; i < ids.Count; i++) {
+                    BitConverter.GetBytes(ids[i]).CopyTo(bytes, i * 8);
+                }
+                return bytes;
+            }
+
+            /// <summary>
+            /// 0 never exists. The control's own id and its grid columns' ids are searched.
+            /// </summary>
+            public bool UniIdExists(long uniId) {
+                if (uniId == 0) {
+                    return false;
+                }
+                return uniId == UniId || GridColumns.Any(c => c.ColumnId == uniId);
+            }
+
+            public void SetupParent(FormInfo parent) {
+                ParentForm = parent;
+                Rollbacker = parent?.Rollbacker;
+                foreach (var e in RelationTableFilterColumns)
+                    e.SetupParent(parent);
+                foreach (var e in LabelTableFilterColumns)
+                    e.SetupParent(parent);
+                foreach (var e in PlaceHolderTableFilterColumns)
+                    e.SetupParent(parent);
+                foreach (var e in GridColumns)
+                    e.SetupParent(this);
+            }
+
+            /// <summary>
+            /// A copy with the same id and its own lists.
+            /// </summary>
+            public UniControl Clone() {
+                var cloned = (UniControl)MemberwiseClone();
+                cloned.RelationTableFilterColumns = new ObservableCollection<FilterColumn>(RelationTableFilterColumns.Select(c => c.Clone()));
+                cloned.LabelTableFilterColumns = new ObservableCollection<FilterColumn>(LabelTableFilterColumns.Select(c => c.Clone()));
+                cloned.PlaceHolderTableFilterColumns = new ObservableCollection<FilterColumn>(PlaceHolderTableFilterColumns.Select(c => c.Clone()));
+                cloned.GridColumns = new ObservableCollection<GridColumn>(GridColumns.Select(c => c.Clone()));
+                return cloned;
+            }
+
+            /// <summary>
+            /// A new control has its own id, is enabled and visible, and has empty texts, so that
+            /// writing it never meets a null string.
+            /// </summary>
+            public UniControl() {
+                UniId = Util.GenerateUniId();
+                Name = "";
+                ControlFlag = 0xC0;
+                DisplayRelationText = "";
+                FormatText = "";
+                LabelText = "";
+                PlaceHolderText = "";
+                ComboRelationText = "";
+                CalendarGroupListText = "";
+                RelationTableFilterColumns = new ObservableCollection<FilterColumn>();
+                LabelTableFilterColumns = new ObservableCollection<FilterColumn>();
+                PlaceHolderTableFilterColumns = new ObservableCollection<FilterColumn>();
+                GridColumns = new ObservableCollection<GridColumn>();
+            }
+
+            protected internal override void MarkSaved() {
+                base.MarkSaved();
+                Util.MarkSaved(RelationTableFilterColumns);
+                Util.MarkSaved(LabelTableFilterColumns);
+                Util.MarkSaved(PlaceHolderTableFilterColumns);
+                Util.MarkSaved(GridColumns);
+            }
+
+            public override bool CheckDirty() {
+                return IsDirty
+                    || Util.CheckDirty(RelationTableFilterColumns)
+                    || Util.CheckDirty(LabelTableFilterColumns)
+                    || Util.CheckDirty(PlaceHolderTableFilterColumns)
+                    || Util.CheckDirty(GridColumns);
+            }
+
+            public override void FinishInitialization() {
+                this.SubscribeObserver(RelationTableFilterColumns);
+                this.SubscribeObserver(LabelTableFilterColumns);
+                this.SubscribeObserver(PlaceHolderTableFilterColumns);
+                this.SubscribeObserver(GridColumns);
+                foreach (var e in RelationTableFilterColumns)
+                    e.FinishInitialization();
+                foreach (var e in LabelTableFilterColumns)
+                    e.FinishInitialization();
+                foreach (var e in PlaceHolderTableFilterColumns)
+                    e.FinishInitialization();
+                foreach (var e in GridColumns)
+                    e.FinishInitialization();
+                MarkSaved();
+            }
+            #endregion
+
+            /// <summary>
+            /// Whether the content comes from the control's own text (TEXT) or from a table.
+            /// </summary>
+            public enum RELATION_DATA_TYPE : byte {
+                TEXT = 0,
+                TABLE = 1,
+            }
+
+            /// <summary>
+            /// The draw view's kind, written as a byte.
+            /// </summary>
+            public enum DRAWVIEW_TYPE : byte {
+                RASTER = 0,
+            }
+
+            /// <summary>
+            /// Values of ButtonType.
+            /// </summary>
+            public static class BUTTON_TYPE {
+                public const byte PUSH = 0;
+            }
+
+            /// <summary>
+            /// One column of a grid, showing one field of the grid's table.
+            /// </summary>
+            [Serializable]
+            public class GridColumn : RollbackableModel {
+                private long _ColumnId;
+                [XmlAttribute]
+                public long ColumnId {
+                    get => _ColumnId;
+                    set => SetProperty(v => _ColumnId = v, _ColumnId, value);
+                }
+
+                private long _FieldId;
+                [XmlAttribute]
+                public long FieldId {
+                    get => _FieldId;
+                    set => SetProperty(v => _FieldId = v, _FieldId, value);
+                }
+
+                private short _Width;
+                [XmlAttribute]
+                public short Width {
+                    get => _Width;
+                    set => SetProperty(v => _Width = v, _Width, value);
+                }
+
+                private byte _TextAlign;
+                [XmlAttribute]
+                public byte TextAlign {
+                    get => _TextAlign;
+                    set => SetProperty(v => _TextAlign = v, _TextAlign, value);
+                }
+
+                private string _FormatText;
+                [XmlAttribute]
+                public string FormatText {
+                    get => _FormatText;
+                    set => SetProperty(v => _FormatText = v, _FormatText, value);
+                }
+
+                public GridColumn() {
+                    ColumnId = Util.GenerateUniId();
+                    FormatText = "";
+                }
+
+                public GridColumn Clone() {
+                    return (GridColumn)MemberwiseClone();
+                }
+
+                internal void SetupParent(UniControl parent) {
+                    Rollbacker = parent?.Rollbacker;
+                }
+            }
+
             /// <summary>
             /// These fields are not serialized, and the compiler warns at every use of them.
             /// </summary>

@@ -420,11 +420,11 @@ namespace SyvaRel
         protected internal override void MarkSaved()
         {
             base.MarkSaved();
-            TelvoTra.Infrastructure.Util.MarkSaved(RelationTableFilterColumns);
-            TelvoTra.Infrastructure.Util.MarkSaved(RelationTableSortColumns);
-            TelvoTra.Infrastructure.Util.MarkSaved(LayoutList);
-            TelvoTra.Infrastructure.Util.MarkSaved(ControlList);
-            TelvoTra.Infrastructure.Util.MarkSaved(FlowMemoList);
+            Util.MarkSaved(RelationTableFilterColumns);
+            Util.MarkSaved(RelationTableSortColumns);
+            Util.MarkSaved(LayoutList);
+            Util.MarkSaved(ControlList);
+            Util.MarkSaved(FlowMemoList);
         }
         /// <summary>
         /// The form is dirty if it or any child in any of its collections is dirty.
@@ -432,11 +432,11 @@ namespace SyvaRel
         public override bool CheckDirty()
         {
             return IsDirty
-                || TelvoTra.Infrastructure.Util.CheckDirty(RelationTableFilterColumns)
-                || TelvoTra.Infrastructure.Util.CheckDirty(RelationTableSortColumns)
-                || TelvoTra.Infrastructure.Util.CheckDirty(LayoutList)
-                || TelvoTra.Infrastructure.Util.CheckDirty(ControlList)
-                || TelvoTra.Infrastructure.Util.CheckDirty(FlowMemoList)
+                || Util.CheckDirty(RelationTableFilterColumns)
+                || Util.CheckDirty(RelationTableSortColumns)
+                || Util.CheckDirty(LayoutList)
+                || Util.CheckDirty(ControlList)
+                || Util.CheckDirty(FlowMemoList)
                 ;
         }
 
@@ -504,7 +504,7 @@ namespace SyvaRel
                 ms.WriteProperty(UNIJID.FORM_LAYOUT_ID_LIST, layout != null ? BitConverter.GetBytes(layout.LayoutId) : GetLayoutIdBytes());
                 ms.WriteProperty(UNIJID.FORM_NAME, Name);
                 // Table param is 1 only when a table is linked; a table id of 0 means no table.
-                ms.WriteProperty(UNIJID.FORM_TABLE_PARAM, RelationTableId == 0 ? (byte) 0 : (byte) 1);
+                ms.WriteProperty(UNIJID.FORM_DATALINK_TYPE, RelationTableId == 0 ? (byte) 0 : (byte) 1);
                 ms.WriteProperty(UNIJID.FORM_TABLE_ID, RelationTableId);
                 ms.WriteProperty(UNIJID.FORM_RELATION_TABLE_FILTER, GetFilterText(RelationTableId, RelationTableFilterType, RelationTableFilter, RelationTableFilterColumns));
                 ms.WriteProperty(UNIJID.FORM_RELATION_TABLE_SORT, GetSortText(RelationTableId, RelationTableSortType, RelationTableSort, RelationTableSortColumns));
@@ -569,7 +569,7 @@ namespace SyvaRel
                 DesignerRosetta.ImportFormBinary(UniId, ms.ToArray());
             }
             bitmap.Lock();
-            WindowsRosetta.Draw();
+            WindowsRosetta.Draw(0);
             bitmap.AddDirtyRect(new Int32Rect(0, 0, (int)layout.Width, (int)layout.Height));
             bitmap.Unlock();
         }

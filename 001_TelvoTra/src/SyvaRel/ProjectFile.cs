@@ -148,7 +148,7 @@ namespace SyvaRel
             // BusinessFileを保存する
             if (this.Value.BusinessFile.BasePath != "" && this.Value.BusinessFile.XMLDocument.Elements().Count() != 0)
             {
-                this.Value.BusinessFile.XMLDocument.Save(this.Value.BusinessFile.BasePath);
+                this.Value.BusinessFile.SaveXml();
                 this.OldXml = this.Value.BusinessFile.XMLDocument.ToString();
             }
 

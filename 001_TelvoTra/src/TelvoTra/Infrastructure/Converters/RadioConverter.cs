@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Data;
-using SyvaRel.FormInfo.ControlLayout;
+using static SyvaRel.FormInfo.ControlLayout;
 using SyvaRel;
 
 namespace TelvoTra.Infrastructure.Converters

@@ -9,7 +9,7 @@ using System.Windows;
 using System.Windows.Media.Imaging;
 using GrabRect = TelvoTra.Infrastructure.Controls.GrabRect;
 using SyvaRel;
-using SyvaRel.FormInfo;
+using static SyvaRel.FormInfo;
 using System.Xml;
 using System.Xml.Serialization;
 using System.ComponentModel;

@@ -147,7 +147,7 @@ namespace TelvoTra.Infrastructure.Notifications
                     {
                         foreach (var item in Collection)
                         {
-                            Rollbacker?.Push(new CollectionRemoveCommand<T>(Collection, index: 0, value: item));
+                            Rollbacker?.Push(new CollectionRemoveCommand<T>(Collection, index: 0, data: item));
                         }
                         return;
                     }

@@ -1,5 +1,3 @@
-using static NotificationEvents;
-
 namespace TelvoTra.Infrastructure.Notifications
 {
     /// <summary>

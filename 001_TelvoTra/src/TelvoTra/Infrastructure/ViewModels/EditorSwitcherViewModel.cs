@@ -1,10 +1,11 @@
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Mvvm;
 using Prism.Regions;
 using System;
 using System.Reflection;
+using TelvoTra.Infrastructure.Events;
 using TelvoTra.Infrastructure.Manager.UserTracking.Events;
 
 namespace TelvoTra.Infrastructure.ViewModels {

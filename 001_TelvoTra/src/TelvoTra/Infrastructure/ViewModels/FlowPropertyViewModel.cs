@@ -23,11 +23,11 @@ namespace TelvoTra.Infrastructure.ViewModels {
         /// shown to the user.
         /// </summary>
         public Dictionary<UNI_ORIENTATION , string> ScreenOrientationSettings { get; } = new Dictionary<UNI_ORIENTATION , string> {
-            [UNI_ORIENTATION.AUTO] = "自動",
+            [UNI_ORIENTATION.UNSPECIFIED] = "自動",
             [UNI_ORIENTATION.PORTRAIT] = "縦に固定する",
-            [UNI_ORIENTATION.PORTRAIT_UPSIDE_DOWN] = "上下逆に固定する",
-            [UNI_ORIENTATION.LANDSCAPE_RIGHT] = "右側を上に固定する",
-            [UNI_ORIENTATION.LANDSCAPE_LEFT] = "左側を上に固定する"
+            [UNI_ORIENTATION.REVERSE_PORTRAIT] = "上下逆に固定する",
+            [UNI_ORIENTATION.LANDSCAPE] = "右側を上に固定する",
+            [UNI_ORIENTATION.REVERSE_LANDSCAPE] = "左側を上に固定する"
         };
 
         private IEventAggregator _ea;

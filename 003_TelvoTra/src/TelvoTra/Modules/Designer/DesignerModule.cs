@@ -1,7 +1,7 @@
 using Prism.Modularity;
 using Prism.Regions;
 using Prism.Unity;
-using Microsoft.Practices.Unity;
+using Unity;
 using Xceed.Wpf.Toolkit.PropertyGrid;
 using TelvoTra.Modules.Designer.Views;
 using System.Windows;

@@ -1,5 +1,6 @@
 using Dorrafen;
 using Dorrafen.Models;
+using ProjectInfo = Dorrafen.Models.ProjectInfo;
 using System;
 using System.Collections.Generic;
 using Prism.Events;
@@ -11,7 +12,7 @@ using TelvoTra.Infrastructure.Manager.UserTracking.Models;
 using System.Runtime.Serialization.Json;
 using Newtonsoft.Json;
 using System.Text.RegularExpressions;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace TelvoTra.Infrastructure.Manager.UserTracking
 {

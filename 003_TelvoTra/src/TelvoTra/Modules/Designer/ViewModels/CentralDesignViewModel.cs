@@ -1,4 +1,3 @@
-using Microsoft.Practices.ObjectBuilder2;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Mvvm;

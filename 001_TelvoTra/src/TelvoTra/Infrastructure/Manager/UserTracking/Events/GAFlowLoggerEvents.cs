@@ -58,4 +58,11 @@ namespace TelvoTra.Infrastructure.Manager.UserTracking.Events
   	public class CloseEvent : PubSubEvent
     {
     }
+  	/// <summary>
+  	/// Published after a registration attempt: true when the key is valid, null when it was
+  	/// refused.
+  	/// </summary>
+  	public class RegisterEvent : PubSubEvent<bool?>
+    {
+    }
 }
