@@ -1,4 +1,4 @@
-using FormInfo;
+using static SyvaRel.FormInfo;
 using System;
 using System.Collections;
 using System.Windows;

@@ -60,7 +60,7 @@ namespace SyvaRel
 		/// <summary>
 		/// TextAreaDialogを開く
 		/// </summary>
-		public static bool ShowDialog(string comment, ref string inputText, TEXT_INPUT_TYPE inputType = TEXT_INPUT_TYPE.TEXT, int maxLength = 0, MAX_LENGTH_UNIT maxLengthUnit = MAX_LENGTH_UNIT.NONE, bool acceptsTab = false)
+		public static bool ShowDialog(string comment, ref string inputText, TEXT_INPUT_TYPE inputType = TEXT_INPUT_TYPE.DEFAULT, int maxLength = 0, MAX_LENGTH_UNIT maxLengthUnit = MAX_LENGTH_UNIT.CHAR, bool acceptsTab = false)
 		{
 			var dialog = new TextAreaDialog();
 			dialog.comment.Text = comment;

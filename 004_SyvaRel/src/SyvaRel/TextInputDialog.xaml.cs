@@ -59,7 +59,7 @@ namespace SyvaRel
 		/// <summary>
 		/// TextInputDialogを開く
 		/// </summary>
-		public static bool ShowDialog(string comment, ref string inputText, TEXT_INPUT_TYPE inputType = TEXT_INPUT_TYPE.TEXT, int maxLength = 0, MAX_LENGTH_UNIT maxLengthUnit = MAX_LENGTH_UNIT.NONE, bool acceptsTab = false)
+		public static bool ShowDialog(string comment, ref string inputText, TEXT_INPUT_TYPE inputType = TEXT_INPUT_TYPE.DEFAULT, int maxLength = 0, MAX_LENGTH_UNIT maxLengthUnit = MAX_LENGTH_UNIT.CHAR, bool acceptsTab = false)
 		{
 			var dialog = new TextInputDialog();
 			dialog.comment.Text = comment;
@@ -90,13 +90,13 @@ namespace SyvaRel
 			// 入力タイプのチェック
 			switch (inputType)
 			{
-				case TEXT_INPUT_TYPE.MULTIBYTE:
+				case TEXT_INPUT_TYPE.SINGLE_BYTE:
 					if (postText.Length != System.Text.Encoding.UTF8.GetBytes(postText).Length)
 					{
 						return preText;
 					}
 					break;
-				case TEXT_INPUT_TYPE.INT:
+				case TEXT_INPUT_TYPE.NUMBER:
 					long lv;
 					double dlv;
 					if (!"-".Equals(postText))
@@ -107,7 +107,7 @@ namespace SyvaRel
 						}
 					}
 					break;
-				case TEXT_INPUT_TYPE.KANA:
+				case TEXT_INPUT_TYPE.KATAKANA:
 					if (!System.Text.RegularExpressions.Regex.IsMatch(postText, @"^[\p{IsKatakana}\r\n]+$", System.Text.RegularExpressions.RegexOptions.Singleline))
 					{
 						return preText;
@@ -141,15 +141,15 @@ namespace SyvaRel
 			{
 				case MAX_LENGTH_UNIT.UTF8:
 					return System.Text.Encoding.UTF8.GetBytes(s).Length;
-				case MAX_LENGTH_UNIT.UNICODE:
+				case MAX_LENGTH_UNIT.UTF16:
 					return System.Text.Encoding.Unicode.GetBytes(s).Length;
 				case MAX_LENGTH_UNIT.UTF32:
 					return System.Text.Encoding.UTF32.GetBytes(s).Length;
-				case MAX_LENGTH_UNIT.SHIFT_JIS:
+				case MAX_LENGTH_UNIT.SJIS:
 					return System.Text.Encoding.GetEncoding("shift_jis").GetBytes(s).Length;
 				case MAX_LENGTH_UNIT.JIS:
 					return System.Text.Encoding.GetEncoding("iso-2022-jp").GetBytes(s).Length;
-				case MAX_LENGTH_UNIT.EUCJP:
+				case MAX_LENGTH_UNIT.EUC:
 					return System.Text.Encoding.GetEncoding("euc-jp").GetBytes(s).Length;
 				default:
 					return s.Length;

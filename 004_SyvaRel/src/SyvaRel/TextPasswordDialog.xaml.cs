@@ -47,7 +47,7 @@ namespace SyvaRel
         }
 
         //moduleから直接呼ぶ
-        public static bool ShowDialog(string comment, ref string inputText, TEXT_INPUT_TYPE inputType = TEXT_INPUT_TYPE.ALL_CHAR, int maxLength = 0, MAX_LENGTH_UNIT maxLengthUnit = MAX_LENGTH_UNIT.Byte)
+        public static bool ShowDialog(string comment, ref string inputText, TEXT_INPUT_TYPE inputType = TEXT_INPUT_TYPE.DEFAULT, int maxLength = 0, MAX_LENGTH_UNIT maxLengthUnit = MAX_LENGTH_UNIT.UTF8)
         {
             var dlg = new TextPasswordDialog();
             dlg.comment.Text = comment;

@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
-using TelvoTra.Common.Utility;
 using SyvaRel;
 
 namespace TelvoTra.Infrastructure.Controls
