@@ -74,7 +74,7 @@ namespace Prism.Regions
         internal static RegionManager Shell;
 
         /// <summary>Makes views: (type, registered name); set by the bootstrapper to the container.</summary>
-        internal Func<Type, string, object> Resolve = (type, name) => Activator.CreateInstance(type);
+        internal Func<Type, string, object> Resolve = (type, name) => throw new InvalidOperationException("No container makes the views of this region manager.");
 
         private readonly RegionCollection regions = new RegionCollection();
 

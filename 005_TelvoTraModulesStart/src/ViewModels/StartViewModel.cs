@@ -15,6 +15,7 @@ using TelvoTra.Infrastructure;
 using TelvoTra.Infrastructure.Interfaces;
 using TelvoTra.Infrastructure.ViewModels;
 using TelvoTra.Infrastructure.Manager.UserTracking.Models;
+using TelvoTra.Infrastructure.Events;
 using TelvoTra.Infrastructure.Manager.UserTracking.Events;
 using TelvoTra.Infrastructure.Notifications;
 using TelvoTra.Infrastructure.Manager;
@@ -75,7 +76,7 @@ namespace TelvoTra.Modules.Start.ViewModels
 
         public InteractionRequest<RegistrationNotification> InputNotificationRequest { get; } = new InteractionRequest<RegistrationNotification>();
 
-        private NewsViewModel NewsViewModel;
+        public NewsViewModel NewsViewModel { get; }
 
         /// <summary>
         /// Holds the literal text "Visible" or "Collapsed". WebViewExpand compares against these
@@ -221,6 +222,8 @@ namespace TelvoTra.Modules.Start.ViewModels
 
         public DelegateCommand ShowVersionCommand { get; }
 
+        public InteractionRequest<VersionInfoNotification> VersionInfoRequest { get; } = new InteractionRequest<VersionInfoNotification>();
+
         public DelegateCommand InputNotificationCommand { get; }
 
         public DelegateCommand ShowStartGuideCommand { get; private set; }
@@ -252,6 +255,8 @@ namespace TelvoTra.Modules.Start.ViewModels
             InputNotificationCommand = new DelegateCommand(async () => { await InputNotificationExecute(); });
 
             WebViewExpandCommand = new DelegateCommand(WebViewExpand);
+
+            ShowVersionCommand = new DelegateCommand(() => VersionInfoRequest.Raise(new VersionInfoNotification { Title = "バージョン情報" }));
 
             ShowStartGuideCommand = new DelegateCommand(() => {
                 // The PDF opens only when Util.FindExecutableFile returns a non-empty result for
@@ -394,7 +399,7 @@ namespace TelvoTra.Modules.Start.ViewModels
                         case "Designer":
                             _ea.GetEvent<ShowDesignViewEvent>().Publish();
                             break;
-                        case "Start":
+                        case "StartView":
                             _ea.GetEvent<ShowStartViewEvent>().Publish();
                             break;
                     }
@@ -460,7 +465,7 @@ namespace TelvoTra.Modules.Start.ViewModels
             {
                 System.Windows.MessageBox.Show("該当プロジェクトがディスク上に存在しないため、履歴から削除します", "最近使用したプロジェクト", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
                 //履歴から削除する
-                RecentProjectManager.SaveRecentProject(project, false);
+                RecentProjectManager.SaveRecentProject(project, true);
             }
             else if (!isEmpty)
             {
@@ -606,7 +611,7 @@ namespace TelvoTra.Modules.Start.ViewModels
                     return true;
                 }
 
-                if (Directory.Exists(targetFilePath) && FileOverlaps(targetFilePath, dirItem.FullName))
+                if (Directory.Exists(targetFilePath) && FileOverlaps(dirItem.FullName, targetFilePath))
                 {
                     return true;
                 }

@@ -57,7 +57,7 @@ namespace TelvoTra.Infrastructure.ViewModels {
                 case "Designer":
                 _ea.GetEvent<ShowDesignViewEvent>().Publish();
                 break;
-                case "Start":
+                case "StartView":
                 _ea.GetEvent<ShowStartViewEvent>().Publish();
                 break;
                 }
