@@ -67,8 +67,8 @@ namespace TelvoTra.Modules.Business.Views
 
                 foreach(var oldElement in element.Elements())
                 {
-                    // Every child whose SEQ matches gets the insert. A BeforeAfter value other
-                    // than "After" or "Before" inserts nothing.
+                    // Every child whose SEQ matches gets the insert. With a BeforeAfter value
+                    // other than "After" or "Before" the entry is added last, below.
                     if(oldElement.Attribute("SEQ").Value == SEQ)
                     {
                         if(BeforeAfter == "After")
@@ -80,6 +80,12 @@ namespace TelvoTra.Modules.Business.Views
                             oldElement.AddBeforeSelf(newElement);
                         }
                     }
+                }
+
+                // A child added with no card to place it by (the tree's "add child") goes last.
+                if (newElement.Parent == null)
+                {
+                    element.Add(newElement);
                 }
 
                 // Renumbers all children 1..n in document order. For example, inserting after SEQ

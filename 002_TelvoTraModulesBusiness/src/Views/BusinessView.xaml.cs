@@ -95,6 +95,7 @@ namespace TelvoTra.Modules.Business.Views
         }
         private void treeView_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
         {
+            RefreshListBox(e.NewValue as XElement);
         }
 
         // Delete ボタンクリック
@@ -165,6 +166,7 @@ namespace TelvoTra.Modules.Business.Views
         {
             AddBusinessView addBusinessView = new AddBusinessView(treeView.SelectedItem as XElement, "", "");
             addBusinessView.ShowDialog();
+            RefreshListBox(treeView.SelectedItem as XElement);
         }
 
         private void addImagemenuItem_Click(object sender, RoutedEventArgs e)
@@ -184,6 +186,7 @@ namespace TelvoTra.Modules.Business.Views
         {
             var currContent = ((ListBoxItem)SubBusinessListBox.ContainerFromElement((Button)sender)).Content;
             SubBusinessListBox.SelectedItem = currContent;
+            RemoveCard((BusinessModel)currContent);
         }
 
         /// <summary>
@@ -205,6 +208,7 @@ namespace TelvoTra.Modules.Business.Views
         {
             var currContent = ((ListBoxItem)SubBusinessListBox.ContainerFromElement((Button)sender)).Content;
             SubBusinessListBox.SelectedItem = currContent;
+            PickForm((Button)sender, (BusinessModel)currContent);
         }
 
         private void DetailRemoveButtonClick(Object sender, RoutedEventArgs e)
@@ -213,6 +217,7 @@ namespace TelvoTra.Modules.Business.Views
             // The detail list shares its items with SubBusinessListBox, so the same object can be
             // selected there.
             SubBusinessListBox.SelectedItem = currContent;
+            RemoveCard((BusinessModel)currContent);
         }
 
         private void DetailLostFocusClick(Object sender, RoutedEventArgs e)
@@ -245,6 +250,51 @@ namespace TelvoTra.Modules.Business.Views
         {
             var currContent = ((ListBoxItem)DetailBusinessListBox.ContainerFromElement((Button)sender)).Content;
             SubBusinessListBox.SelectedItem = currContent;
+            PickForm((Button)sender, (BusinessModel)currContent);
+        }
+
+        /// <summary>
+        /// The element a card stands for: the child of the selected node with the card's Level and
+        /// SEQ, or the selected node itself when the card shows that node.
+        /// </summary>
+        private XElement CardElement(BusinessModel card)
+        {
+            var element = treeView.SelectedItem as XElement;
+            return element?.Elements().FirstOrDefault(x => x.Attribute("Level").Value == card.Level && x.Attribute("SEQ").Value == card.SEQ) ?? element;
+        }
+
+        private void RemoveCard(BusinessModel card)
+        {
+            var node = CardElement(card);
+            if (node?.Parent != null)
+            {
+                (DataContext as BusinessViewModel)?.RemoveNode(node);
+                RefreshListBox(treeView.SelectedItem as XElement);
+            }
+        }
+
+        /// <summary>
+        /// Lists the project's forms under the button; the one picked is linked to the card.
+        /// </summary>
+        private void PickForm(Button button, BusinessModel card)
+        {
+            var menu = new ContextMenu { PlacementTarget = button };
+            foreach (var form in Forms)
+            {
+                var item = new MenuItem { Header = form.Form.Value.Name };
+                item.Click += (s, e) =>
+                {
+                    var node = CardElement(card);
+                    if (node != null)
+                    {
+                        (DataContext as BusinessViewModel)?.LinkForm(node, form);
+                        card.SelectedImageId = form.Form.Value.UniId;
+                        card.SelectedImageName = form.Form.Value.Name;
+                    }
+                };
+                menu.Items.Add(item);
+            }
+            menu.IsOpen = true;
         }
 
         /// <summary>
