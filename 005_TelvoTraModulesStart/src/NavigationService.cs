@@ -2,7 +2,7 @@ using System;
 using Prism.Events;
 using Prism.Regions;
 using SyvaRel;
-using TelvoTra.Infrastructure.Events;
+using TelvoTra.Infrastructure;
 using TelvoTra.Infrastructure.Services;
 
 namespace TelvoTra.Modules.Start

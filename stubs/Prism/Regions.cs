@@ -1,10 +1,12 @@
-// Stand-in for Prism 6 (Prism.Regions): named regions hosted by ContentControls, views registered
-// into them, and navigation by view name through the container.
+// Stand-in for Prism 6 (Prism.Regions): named regions hosted by ContentControls (one view shown)
+// or ItemsControls such as a TabControl (every view shown, the active one selected), views
+// registered into them, and navigation by view name through the container.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 
 namespace Prism.Regions
 {
@@ -121,7 +123,7 @@ namespace Prism.Regions
             return this;
         }
 
-        internal void AttachHost(string regionName, ContentControl host)
+        internal void AttachHost(string regionName, Control host)
         {
             var region = regions.GetOrAdd(regionName);
             region.Host = host;
@@ -145,9 +147,9 @@ namespace Prism.Regions
 
         private static void RegionNameChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            if (d is ContentControl host && e.NewValue is string name)
+            if ((d is ContentControl || d is ItemsControl) && e.NewValue is string name)
             {
-                Shell?.AttachHost(name, host);
+                Shell?.AttachHost(name, (Control)d);
             }
         }
 
@@ -168,7 +170,7 @@ namespace Prism.Regions
             }
         }
 
-        /// <summary>A region shows one active view at a time in its host, as a ContentControl does.</summary>
+        /// <summary>A ContentControl host shows the active view; an ItemsControl host shows them all.</summary>
         private class Region : IRegion
         {
             public Region(string name)
@@ -180,7 +182,7 @@ namespace Prism.Regions
 
             public object Context { get; set; }
 
-            public ContentControl Host { get; set; }
+            public Control Host { get; set; }
 
             public List<Type> ViewTypes { get; } = new List<Type>();
 
@@ -191,10 +193,7 @@ namespace Prism.Regions
             public void Add(object view)
             {
                 Views.Add(view);
-                if (ActiveView == null)
-                {
-                    Activate(view);
-                }
+                Activate(ActiveView ?? view);
             }
 
             public void Activate(object view)
@@ -212,7 +211,21 @@ namespace Prism.Regions
 
             public void ShowActive()
             {
-                Host.Content = ActiveView;
+                if (Host is ItemsControl items)
+                {
+                    foreach (var view in Views.Where(v => !items.Items.Contains(v)))
+                    {
+                        items.Items.Add(view);
+                    }
+                    if (items is Selector selector)
+                    {
+                        selector.SelectedItem = ActiveView;
+                    }
+                }
+                else
+                {
+                    ((ContentControl)Host).Content = ActiveView;
+                }
             }
         }
     }

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Xml.Linq;
 using Prism.Events;
 using Prism.Regions;
-using TelvoTra.Infrastructure.Events;
+using TelvoTra.Infrastructure;
 using TelvoTra.Infrastructure.Helpers;
 using TelvoTra.Modules.Business.ViewModels;
 using Unity;

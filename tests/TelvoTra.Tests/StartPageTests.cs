@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 using Prism.Events;
 using Prism.Regions;
 using SyvaRel;
-using TelvoTra.Infrastructure.Events;
+using TelvoTra.Infrastructure;
 using TelvoTra.Infrastructure.Interfaces;
 using TelvoTra.Infrastructure.Manager;
 using TelvoTra.Infrastructure.Manager.UserTracking.Events;

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Xml.Serialization;
@@ -123,7 +124,7 @@ namespace SyvaRel
         }
 
         /// <summary>
-        /// One answer written to a memo.
+        /// One answer written to a memo, with when it was written.
         /// </summary>
         [XmlRoot("FlowMemoReply")]
         public class FlowMemoReply : RollbackableModel
@@ -142,6 +143,14 @@ namespace SyvaRel
             {
                 get => _Text;
                 set => SetProperty(v => _Text = v, _Text, value);
+            }
+
+            private DateTime _Date;
+            [XmlAttribute]
+            public DateTime Date
+            {
+                get => _Date;
+                set => SetProperty(v => _Date = v, _Date, value);
             }
 
             public FlowMemoReply Clone()

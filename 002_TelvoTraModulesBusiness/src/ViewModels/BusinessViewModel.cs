@@ -7,7 +7,7 @@ using Prism.Events;
 using Prism.Mvvm;
 using Prism.Regions;
 using SyvaRel;
-using TelvoTra.Infrastructure.Events;
+using TelvoTra.Infrastructure;
 using TelvoTra.Infrastructure.Notifications;
 using Unity;
 

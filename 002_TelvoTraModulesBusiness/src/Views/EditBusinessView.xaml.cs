@@ -2,7 +2,6 @@ using System.Windows;
 using System.Xml.Linq;
 using TelvoTra.Infrastructure.Services;
 using System.Windows.Controls;
-using TelvoTra.Infrastructure.Events;
 using TelvoTra.Infrastructure.Helpers;
 using Prism.Events;
 using System.Windows.Media;

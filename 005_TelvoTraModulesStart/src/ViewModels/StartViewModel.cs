@@ -15,7 +15,6 @@ using TelvoTra.Infrastructure;
 using TelvoTra.Infrastructure.Interfaces;
 using TelvoTra.Infrastructure.ViewModels;
 using TelvoTra.Infrastructure.Manager.UserTracking.Models;
-using TelvoTra.Infrastructure.Events;
 using TelvoTra.Infrastructure.Manager.UserTracking.Events;
 using TelvoTra.Infrastructure.Notifications;
 using TelvoTra.Infrastructure.Manager;

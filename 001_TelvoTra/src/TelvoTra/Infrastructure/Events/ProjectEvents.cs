@@ -1,7 +1,7 @@
 using Prism.Events;
 using SyvaRel;
 
-namespace TelvoTra.Infrastructure.Events
+namespace TelvoTra.Infrastructure
 {
     /// <summary>
     /// Published with the project that is open now, whenever it is opened or saved; every editor

@@ -1106,7 +1106,7 @@ namespace TelvoTra.Infrastructure.Notifications
             if (memo != null)
                 ClearSelection();
             SelectedMemo = memo;
-            return false;
+            return memo != null;
         }
 
         public FlowMemo CreateMemoAt(Point position, string author)

@@ -5,7 +5,6 @@ using Prism.Mvvm;
 using Prism.Regions;
 using System;
 using System.Reflection;
-using TelvoTra.Infrastructure.Events;
 using TelvoTra.Infrastructure.Manager.UserTracking.Events;
 
 namespace TelvoTra.Infrastructure.ViewModels {

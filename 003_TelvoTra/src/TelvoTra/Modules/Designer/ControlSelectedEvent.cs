@@ -1,6 +1,6 @@
 using Prism.Events;
 using TelvoTra.Infrastructure.Notifications;
-using SyvaRel.FormInfo.GroupSelection;
+using static SyvaRel.FormInfo.GroupSelection;
 
 namespace TelvoTra.Modules.Designer
 {

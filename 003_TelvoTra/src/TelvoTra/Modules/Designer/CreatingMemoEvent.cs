@@ -1,7 +1,7 @@
 using Prism.Events;
 using System.Windows;
 using TelvoTra.Infrastructure.Notifications;
-using SyvaRel.FormInfo;
+using static SyvaRel.FormInfo;
 
 namespace TelvoTra.Modules.Designer
 {

@@ -1,6 +1,6 @@
 using Prism.Events;
 using TelvoTra.Infrastructure.Notifications;
-using SyvaRel.FormInfo;
+using static SyvaRel.FormInfo;
 
 namespace TelvoTra.Modules.Designer
 {

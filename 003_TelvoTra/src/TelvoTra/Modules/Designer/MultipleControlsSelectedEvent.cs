@@ -1,6 +1,6 @@
 using Prism.Events;
 using System.Collections.Generic;
-using SyvaRel.FormInfo.GroupSelection;
+using static SyvaRel.FormInfo.GroupSelection;
 
 namespace TelvoTra.Modules.Designer
 {

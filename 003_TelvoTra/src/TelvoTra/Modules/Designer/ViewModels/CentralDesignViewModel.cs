@@ -697,13 +697,12 @@ namespace TelvoTra.Modules.Designer.ViewModels
             double ww, wh;
             switch (type)
             {
-                case CONTROL_TYPE.NORMAL_BUTTON:
-                case CONTROL_TYPE.EDITBOX:
+                case CONTROL_TYPE.BUTTON:
+                case CONTROL_TYPE.TEXT:
                     ww = 15;
                     wh = 5;
                     break;
-                case CONTROL_TYPE.HEADER:
-                case CONTROL_TYPE.PARAGRAPH:
+                case CONTROL_TYPE.LABEL:
                     ww = 20;
                     wh = 5;
                     break;
@@ -712,28 +711,27 @@ namespace TelvoTra.Modules.Designer.ViewModels
                     ww = 30;
                     wh = 5;
                     break;
-                case CONTROL_TYPE.TAB:
+                case CONTROL_TYPE.COMBO:
+                case CONTROL_TYPE.SLIDER:
                     ww = 30;
                     wh = 3;
                     break;
-                case CONTROL_TYPE.LIST:
-                case CONTROL_TYPE.SWIPE:
+                case CONTROL_TYPE.GRID:
+                case CONTROL_TYPE.SUBFORM:
                     ww = 40;
                     wh = 25;
                     break;
-                case CONTROL_TYPE.TOGGLEBUTTON:
-                    ww = 45;
-                    wh = 50;
-                    break;
-                case CONTROL_TYPE.NAVIGATION:
-                case CONTROL_TYPE.PULLREFRESH:
+                case CONTROL_TYPE.CALENDAR_MONTH:
+                case CONTROL_TYPE.CALENDAR_WEEK:
+                case CONTROL_TYPE.CALENDAR_WEEK2:
+                case CONTROL_TYPE.CALENDAR_DAY:
+                case CONTROL_TYPE.CALENDAR_RESERVE:
                     ww = 40;
                     wh = 50;
                     break;
-                case CONTROL_TYPE.MOVIE:
+                case CONTROL_TYPE.DRAWVIEW:
                 case CONTROL_TYPE.WEBVIEW:
-                case CONTROL_TYPE.MAP:
-                case CONTROL_TYPE.IMAGE:
+                case CONTROL_TYPE.ICON:
                     ww = 40;
                     wh = 50;
                     break;

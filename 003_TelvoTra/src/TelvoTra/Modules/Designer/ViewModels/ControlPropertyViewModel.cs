@@ -8,13 +8,13 @@ using Prism.Mvvm;
 using Prism.Events;
 using Prism.Regions;
 using SyvaRel;
-using SyvaRel.UndoRedoManager;
+using static SyvaRel.UndoRedoManager;
 using TelvoTra.Infrastructure.Models;
 using TelvoTra.Infrastructure.Helpers;
 
 namespace TelvoTra.Modules.Designer.ViewModels
 {
-    class ControlPropertyViewModel : BindableBase
+    public class ControlPropertyViewModel : BindableBase
     {
         #region Public & Internal Members
         /// <summary>
@@ -88,10 +88,10 @@ namespace TelvoTra.Modules.Designer.ViewModels
         /// </summary>
         public Dictionary<UNIFIT, string> ImageFitTypes { get; } = new Dictionary<UNIFIT, string>()
         {
-            { UNIFIT.UF_NONE, "フィットしない" },
-            { UNIFIT.UF_FIT_INSIDE, "内接フィット" },
-            { UNIFIT.UF_FIT_OUTSIDE, "外接フィット" },
-            { UNIFIT.UF_FULL_FIT, "縦横フィット" }
+            { UNIFIT.NONE, "フィットしない" },
+            { UNIFIT.ASPECT_FIT, "内接フィット" },
+            { UNIFIT.ASPECT_FILL, "外接フィット" },
+            { UNIFIT.FILL, "縦横フィット" }
         };
         #endregion
 

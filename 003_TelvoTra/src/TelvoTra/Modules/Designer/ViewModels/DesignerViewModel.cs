@@ -57,6 +57,10 @@ namespace TelvoTra.Modules.Designer.ViewModels
         private void ProjectReceived(ProjectFile project)
         {
             this.Project = project;
+            // The designer's views read the project from their regions when they are first made.
+            _rm.Regions["FormListRegion"].Context = project;
+            _rm.Regions["DesignCentralRegion"].Context = project;
+            _rm.Regions["ResourceListRegion"].Context = project;
         }
 
         private void FormSelected(FormModel form)

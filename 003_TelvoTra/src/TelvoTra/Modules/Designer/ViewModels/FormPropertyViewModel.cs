@@ -9,12 +9,12 @@ using Prism.Events;
 using Prism.Regions;
 using TelvoTra.Infrastructure.Models;
 using SyvaRel;
-using SyvaRel.UndoRedoManager;
+using static SyvaRel.UndoRedoManager;
 using TelvoTra.Infrastructure.Notifications;
 
 namespace TelvoTra.Modules.Designer.ViewModels
 {
-    class FormPropertyViewModel : BindableBase
+    public class FormPropertyViewModel : BindableBase
     {
         #region Public & Internal Members
         /// <summary>

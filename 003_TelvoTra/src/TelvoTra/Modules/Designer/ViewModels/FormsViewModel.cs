@@ -11,8 +11,6 @@ using System.Linq;
 using System;
 using System.ComponentModel;
 using System.Windows;
-using TelvoTra.Modules.Designer.Common;
-using TelvoTra.Views;
 using TelvoTra.Modules.Designer.Views;
 using System.Dynamic;
 using System.Collections.Concurrent;
@@ -302,7 +300,7 @@ namespace TelvoTra.Modules.Designer.ViewModels
             var backup = new FormFile();
             backup.BasePath = form.Form.BasePath;
             backup.FileOperationService = form.Form.FileOperationService;
-            backup.LoadStatus = FileOperation.LoadStates.Loaded;
+            backup.LoadStatus = FormFile.Status.Loaded;
             backup.Path = editFilePath;
             backup.Value = form.Form.Value.Clone();
 
@@ -344,7 +342,7 @@ namespace TelvoTra.Modules.Designer.ViewModels
                 {
                     BasePath = _Project.BasePath,
                     FileOperationService = _Project.FileOperationService,
-                    LoadStatus = FileOperation.LoadStates.Loaded,
+                    LoadStatus = FormFile.Status.Loaded,
                     Path = string.Format("FormDesigner{0}.uff", i),
                     Value = new FormInfo()
                 };

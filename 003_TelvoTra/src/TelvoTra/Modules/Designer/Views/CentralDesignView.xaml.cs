@@ -269,10 +269,10 @@ namespace TelvoTra.Modules.Designer.Views
                         kv.Value.UpdatePosition(newPos);
                     }
                 }
-                // The End flag fires only once, at the end of the drag. Until then rects move only
+                // The EndMove flag fires only once, at the end of the drag. Until then rects move only
                 // visually. Committing makes the current position the new OriginalRect, which the
                 // view model then receives.
-                if (e.Type.HasFlag(GrabRect.EdgeMoveEventArgs.MoveType.End))
+                if (e.Type.HasFlag(GrabRect.EdgeMoveEventArgs.MoveType.EndMove))
                 {
                     foreach (var kv in DisplayOnlyRects)
                     {

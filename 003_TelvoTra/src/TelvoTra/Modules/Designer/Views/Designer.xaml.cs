@@ -10,7 +10,7 @@ using Prism.Regions;
 using TelvoTra.Infrastructure;
 using TelvoTra.Infrastructure.Views;
 using TelvoTra.Modules.Designer.ViewModels;
-using TelvoTra.Modules.Designer.Views.CentralDesignView;
+using static TelvoTra.Modules.Designer.Views.CentralDesignView;
 using SyvaRel;
 
 namespace TelvoTra.Modules.Designer.Views
@@ -69,9 +69,9 @@ namespace TelvoTra.Modules.Designer.Views
 
         void ControlPalette_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            // NONE means the sender is not one of the listed palette images, and then no drag
+            // UNKNOWN means the sender is not one of the listed palette images, and then no drag
             // starts.
-            CONTROL_TYPE cct = CONTROL_TYPE.NONE;
+            CONTROL_TYPE cct = CONTROL_TYPE.UNKNOWN;
 
             if (sender == ButtonPallete)
             {
@@ -83,19 +83,19 @@ namespace TelvoTra.Modules.Designer.Views
             }
             else if (sender == TablePallete)
             {
-                cct = CONTROL_TYPE.TABLE;
+                cct = CONTROL_TYPE.GRID;
             }
             else if (sender == TextBoxPallete)
             {
-                cct = CONTROL_TYPE.INPUT;
+                cct = CONTROL_TYPE.TEXT;
             }
             else if (sender == CheckBoxPallete)
             {
-                cct = CONTROL_TYPE.CHECKBOX;
+                cct = CONTROL_TYPE.CHECK;
             }
             else if (sender == RadioButtonPallete)
             {
-                cct = CONTROL_TYPE.RADIOBUTTON;
+                cct = CONTROL_TYPE.RADIO;
             }
             else if (sender == SliderPallete)
             {
@@ -103,27 +103,27 @@ namespace TelvoTra.Modules.Designer.Views
             }
             else if (sender == ComboBoxPallete)
             {
-                cct = CONTROL_TYPE.COMBOBOX;
+                cct = CONTROL_TYPE.COMBO;
             }
             else if (sender == MonthlyCalendarPallete)
             {
-                cct = CONTROL_TYPE.CALENDAR_MONTHLY;
+                cct = CONTROL_TYPE.CALENDAR_MONTH;
             }
             else if (sender == WeeklyCalendarPallete)
             {
-                cct = CONTROL_TYPE.CALENDAR_WEEKLY;
+                cct = CONTROL_TYPE.CALENDAR_WEEK;
             }
             else if (sender == WeeklyDetailCalendarPallete)
             {
-                cct = CONTROL_TYPE.CALENDAR_WEEKLY_DETAIL;
+                cct = CONTROL_TYPE.CALENDAR_WEEK2;
             }
             else if (sender == DailyCalendarPallete)
             {
-                cct = CONTROL_TYPE.CALENDAR_DAILY;
+                cct = CONTROL_TYPE.CALENDAR_DAY;
             }
             else if (sender == ScheduleCalendarPallete)
             {
-                cct = CONTROL_TYPE.CALENDAR_SCHEDULE;
+                cct = CONTROL_TYPE.CALENDAR_RESERVE;
             }
             else if (sender == WebViewPallete)
             {
@@ -133,7 +133,7 @@ namespace TelvoTra.Modules.Designer.Views
             {
                 cct = CONTROL_TYPE.DRAWVIEW;
             }
-            if (cct != CONTROL_TYPE.NONE)
+            if (cct != CONTROL_TYPE.UNKNOWN)
             {
                 // The control type travels wrapped in DragAndDropItem<CONTROL_TYPE>, and the memo
                 // palette wraps MemoItem instead, so the two payloads differ by type. Copy leaves

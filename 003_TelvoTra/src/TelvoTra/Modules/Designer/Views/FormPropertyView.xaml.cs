@@ -13,7 +13,7 @@ using TelvoTra.Infrastructure.Converters;
 using TelvoTra.Modules.Designer.Converters;
 using TelvoTra.Modules.Designer.ViewModels;
 using SyvaRel;
-using SyvaRel.FormInfo;
+using static SyvaRel.FormInfo;
 using TelvoTra.Infrastructure.Notifications;
 using ColorPicker = SyvaRel.UserControls.ColorPicker;
 
@@ -52,7 +52,7 @@ namespace TelvoTra.Modules.Designer.Views
 			MakeSimpleBinding("Form.Value.ActiveLayout.PictImage", ImageAlignmentPanel, UIElement.VisibilityProperty, null, ImageAlignVisibilityConverter);
 			// RadioConverter compares PictAlign with the parameter, so exactly one button is
 			// checked for a single value.
-			MakeSimpleBinding("Form.Value.ActiveLayout.PictAlign", BackImageAlignmentNoneButton, ToggleButton.IsCheckedProperty, FormLayout.PICT_ALIGN_TYPE.TOPLEFT, new RadioConverter());
+			MakeSimpleBinding("Form.Value.ActiveLayout.PictAlign", BackImageAlignmentNoneButton, ToggleButton.IsCheckedProperty, FormLayout.PICT_ALIGN_TYPE.NONE, new RadioConverter());
 			MakeSimpleBinding("Form.Value.ActiveLayout.PictAlign", BackImageAlignmentTileButton, ToggleButton.IsCheckedProperty, FormLayout.PICT_ALIGN_TYPE.TILE, new RadioConverter());
 			MakeSimpleBinding("Form.Value.ActiveLayout.PictAlign", BackImageAlignmentStretchButton, ToggleButton.IsCheckedProperty, FormLayout.PICT_ALIGN_TYPE.STRETCH, new RadioConverter());
 		}

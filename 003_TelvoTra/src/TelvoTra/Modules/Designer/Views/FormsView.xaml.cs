@@ -149,7 +149,7 @@ namespace TelvoTra.Modules.Designer.Views
                 // Dropping on the top half of a row gives 0 (before) and the bottom half gives 1
                 // (after); for a 40-pixel row, a drop at Y = 19 is before and Y = 20 is after.
                 int beforeAfter = e.GetPosition(grid).Y < grid.ActualHeight / 2 ? 0 : 1;
-                (DataContext as FormsViewModel)?.MoveFormsAt(formSet, item, beforeAfter);
+                (DataContext as FormsViewModel)?.MoveFormsAt(formSet, item, beforeAfter, false);
                 e.Handled = true;
             }
         }
@@ -176,7 +176,7 @@ namespace TelvoTra.Modules.Designer.Views
                     return;
                 }
 
-                (DataContext as FormsViewModel)?.MoveFormsAt(formSet, item, beforeAfter: -1);
+                (DataContext as FormsViewModel)?.MoveFormsAt(formSet, item, offset: -1, clone: false);
             }
         }
 
@@ -196,7 +196,7 @@ namespace TelvoTra.Modules.Designer.Views
                     return;
                 }
 
-                (DataContext as FormsViewModel)?.MoveFormsAt(formSet, item, beforeAfter: 2);
+                (DataContext as FormsViewModel)?.MoveFormsAt(formSet, item, offset: 2, clone: false);
             }
         }
 
@@ -217,7 +217,7 @@ namespace TelvoTra.Modules.Designer.Views
                     return;
                 }
 
-                (DataContext as FormsViewModel)?.MoveFormsAt(formSet, item, beforeAfter: 0, duplicate: true);
+                (DataContext as FormsViewModel)?.MoveFormsAt(formSet, item, offset: 0, clone: true);
             }
         }
 
@@ -237,7 +237,7 @@ namespace TelvoTra.Modules.Designer.Views
                     return;
                 }
 
-                (DataContext as FormsViewModel)?.MoveFormsAt(formSet, item, beforeAfter: 1, duplicate: true);
+                (DataContext as FormsViewModel)?.MoveFormsAt(formSet, item, offset: 1, clone: true);
             }
         }
 

@@ -3,7 +3,7 @@ using System.Timers;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using SyvaRel.FormInfo;
+using static SyvaRel.FormInfo;
 using TelvoTra.Modules.Designer.Controls;
 using TelvoTra.Modules.Designer.ViewModels;
 using Xceed.Wpf.Toolkit;

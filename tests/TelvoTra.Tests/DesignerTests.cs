@@ -1,0 +1,48 @@
+using System.IO;
+using System.Linq;
+using Prism.Events;
+using Prism.Regions;
+using TelvoTra.Infrastructure;
+using TelvoTra.Modules.Designer.ViewModels;
+using Unity;
+using Xunit;
+
+namespace TelvoTra.Tests
+{
+    /// <summary>
+    /// The form designer's jobs run through FormModel, whose every path draws into WPF bitmaps and
+    /// so cannot run here; what runs is the resource list, which the designer view model hands the
+    /// open project to.
+    /// </summary>
+    public class DesignerTests
+    {
+        [Fact]
+        public void AnImportedFileBecomesAResourceOfTheOpenProjectAndUndoTakesItBack()
+        {
+            using (var sample = new SampleProject())
+            {
+                var events = new EventAggregator();
+                var regions = new RegionManager();
+                new DesignerViewModel(regions, events, new UnityContainer());
+                var project = sample.Open();
+                events.GetEvent<UniProjectEvent>().Publish(project);
+                var resources = new ResourceViewModel(regions, events);
+
+                var manual = Path.Combine(sample.Folder, "manual.pdf");
+                File.WriteAllText(manual, "%PDF-1.4");
+                var resource = resources.Import(manual);
+
+                Assert.Equal("manual", resource.KeyWord);
+                Assert.Equal(".pdf", resource.Extension);
+                Assert.Same(resource, project.Value.ResourceList.Single());
+                Assert.Equal("%PDF-1.4", File.ReadAllText(resource.FullPath));
+
+                Assert.Null(resources.Import(Path.Combine(sample.Folder, "missing.pdf")));
+                Assert.Single(project.Value.ResourceList);
+
+                project.Value.Rollbacker.Undo();
+                Assert.Empty(project.Value.ResourceList);
+            }
+        }
+    }
+}
