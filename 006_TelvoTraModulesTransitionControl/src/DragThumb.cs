@@ -72,7 +72,7 @@ namespace TelvoTra.Modules.Transition.Controls
                             lElements.Attribute("Top").Value = item.Top.ToString();
                             lElements.Attribute("Left").Value = item.Left.ToString();
                             // The file is saved once per matched item on every delta event.
-                            lParent.XDoc.Save(lParent.Project.Value.BusinessFile.BasePath);
+                            lParent.Project.Value.BusinessFile.SaveXml();
                         }
                     }
                 }
