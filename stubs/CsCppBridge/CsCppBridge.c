@@ -66,6 +66,59 @@ EXPORT int CsCppUapEncrypt(const unsigned char *src, int dataLen, unsigned char 
     return dataLen;
 }
 
+/* The previewer's calls: the callback is kept, and input, results and the developer server are
+ * accepted; no app is loaded, so nothing calls back and no form is shown (form id 0). */
+static void *callback;
+
+EXPORT int CsCppSetCallback(void *callBackDelegate)
+{
+    callback = callBackDelegate;
+    return 0;
+}
+
+EXPORT int CsCppBinaryLoad(const char *customerCd, int activateType, const char *userId, const char *password,
+                           const char *proxyHostName, int proxyPort) { return 0; }
+EXPORT int CsCppBinaryUnLoad(void) { return 0; }
+EXPORT int CsCppCloseDatabase(void) { return 0; }
+EXPORT int CsCppFormRotate(unsigned char orientation) { return 0; }
+EXPORT int CsCppPointerDown(int x, int y, int64_t time) { return 0; }
+EXPORT int CsCppPointerUp(int x, int y, int64_t time) { return 0; }
+EXPORT int CsCppPointerMove(int x, int y, int64_t time) { return 0; }
+EXPORT int CsCppPointerLongPress(int x, int y, int64_t time) { return 0; }
+EXPORT int CsCppPointerScale(int x, int y, double scale, int64_t time) { return 0; }
+EXPORT int CsCppWheelScroll(int x, int y, double delta, int64_t time) { return 0; }
+EXPORT int CsCppKeyPress(int keyCode, int isAltPressed, int isCtrlPressed, int isShiftPressed, int isWinPressed) { return 0; }
+
+EXPORT int CsCppGetNowForm(int64_t *formId)
+{
+    *formId = 0;
+    return 0;
+}
+
+EXPORT int CsCppSetFocus(int64_t llId) { return 0; }
+EXPORT int CsCppGetControlInfo(int64_t uniId, void *info) { return 0; }
+EXPORT int CsCppGetPrevNextControlTextInfo(int64_t uniId, void *info) { return 0; }
+EXPORT int CsCppSetControlText(int64_t llId, const char *value) { return 0; }
+EXPORT int CsCppSetControlDateTime(int64_t llId, int year, int month, int day, int hour, int minute, int second) { return 0; }
+EXPORT int CsCppSetComboIndex(int64_t llId, int lIndex) { return 0; }
+EXPORT int CsCppSetLogicResult(const char *value) { return 0; }
+EXPORT int CsCppSetLogicResultInt64(int64_t value) { return 0; }
+EXPORT int CsCppSetLogicResultDateTime(int year, int month, int day, int hour, int minute, int second) { return 0; }
+EXPORT int CsCppPauseLogic(void) { return 0; }
+EXPORT int CsCppResumeLogic(void) { return 0; }
+EXPORT int CsCppAsyncExec(const char *execName) { return 0; }
+
+/* The developer server is accepted and started by no one; it has no name to report. */
+EXPORT int CsCppDevEnvStartServer(const char *pairingCode, int port) { return 0; }
+EXPORT int CsCppDevEnvStop(void) { return 0; }
+
+EXPORT int CsCppDevEnvGetName(char **pResult, int *iResultLength)
+{
+    *pResult = NULL;
+    *iResultLength = 0;
+    return 0;
+}
+
 EXPORT int CsCppFree(void *pTarget)
 {
     free(pTarget);

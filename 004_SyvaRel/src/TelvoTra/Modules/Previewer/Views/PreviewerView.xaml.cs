@@ -354,6 +354,33 @@ namespace TelvoTra.Modules.Previewer.Views
                 }
             }
         }
+        /// <summary>
+        /// A page that may not zoom gets its mouse wheel hooked once it has loaded, so Ctrl+wheel
+        /// does not zoom it.
+        /// </summary>
+        private void webView_LoadCompleted(object sender, NavigationEventArgs e)
+        {
+            if ((sender as WebBrowser)?.Document is HTMLDocumentEvents2_Event document)
+            {
+                document.onmousewheel -= iEvent_onmousewheel;
+                document.onmousewheel += iEvent_onmousewheel;
+            }
+        }
+
+        /// <summary>
+        /// Keeps the web and draw views inside the form image: the browser windows they host are
+        /// not clipped by the layout, so a view reaching past the image's right or bottom edge is
+        /// cut there.
+        /// </summary>
+        private void ResizeWebBrowser()
+        {
+            foreach (var view in rootGrid.Children.OfType<WebBrowser>().Where(view => view != webBrowser))
+            {
+                view.Width = Math.Max(0, Math.Min(view.Width, formImage.ActualWidth - view.Margin.Left));
+                view.Height = Math.Max(0, Math.Min(view.Height, formImage.ActualHeight - view.Margin.Top));
+            }
+        }
+
         private bool iEvent_onmousewheel(IHTMLEventObj pEvtObj)
         {
             if (pEvtObj.ctrlKey)
@@ -455,7 +482,7 @@ namespace TelvoTra.Modules.Previewer.Views
         {
             switch (command)
             {
-                case UNIDEV_CALLBACK_APICOM.UNIDEV_CALLBACK_APICOM_INVALIDATE:
+                case UNIDEV_CALLBACK_APICOM.INVALIDATE:
                     {
                         // 再描画リクエスト
                         RunOnUiThread(() =>
@@ -464,26 +491,26 @@ namespace TelvoTra.Modules.Previewer.Views
                         });
                     }
                     break;
-                case UNIDEV_CALLBACK_APICOM.UNIDEV_CALLBACK_APICOM_CHANGEFORM:
+                case UNIDEV_CALLBACK_APICOM.CHANGE_FORM:
                     {
                         WindowsRosetta.GetNowForm();
                         ClearAllStandardControls();
                         CloseText();
                     }
                     break;
-                case UNIDEV_CALLBACK_APICOM.UNIDEV_CALLBACK_APICOM_WEBVIEW:
+                case UNIDEV_CALLBACK_APICOM.UPDATE_WEBVIEW:
                     {
                         UniWebViewInfo info = (UniWebViewInfo)Marshal.PtrToStructure(pInfo, typeof(UniWebViewInfo));
                         UpdateStandardControl(info);
                     }
                     break;
-                case UNIDEV_CALLBACK_APICOM.UNIDEV_CALLBACK_APICOM_DRAW:
+                case UNIDEV_CALLBACK_APICOM.UPDATE_DRAWVIEW:
                     {
                         UniDrawViewInfo drawInfo = (UniDrawViewInfo)Marshal.PtrToStructure(pInfo, typeof(UniDrawViewInfo));
                         UpdateStandardControl(drawInfo);
                     }
                     break;
-                case UNIDEV_CALLBACK_APICOM.UNIDEV_CALLBACK_APICOM_MESSAGE:
+                case UNIDEV_CALLBACK_APICOM.SHORT_MESSAGE:
                     {
                         var messageInfo = (UniDevMessageInfo)Marshal.PtrToStructure(pInfo, typeof(UniDevMessageInfo));
                         var message = GetPointerStringUTF8(messageInfo.message, messageInfo.messageSize);
@@ -493,7 +520,7 @@ namespace TelvoTra.Modules.Previewer.Views
                         },true);
                     }
                     break;
-                case UNIDEV_CALLBACK_APICOM.UNIDEV_CALLBACK_APICOM_MSGBOX:
+                case UNIDEV_CALLBACK_APICOM.SHOW_MESSAGE_DIALOG:
                     {
                         var dialogInfo = (UniDevMessageDialogInfo)Marshal.PtrToStructure(pInfo, typeof(UniDevMessageDialogInfo));
                         var caption = GetPointerStringUTF8(dialogInfo.title, dialogInfo.titleSize);
@@ -504,13 +531,13 @@ namespace TelvoTra.Modules.Previewer.Views
                             case MSGBOX_BUTTON_TYPE.OK:
                                 WindowsRosetta.SetLogicResult("1");
                                 break;
-                            case MSGBOX_BUTTON_TYPE.OKCANCEL:
+                            case MSGBOX_BUTTON_TYPE.OK_CANCEL:
                                 if (result == MessageBoxResult.OK)
                                     WindowsRosetta.SetLogicResult("1");
                                 else if (result == MessageBoxResult.Cancel)
                                     WindowsRosetta.SetLogicResult("2");
                                 break;
-                            case MSGBOX_BUTTON_TYPE.YESNOCANCEL:
+                            case MSGBOX_BUTTON_TYPE.YES_NO_CANCEL:
                                 if (result == MessageBoxResult.Yes)
                                     WindowsRosetta.SetLogicResult("1");
                                 else if (result == MessageBoxResult.No)
@@ -518,7 +545,7 @@ namespace TelvoTra.Modules.Previewer.Views
                                 else if (result == MessageBoxResult.Cancel)
                                     WindowsRosetta.SetLogicResult("3");
                                 break;
-                            case MSGBOX_BUTTON_TYPE.YESNO:
+                            case MSGBOX_BUTTON_TYPE.YES_NO:
                                 if (result == MessageBoxResult.Yes)
                                     WindowsRosetta.SetLogicResult("1");
                                 else if (result == MessageBoxResult.No)
@@ -527,7 +554,7 @@ namespace TelvoTra.Modules.Previewer.Views
                         }
                         break;
                     }
-                case UNIDEV_CALLBACK_APICOM.UNIDEV_CALLBACK_APICOM_PROGRESS_SHOW:
+                case UNIDEV_CALLBACK_APICOM.SHOW_PROGRESS_DIALOG:
                     {
                         WindowsRosetta.PauseLogic();
                         UniDevShowProgressDialogInfo progressDialogInfo = (UniDevShowProgressDialogInfo)Marshal.PtrToStructure(pInfo, typeof(UniDevShowProgressDialogInfo));
@@ -535,14 +562,14 @@ namespace TelvoTra.Modules.Previewer.Views
                         ShowProgressDialog(message);
                         break;
                     }
-                case UNIDEV_CALLBACK_APICOM.UNIDEV_CALLBACK_APICOM_PROGRESS_CLOSE:
+                case UNIDEV_CALLBACK_APICOM.HIDE_PROGRESS_DIALOG:
                     {
                         RunOnUiThread(()=> {
                             progress.Visibility = Visibility.Hidden;
                         },true);
                         break;
                     }
-                case UNIDEV_CALLBACK_APICOM.UNIDEV_CALLBACK_APICOM_INPUT:
+                case UNIDEV_CALLBACK_APICOM.SHOW_INPUT:
                     {
                         var info = (UniDevShowInputInfo)Marshal.PtrToStructure(pInfo, typeof(UniDevShowInputInfo));
                         string title = GetPointerStringUTF8(info.title, info.titleSize);
@@ -617,7 +644,7 @@ namespace TelvoTra.Modules.Previewer.Views
                         }
                     }
                     break;
-                case UNIDEV_CALLBACK_APICOM.UNIDEV_CALLBACK_APICOM_PICKER:
+                case UNIDEV_CALLBACK_APICOM.SHOW_PICKER:
                     {
                         var info = (UniDevShowPickerInfo)Marshal.PtrToStructure(pInfo, typeof(UniDevShowPickerInfo));
                         var title = GetPointerStringUTF8(info.title, info.titleSize);
@@ -651,7 +678,7 @@ namespace TelvoTra.Modules.Previewer.Views
                         });
                     }
                     break;
-                case UNIDEV_CALLBACK_APICOM.UNIDEV_CALLBACK_APICOM_DATEPICKER:
+                case UNIDEV_CALLBACK_APICOM.SHOW_DATE_PICKER:
                     {
                         var info = (UniDevShowDatePickerInfo)Marshal.PtrToStructure(pInfo, typeof(UniDevShowDatePickerInfo));
                         var title = GetPointerStringUTF8(info.title, info.titleSize);
@@ -694,7 +721,7 @@ namespace TelvoTra.Modules.Previewer.Views
                         });
                     }
                     break;
-                case UNIDEV_CALLBACK_APICOM.UNIDEV_CALLBACK_APICOM_EXECUTE_SCRIPT:
+                case UNIDEV_CALLBACK_APICOM.EXECUTE_SCRIPT:
                     {
                         var info = (UniDevExecuteScriptInfo)Marshal.PtrToStructure(pInfo, typeof(UniDevExecuteScriptInfo));
                         var task = GetPointerStringUTF8(info.script, info.scriptSize);
@@ -710,7 +737,7 @@ namespace TelvoTra.Modules.Previewer.Views
                         WindowsRosetta.SetLogicResult(result);
                     }
                     break;
-                case UNIDEV_CALLBACK_APICOM.UNIDEV_CALLBACK_APICOM_EXECUTE:
+                case UNIDEV_CALLBACK_APICOM.CALL_APPLICATION:
                     {
                         var info = (UniDevCallApplicationInfo)Marshal.PtrToStructure(pInfo, typeof(UniDevCallApplicationInfo));
                         var appName = GetPointerStringUTF8(info.appName, info.appNameSize);
@@ -725,7 +752,7 @@ namespace TelvoTra.Modules.Previewer.Views
                         }
                     }
                     break;
-                case UNIDEV_CALLBACK_APICOM.UNIDEV_CALLBACK_APICOM_EXECUTE_OUTPUT:
+                case UNIDEV_CALLBACK_APICOM.CALL_APPLICATION_WAIT:
                     {
                         var info = (UniDevCallApplicationInfo)Marshal.PtrToStructure(pInfo, typeof(UniDevCallApplicationInfo));
                         var appName = GetPointerStringUTF8(info.appName, info.appNameSize);
@@ -758,7 +785,7 @@ namespace TelvoTra.Modules.Previewer.Views
                         WindowsRosetta.SetLogicResult(result);
                     }
                     break;
-                case UNIDEV_CALLBACK_APICOM.UNIDEV_CALLBACK_APICOM_EXTERNAL_BROWSER:
+                case UNIDEV_CALLBACK_APICOM.SHOW_WEB_BROWSER_DIALOG:
                     {
                         var info = (UniDevShowWebViewInfo)Marshal.PtrToStructure(pInfo, typeof(UniDevShowWebViewInfo));
                         var uri = GetPointerStringUTF8(info.uri, info.uriSize);
@@ -772,7 +799,7 @@ namespace TelvoTra.Modules.Previewer.Views
                         }
                     }
                     break;
-                case UNIDEV_CALLBACK_APICOM.UNIDEV_CALLBACK_APICOM_EXECASYNC:
+                case UNIDEV_CALLBACK_APICOM.ASYNC_EXEC:
                     {
                         var info = (UniDevAsyncExecInfo)Marshal.PtrToStructure(pInfo, typeof(UniDevAsyncExecInfo));
                         var execName = GetPointerStringUTF8(info.execName, info.execNameSize);
@@ -791,12 +818,12 @@ namespace TelvoTra.Modules.Previewer.Views
                         }
                     }
                     break;
-                case UNIDEV_CALLBACK_APICOM.UNIDEV_CALLBACK_APICOM_EXIT:
+                case UNIDEV_CALLBACK_APICOM.EXIT_PROJECT:
                     {
                         this.Close();
                     }
                     break;
-                case UNIDEV_CALLBACK_APICOM.UNIDEV_CALLBACK_APICOM_VERSION:
+                case UNIDEV_CALLBACK_APICOM.GET_ENGINE_VERSION_NAME:
                     {
                         try
                         {
@@ -832,10 +859,12 @@ namespace TelvoTra.Modules.Previewer.Views
                         catch (Exception e)
                         {
                             MessageBox.Show(e.Message);
+                            // The logic waits for its result, as after a failed script.
+                            WindowsRosetta.SetLogicResult("");
                         }
                     }
                     break;
-                case UNIDEV_CALLBACK_APICOM.UNIDEV_CALLBACK_APICOM_GLOBALFREE:
+                case UNIDEV_CALLBACK_APICOM.GLOBAL_FREE:
                     {
                         var info = (UniDevGlobalFreeInfo)Marshal.PtrToStructure(pInfo, typeof(UniDevGlobalFreeInfo));
                         Marshal.FreeHGlobal(info.p);
@@ -1101,7 +1130,7 @@ namespace TelvoTra.Modules.Previewer.Views
                     {
                         inlineTextInput.Text = mSaveText;
                     }
-                    if (mSuffixOption == TEXT_SUFFIX_OPTION.DELETE_SUFFIX)
+                    if (mSuffixOption == TEXT_SUFFIX_OPTION.KEEP_FOCUS)
                     {
                         WindowsRosetta.SetControlText(mTextId, inlineTextInput.Text);
                         inlineTextInput.Text = "";
@@ -1189,7 +1218,7 @@ namespace TelvoTra.Modules.Previewer.Views
         {
             Stop();
             WindowsRosetta.SetCallback(UniCallback);
-            WindowsRosetta.SetMode(WindowsRosetta.UNIMODE.UNIMODE_PRODUCTION_BINARY, false, 0);
+            WindowsRosetta.SetMode(WindowsRosetta.UNIMODE.RUNTIME, false, 0);
             Project = project;
             WindowsRosetta.BinaryLoad("", 0, "", "", "",0);
             int width = (int)this.ActualWidth;
@@ -1203,7 +1232,7 @@ namespace TelvoTra.Modules.Previewer.Views
             WindowsRosetta.BinaryUnLoad();
             WindowsRosetta.CloseDatabase();
             WindowsRosetta.SetCallback(null);
-            WindowsRosetta.SetMode(WindowsRosetta.UNIMODE.UNIMODE_NEUTRAL, false, 0);
+            WindowsRosetta.SetMode(WindowsRosetta.UNIMODE.UNKNOWN, false, 0);
             Application.Current.MainWindow.Visibility = Visibility.Visible;
         }
 
