@@ -10,7 +10,13 @@ using TelvoTra.Modules.Business.ViewModels;
 using TelvoTra.Modules.Debug;
 using TelvoTra.Modules.Designer;
 using TelvoTra.Modules.Designer.ViewModels;
+using TelvoTra.Infrastructure.Interfaces;
+using TelvoTra.Infrastructure.Manager;
+using TelvoTra.Infrastructure.Manager.UserTracking;
+using TelvoTra.Infrastructure.Services;
+using TelvoTra.Infrastructure.ViewModels;
 using TelvoTra.Modules.Start;
+using TelvoTra.Modules.Start.ViewModels;
 using TelvoTra.Modules.Transition;
 using TelvoTra.Modules.Transition.ViewModels;
 
@@ -18,7 +24,7 @@ namespace TelvoTra
 {
     /// <summary>
     /// Unity-based Prism bootstrapper that builds the shell window, registers the feature modules
-    /// and pre-registers shared view models.
+    /// and pre-registers shared view models and services.
     /// </summary>
     internal class TelvoTraBootstrapper : UnityBootstrapper
     {
@@ -69,6 +75,14 @@ namespace TelvoTra
             Container.RegisterInstance(new TransitionViewModel(regionManager, eventAggregator, Container), new ContainerControlledLifetimeManager());
             Container.RegisterInstance(new BusinessViewModel(regionManager, Container, eventAggregator), new ContainerControlledLifetimeManager());
             Container.RegisterInstance(new DesignerViewModel(regionManager, eventAggregator, Container), new ContainerControlledLifetimeManager());
+            // One start page and one editor switch, so the menu reaches the ones on screen and
+            // the switch knows the open project from the start.
+            Container.RegisterType<StartViewModel>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<EditorSwitcherViewModel>(new ContainerControlledLifetimeManager());
+            // The Flow licence, as the .uap export reads it, and the file service.
+            Container.RegisterInstance<IRegistration>(new LicenseManager(LicenseType.WindowsFlow), new ContainerControlledLifetimeManager());
+            Container.RegisterType<IFileOperationService, FileOperationService>();
+            GAFlowLogger.Instance.SubscribeEvents(eventAggregator, Container);
         }
     }
 }

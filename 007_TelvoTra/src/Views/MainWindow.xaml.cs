@@ -75,7 +75,7 @@ namespace TelvoTra.Views
             }
             SyvaRel.DesignerRosetta.Create(logFilePath);
             // Designer起動
-            SyvaRel.WindowsRosetta.SetMode(SyvaRel.WindowsRosetta.UNIMODE.Message, false, 0);
+            SyvaRel.WindowsRosetta.SetMode(SyvaRel.WindowsRosetta.UNIMODE.DESIGN, false, 0);
         }
 
         /// <summary>
@@ -151,7 +151,7 @@ namespace TelvoTra.Views
             try
             {
                 // GA
-                GAFlowLogger.Instance.system_info = getSystemInfo();
+                GAFlowLogger.Instance.set_system_info(getSystemInfo());
                 // Recent projects whose app header comes back null are dropped before the launch
                 // event is sent.
                 var apps = TelvoTra.Infrastructure.Manager.RecentProjectManager.RecentProjects.Select(project => new
