@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Prism.Events;
 using Prism.Mvvm;
 using Prism.Regions;
-using SyvaRel;
 using TelvoTra.Infrastructure;
 using TelvoTra.Modules.Transition.Controls;
 using Unity;
@@ -16,14 +15,6 @@ namespace TelvoTra.Modules.Transition.ViewModels
     /// </summary>
     public class TransitionViewModel : BindableBase
     {
-        private ProjectFile _Project;
-
-        public ProjectFile Project
-        {
-            get => _Project;
-            set => SetProperty(ref _Project, value);
-        }
-
         public TransitionControlViewModel TransitionControl { get; }
 
         public List<ToolBoxData> ToolBox { get; } = new List<ToolBoxData>
@@ -34,11 +25,7 @@ namespace TelvoTra.Modules.Transition.ViewModels
         public TransitionViewModel(IRegionManager regionManager, IEventAggregator eventAggregator, IUnityContainer container)
         {
             TransitionControl = new TransitionControlViewModel(eventAggregator);
-            eventAggregator.GetEvent<UniProjectEvent>().Subscribe(project =>
-            {
-                Project = project;
-                TransitionControl.Load(project);
-            });
+            eventAggregator.GetEvent<UniProjectEvent>().Subscribe(TransitionControl.Load);
         }
     }
 }

@@ -12,8 +12,6 @@ namespace TelvoTra.Modules.Debug
     {
         private PreviewerView previewer;
 
-        public bool IsPreviewing => previewer != null;
-
         public bool IsRealTimePreviewing { get; private set; }
 
         /// <summary>
