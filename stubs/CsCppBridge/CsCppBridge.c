@@ -22,6 +22,14 @@ EXPORT int CsCppSetRootDirectory(const char *sqlitePath, const char *objectPath,
                                  const char *dirPath, const char *projName) { return 0; }
 EXPORT int CsCppCreateSystemTable(void) { return 0; }
 
+/* No engine holds a project: nothing is handed back. */
+EXPORT int CsCppGetCurrentProject(char **pJsonProject, int *length)
+{
+    *pJsonProject = NULL;
+    *length = 0;
+    return 0;
+}
+
 EXPORT int CsCppRebind(void *pixelArray, int width, int height, double density)
 {
     pixels = (uint32_t *)pixelArray;

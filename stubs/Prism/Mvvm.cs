@@ -46,8 +46,9 @@ namespace Prism.Mvvm
     }
 
     /// <summary>
-    /// AutoWireViewModel="True" on a view Ns.Views.X gives it the view model Ns.ViewModels.XViewModel,
-    /// made by the factory the bootstrapper sets (the container).
+    /// AutoWireViewModel="True" on a view Ns.Views.XView gives it the view model Ns.ViewModels.XViewModel
+    /// (Ns.Views.X, not ending in View, gets Ns.ViewModels.XViewModel), made by the factory the
+    /// bootstrapper sets (the container).
     /// </summary>
     public static class ViewModelLocator
     {
@@ -68,7 +69,8 @@ namespace Prism.Mvvm
                 return;
             }
             var viewType = view.GetType();
-            var name = viewType.FullName.Replace(".Views.", ".ViewModels.") + "ViewModel";
+            var name = viewType.FullName.Replace(".Views.", ".ViewModels.");
+            name += name.EndsWith("View") ? "Model" : "ViewModel";
             var viewModelType = viewType.Assembly.GetType(name);
             if (viewModelType != null)
             {

@@ -42,7 +42,8 @@ namespace TelvoTra.Tests
             using (var sample = new SampleProject())
             {
                 var project = sample.Open();
-                project.Value.ProjectName = "Renamed";
+                // A change inside the project, not of the project itself, is still written to the .ufp.
+                project.Value.GlobalVariableList.Single().InitialValue = "5";
                 project.Value.TableFiles.Single().Value.Name = "得意先";
                 project.Value.BusinessFile.XMLDocument.Root.Element("Element").SetAttributeValue("Name", "Flow2");
 
@@ -52,7 +53,7 @@ namespace TelvoTra.Tests
 
                 Assert.False(project.Value.CheckDirty());
                 var reopened = sample.Open();
-                Assert.Equal("Renamed", reopened.Value.ProjectName);
+                Assert.Equal("5", reopened.Value.GlobalVariableList.Single().InitialValue);
                 Assert.Equal("得意先", reopened.Value.TableFiles.Single().Value.Name);
                 Assert.Equal("Flow2", XDocument.Load(Path.Combine(sample.Folder, "Demo.ufb")).Root.Element("Element").Attribute("Name").Value);
                 Assert.True(File.Exists(Path.Combine(sample.Folder, "Demo.uap")));

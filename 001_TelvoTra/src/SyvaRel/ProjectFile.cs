@@ -139,8 +139,8 @@ namespace SyvaRel
             }
 
             // Children are saved whether or not the project itself changed, while the project file
-            // is written only when it is dirty.
-            if (this.Value.IsDirty)
+            // is written only when it or anything it holds changed.
+            if (this.Value.CheckDirty())
             {
                 this.SaveXml();
             }

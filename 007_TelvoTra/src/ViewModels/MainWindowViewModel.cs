@@ -75,14 +75,16 @@ namespace TelvoTra.ViewModels
             _container = container;
             EditorSwitcher = container.Resolve<EditorSwitcherViewModel>();
 
-            // New and open are the start page's own commands, run with the start page shown.
+            // New and open are the start page's own commands, run with the start page shown, once a
+            // changed project has been saved or let go.
             NewProjectCommand = new DelegateCommand(() => OnStartPage(start => start.StartNewProjectCommand.Execute()));
             OpenProjectCommand = new DelegateCommand(() => OnStartPage(start => start.OpenProjectCommand.Execute()));
             SaveAllCommand = new DelegateCommand(() => Save(), () => Project != null);
             CloseProjectCommand = new DelegateCommand(CloseProject, () => Project != null);
             ExitCommand = new DelegateCommand(() => Application.Current.MainWindow.Close());
 
-            StartPreviewCommand = new DelegateCommand(() => Preview.StartPreview(Project), () => Project != null);
+            // The previewer runs the saved project, so a save that fails starts nothing.
+            StartPreviewCommand = new DelegateCommand(() => { if (Save()) Preview.StartPreview(Project); }, () => Project != null);
             StopPreviewCommand = new DelegateCommand(() => Preview.StopPreview());
             StartRealTimePreviewCommand = new DelegateCommand(() => Preview.StartRealTimePreview());
             StopRealTimePreviewCommand = new DelegateCommand(() => Preview.StopRealTimePreview());
@@ -103,6 +105,10 @@ namespace TelvoTra.ViewModels
 
         private void OnStartPage(Action<StartViewModel> action)
         {
+            if (!ConfirmSaveProject())
+            {
+                return;
+            }
             _rm.RequestNavigate(ContentRegion, new Uri("StartView", UriKind.Relative), nr => action(_container.Resolve<StartViewModel>()));
         }
 

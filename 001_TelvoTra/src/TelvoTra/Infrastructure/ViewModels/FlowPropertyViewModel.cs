@@ -44,6 +44,8 @@ namespace TelvoTra.Infrastructure.ViewModels {
                     Project = _notification.Project;
                     if( Project == null ) {
                         ProjectVisibility = false;
+                        // No project edits to roll back: an earlier dialog's group is not undone again.
+                        rollbackCommandGroup = null;
                     }
                     else {
                         ProjectVisibility = true;

@@ -15,13 +15,12 @@ namespace TelvoTra.Modules.Debug
         public bool IsRealTimePreviewing { get; private set; }
 
         /// <summary>
-        /// Saves the project, then shows the previewer running it; a preview already running is
-        /// stopped first.
+        /// Shows the previewer running the project, which the caller has saved; a preview already
+        /// running is stopped first.
         /// </summary>
         public void StartPreview(ProjectFile project)
         {
             StopPreview();
-            project.SaveWholeProject();
             previewer = new PreviewerView();
             previewer.Closed += (sender, e) => previewer = null;
             previewer.Show();
