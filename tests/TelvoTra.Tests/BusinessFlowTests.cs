@@ -5,6 +5,7 @@ using Prism.Events;
 using Prism.Regions;
 using TelvoTra.Infrastructure;
 using TelvoTra.Infrastructure.Helpers;
+using TelvoTra.Modules.Business.Models;
 using TelvoTra.Modules.Business.ViewModels;
 using Unity;
 using Xunit;
@@ -48,6 +49,24 @@ namespace TelvoTra.Tests
                 Assert.Equal(projectFile, File.ReadAllText(sample.ProjectPath));
                 var saved = XDocument.Load(Path.Combine(sample.Folder, "Demo.ufb"));
                 Assert.Equal(new[] { "Flow1", "Flow2" }, saved.Root.Elements("Element").Select(e => e.Attribute("Name").Value));
+            }
+        }
+
+        [Fact]
+        public void WhatIsTypedOnACardIsSavedInItsNodeButABlankNameIsNot()
+        {
+            using (var sample = new SampleProject())
+            {
+                var editor = Editor();
+                events.GetEvent<UniProjectEvent>().Publish(sample.Open());
+                var node = editor.TreeViewSource.Single().Element("Element");
+
+                editor.WriteCard(node, new BusinessModel { Name = "受付", Info1 = "窓口", Info2 = "", Info3 = "電話" });
+                editor.WriteCard(node, new BusinessModel { Name = " ", Info1 = "窓口", Info2 = "来店", Info3 = "電話" });
+                editor.SaveCommand.Execute();
+
+                var saved = XDocument.Load(Path.Combine(sample.Folder, "Demo.ufb")).Root.Element("Element");
+                Assert.Equal(new[] { "受付", "窓口", "来店", "電話" }, new[] { "Name", "Info1", "Info2", "Info3" }.Select(a => saved.Attribute(a).Value));
             }
         }
 

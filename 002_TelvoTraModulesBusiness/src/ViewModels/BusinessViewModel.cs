@@ -9,6 +9,7 @@ using Prism.Regions;
 using SyvaRel;
 using TelvoTra.Infrastructure;
 using TelvoTra.Infrastructure.Notifications;
+using TelvoTra.Modules.Business.Models;
 using Unity;
 
 namespace TelvoTra.Modules.Business.ViewModels
@@ -99,6 +100,21 @@ namespace TelvoTra.Modules.Business.ViewModels
                 sibling.SetAttributeValue("SEQ", seq.ToString());
                 seq++;
             }
+        }
+
+        /// <summary>
+        /// Writes what was typed on a card to its node: the name, unless it is blank, and
+        /// Info1-Info3.
+        /// </summary>
+        public void WriteCard(XElement node, BusinessModel card)
+        {
+            if (!string.IsNullOrWhiteSpace(card.Name))
+            {
+                node.SetAttributeValue("Name", card.Name);
+            }
+            node.SetAttributeValue("Info1", card.Info1 ?? "");
+            node.SetAttributeValue("Info2", card.Info2 ?? "");
+            node.SetAttributeValue("Info3", card.Info3 ?? "");
         }
 
         /// <summary>

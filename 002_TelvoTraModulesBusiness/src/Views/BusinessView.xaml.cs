@@ -93,9 +93,16 @@ namespace TelvoTra.Modules.Business.Views
                 viewer.ScrollToTop();
             }
         }
+        /// <summary>
+        /// A node selected is listed by treeViewItem_Selected; with none (another flow, or no
+        /// project) the cards go.
+        /// </summary>
         private void treeView_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
         {
-            RefreshListBox(e.NewValue as XElement);
+            if (e.NewValue == null)
+            {
+                RefreshListBox(null);
+            }
         }
 
         // Delete ボタンクリック
@@ -191,7 +198,7 @@ namespace TelvoTra.Modules.Business.Views
 
         /// <summary>
         /// Moves the list selection to the card whose field lost focus, so SelectedItem names the
-        /// card just edited.
+        /// card just edited, and writes the edit to the card's node.
         /// </summary>
         private void LostFocusClick(Object sender, RoutedEventArgs e)
         {
@@ -200,6 +207,7 @@ namespace TelvoTra.Modules.Business.Views
                 BusinessModel selectedItem = new BusinessModel();
                 selectedItem = (BusinessModel)((ListBoxItem)SubBusinessListBox.ContainerFromElement((TextBox)sender)).Content;
                 SubBusinessListBox.SelectedItem = selectedItem;
+                WriteCard(selectedItem);
             }
             else { return; }
         }
@@ -226,6 +234,7 @@ namespace TelvoTra.Modules.Business.Views
             {
                 var selectedItem = ((ListBoxItem)DetailBusinessListBox.ContainerFromElement((TextBox)sender)).Content;
                 SubBusinessListBox.SelectedItem = selectedItem;
+                WriteCard((BusinessModel)selectedItem);
             }
             else { return; }
         }
@@ -236,12 +245,13 @@ namespace TelvoTra.Modules.Business.Views
             {
                 BusinessModel selectedItem = (BusinessModel)((ListBoxItem)DetailBusinessListBox.ContainerFromElement((TextBox)sender)).Content;
                 SubBusinessListBox.SelectedItem = selectedItem;
-                // Only warns about a blank name; the blank value stays in the model. Name must not
-                // be null, because ToString is called on it.
+                // Warns about a blank name, which stays in the card and is not written to the node.
+                // Name must not be null, because ToString is called on it.
                 if (selectedItem.Name.ToString().Trim() == "")
                 {
                     MessageBox.Show("業務フロー名は必須項目です", "業務整理", MessageBoxButton.OK, MessageBoxImage.Error);
                 }
+                WriteCard(selectedItem);
             }
             else { return; }
         }
@@ -261,6 +271,15 @@ namespace TelvoTra.Modules.Business.Views
         {
             var element = treeView.SelectedItem as XElement;
             return element?.Elements().FirstOrDefault(x => x.Attribute("Level").Value == card.Level && x.Attribute("SEQ").Value == card.SEQ) ?? element;
+        }
+
+        private void WriteCard(BusinessModel card)
+        {
+            var node = CardElement(card);
+            if (node != null)
+            {
+                (DataContext as BusinessViewModel)?.WriteCard(node, card);
+            }
         }
 
         private void RemoveCard(BusinessModel card)
@@ -409,6 +428,8 @@ namespace TelvoTra.Modules.Business.Views
             {
                 listSeletedItem = (BusinessModel)SubBusinessListBox.SelectedItem;
             }
+            // The cards of the node now selected, once the chosen card's mode has been read.
+            RefreshListBox(selectedItem);
 
             if (selectedItem.Name.LocalName == "ProjectRoot")
             {
@@ -797,6 +818,13 @@ namespace TelvoTra.Modules.Business.Views
         private void addNode_Click(object sender, RoutedEventArgs e)
         {
             XElement element = (XElement)treeView.SelectedItem;
+            // Adds a child to the selected node, as the tree's 子要素追加 does; nothing without a flow.
+            if (element == null)
+            {
+                return;
+            }
+            new AddBusinessView(element, "", "").ShowDialog();
+            RefreshListBox(element);
             // For the toolbar button, a node with children keeps the current list mode and a leaf
             // switches to detail. Any other sender always falls back to the card list.
             if (sender is Button && ((Button)sender).Name.Equals("AddXMLNodeButton"))
@@ -878,11 +906,25 @@ namespace TelvoTra.Modules.Business.Views
             e.Handled = true;
         }
 
+        /// <summary>
+        /// 子要素追加 adds a child to the card's node. The clicks of its items bubble up to 追加
+        /// once their card may be gone from the list, and are left there.
+        /// </summary>
         private void MenuItemAdd_Click(object sender, RoutedEventArgs e)
         {
+            if (e.OriginalSource != sender)
+            {
+                return;
+            }
             BusinessModel selectedItem = new BusinessModel();
             selectedItem = (BusinessModel)((ListBoxItem)SubBusinessListBox.ContainerFromElement((MenuItem)sender)).Content;
             SubBusinessListBox.SelectedItem = selectedItem;
+            var node = CardElement(selectedItem);
+            if (node != null)
+            {
+                new AddBusinessView(node, "", "").ShowDialog();
+                RefreshListBox(treeView.SelectedItem as XElement);
+            }
         }
         private void MenuItemGotFocus(object sender, RoutedEventArgs e)
         {
