@@ -3,6 +3,7 @@ using Prism.Events;
 using Prism.Regions;
 using SyvaRel;
 using TelvoTra.Infrastructure;
+using TelvoTra.Infrastructure.Notifications;
 using TelvoTra.Infrastructure.Services;
 
 namespace TelvoTra.Modules.Start
@@ -31,6 +32,8 @@ namespace TelvoTra.Modules.Start
         /// </summary>
         public void OpenProject(string view, string path, Action<ProjectFile> onOpened, string newName)
         {
+            // The designer's form models belong to the project that was open before.
+            FormModel.ClearInstanceCache();
             var project = new ProjectFile { Path = path, FileOperationService = new FileOperationService() };
             project.LoadWholeProject();
             if (newName != null)

@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using Prism.Events;
 using Prism.Regions;
+using SyvaRel;
 using TelvoTra.Infrastructure;
 using TelvoTra.Modules.Designer.ViewModels;
 using Unity;
@@ -12,7 +13,7 @@ namespace TelvoTra.Tests
     /// <summary>
     /// The form designer's jobs run through FormModel, whose every path draws into WPF bitmaps and
     /// so cannot run here; what runs is the resource list, which the designer view model hands the
-    /// open project to.
+    /// open project to, and the form's own layouts (their WPF colours come from the test shim).
     /// </summary>
     public class DesignerTests
     {
@@ -42,6 +43,37 @@ namespace TelvoTra.Tests
 
                 project.Value.Rollbacker.Undo();
                 Assert.Empty(project.Value.ResourceList);
+            }
+        }
+
+        [Fact]
+        public void ALayoutAddedToAFormRecordsWhatIsAddedToItSoUndoLeavesNoOrphan()
+        {
+            using (var sample = new SampleProject())
+            {
+                var project = sample.Open();
+                var form = new FormInfo();
+                form.LayoutList.Add(new FormInfo.FormLayout());
+                form.ActiveLayout = form.LayoutList[0];
+                form.SetupParent(project.Value);
+                form.FinishInitialization();
+                var rollbacker = project.Value.Rollbacker;
+
+                FormInfo.FormLayout added;
+                using (rollbacker.CreateCommandGroup())
+                {
+                    added = form.CreateFormLayout();
+                }
+                // A pasted or new control puts its layout into every form layout.
+                using (rollbacker.CreateCommandGroup())
+                {
+                    added.ControlLayoutList.Add(new FormInfo.ControlLayout());
+                }
+
+                rollbacker.Undo();
+                Assert.Empty(added.ControlLayoutList);
+                rollbacker.Undo();
+                Assert.Single(form.LayoutList);
             }
         }
     }

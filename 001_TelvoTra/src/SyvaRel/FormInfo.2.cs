@@ -226,8 +226,10 @@ namespace SyvaRel
             }
 
             // SetupParent reaches every control layout already in the list, so the layout is fully
-            // wired before it is appended to LayoutList.
+            // wired before it is appended to LayoutList; FinishInitialization then records its
+            // later changes, as CreateMemo does for a memo.
             newLayout.SetupParent(this);
+            newLayout.FinishInitialization();
             LayoutList.Add(newLayout);
 
             return newLayout;

@@ -417,6 +417,17 @@ namespace TelvoTra.Infrastructure.Notifications
             }
             Form.Value.ControlList.AddRange(list.SelectMany(g => g.Layouts).Select(l => l.Control).Where(c => c != null));
             Form.Value.ActiveLayout.ControlLayoutList.AddRange(list.SelectMany(g => g.Layouts).Select(l => l.Layout));
+            // Every other layout gets its own layout of each new control, as CreateControlAt gives.
+            foreach (var formLayout in Form.Value.LayoutList.Where(l => l != Form.Value.ActiveLayout))
+            {
+                foreach (var pasted in list.SelectMany(g => g.Layouts).Where(l => l.Control != null))
+                {
+                    var copy = pasted.Layout.Clone();
+                    copy.LayoutId = Util.GenerateUniId();
+                    copy.SetupParent(formLayout);
+                    formLayout.ControlLayoutList.Add(copy);
+                }
+            }
             Form.Value.RenewName(list.SelectMany(g => g.Layouts).Select(l => l.Control));
             SelectedGroups.AddRange(list.SelectMany(g => g.GroupId == 0 ? g.Layouts.Select(l => new GroupSelection { GroupId = 0, Layouts = new List<GroupSelection.SelectedLayout>{ l } }) : new List<GroupSelection> { g }));
         }

@@ -301,22 +301,24 @@ namespace TelvoTra.Modules.Designer.ViewModels
             GuideLineImage.Unlock();
         }
 
+        // A new grid size, or the grid shown again, is drawn at once; a hidden grid is hidden by
+        // the view.
         public int GuideSizeX
         {
             get => _GuideSizeX;
-            set => SetProperty(ref _GuideSizeX, value);
+            set { if (SetProperty(ref _GuideSizeX, value)) DrawGuideLine(); }
         }
 
         public int GuideSizeY
         {
             get => _GuideSizeY;
-            set => SetProperty(ref _GuideSizeY, value);
+            set { if (SetProperty(ref _GuideSizeY, value)) DrawGuideLine(); }
         }
 
         public bool ShowGuideLine
         {
             get => _ShowGuideLine;
-            set => SetProperty(ref _ShowGuideLine, value);
+            set { if (SetProperty(ref _ShowGuideLine, value)) DrawGuideLine(); }
         }
 
         public bool AdjustGuildLine
@@ -378,8 +380,8 @@ namespace TelvoTra.Modules.Designer.ViewModels
         private Bitmap _SelectedTransparentBackgroundImageValue;
 
         /// <summary>
-        /// Setting this only updates the layouts of the current form. Other forms receive the bytes
-        /// in ProjectReceived.
+        /// Setting this only updates the layouts of the current form, which is drawn again. Other
+        /// forms receive the bytes in ProjectReceived.
         /// </summary>
         byte[] TransparentBackgroundImageBinary
         {
@@ -392,6 +394,7 @@ namespace TelvoTra.Modules.Designer.ViewModels
                 {
                     layout.TransParentImage = TransparentBackgroundImageBinary;
                 }
+                Form?.UpdateThumbnail();
             }
         }
         private byte[] _TransparentBackgroundImageBinary;
@@ -852,15 +855,19 @@ namespace TelvoTra.Modules.Designer.ViewModels
 
         /// <summary>
         /// Cut resets the paste offset, so the first paste lands one grid step from the original
-        /// spot. This runs outside a command group.
+        /// spot. It undoes in one step, as Delete does.
         /// </summary>
         private void ExecuteCutControl()
         {
-            PasteOffset = new Point(0, 0);
-            Form?.CopyControls();
-            Form?.DeleteControls();
-            ControlUpdatedEvent?.Invoke(Form?.SelectedGroups);
-            NotifyControlSelectionUpdate();
+            using (var tn = Project.Value.Rollbacker?.CreateCommandGroup(".ctor"))
+            {
+                PasteOffset = new Point(0, 0);
+                Form?.CopyControls();
+                Form?.DeleteControls();
+                ControlUpdatedEvent?.Invoke(Form?.SelectedGroups);
+                NotifyControlSelectionUpdate();
+                tn.Commands.OnExecuted += NotifyControlMove;
+            }
         }
         private bool CanExecuteCutControl() => Form?.SelectedGroups?.Count > 0;
 

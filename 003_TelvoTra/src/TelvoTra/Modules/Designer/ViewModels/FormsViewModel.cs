@@ -196,8 +196,11 @@ namespace TelvoTra.Modules.Designer.ViewModels
         {
             // All removals and insertions share one command group, so a move or clone undoes as a
             // single step.
-            using (_Project.Value.Rollbacker.CreateCommandGroup("MoveFormsAt"))
+            using (var group = _Project.Value.Rollbacker.CreateCommandGroup("MoveFormsAt"))
             {
+                // Undo and redo change FormFiles only, so the list is rebuilt from it, as after a
+                // create.
+                group.Commands.OnExecuted += (isUndo) => SetupForms(_Project);
                 var moving = new List<(int,FormModel)>();
 
                 int index = 0;
@@ -215,11 +218,13 @@ namespace TelvoTra.Modules.Designer.ViewModels
                 {
                     // Clones keep the original list order and are inserted at rising positions, so
                     // the originals stay in place and the copies appear as a block at the target.
-                    moving = moving.Select(CloneForm).ToList();
+                    // Each is added and written, as a new form is, before the next is named and
+                    // given a file, so no two share either.
                     foreach (var arg in moving)
                     {
-                        var (oldIndex, fm) = arg;
+                        var (oldIndex, fm) = CloneForm(arg);
                         _Project.Value.FormFiles.Insert(dstIndex, fm.Form);
+                        fm.Form.SaveXml();
                         Forms.Insert(dstIndex, fm);
                         dstIndex++;
 

@@ -18,7 +18,7 @@ using SyvaRel;
 using SyvaRel.UserControls;
 using static SyvaRel.FormInfo;
 using static SyvaRel.FormInfo.GroupSelection;
-using ColorConverter = TelvoTra.Modules.Designer.Converters.ColorConverter;
+using ColorConverter = TelvoTra.Infrastructure.Converters.ColorConverter;
 
 namespace TelvoTra.Modules.Designer.Views
 {
@@ -92,7 +92,7 @@ namespace TelvoTra.Modules.Designer.Views
       // Only for TextBox
       WmarkBind("C", "PlaceHolderText", this.ControlPlaceHolder, this.ControlPlaceHolderWaterMark);
 
-      // only for label
+      // for labels, check boxes and radio buttons
       WmarkBind("C", "LabelText", this.ControlDisplayLabel, this.ControlDisplayLabelWaterMark);
 
       //only for combobox, for others are display content

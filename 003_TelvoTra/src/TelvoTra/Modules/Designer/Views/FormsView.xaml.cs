@@ -55,9 +55,8 @@ namespace TelvoTra.Modules.Designer.Views
             var view = CollectionViewSource.GetDefaultView(FormList.ItemsSource);
             if(view != null)
             {
-                // This unboxing throws when GroupList has no selected item, because a null cannot
-                // be cast to KeyValuePair.
-                var groupName = ((KeyValuePair<string, string>)GroupList.SelectedItem).Key;
+                // With no group selected (the chosen group lost its last form) every group shows.
+                var groupName = (GroupList.SelectedItem as KeyValuePair<string, string>?)?.Key;
                 var formName = SearchBox.Text;
                 // The filter captures the group key and search text as they are at this call, so
                 // it must be rebuilt whenever either of them changes. A null group key shows every
@@ -251,7 +250,7 @@ namespace TelvoTra.Modules.Designer.Views
             var item = (e.OriginalSource as ListViewItem)?.DataContext as FormModel;
             if (item != null)
             {
-                var groupName = ((KeyValuePair<string, string>)GroupList.SelectedItem).Key;
+                var groupName = (GroupList.SelectedItem as KeyValuePair<string, string>?)?.Key;
                 var newForm = (DataContext as FormsViewModel)?.CreateFormAt(item, 0, groupName);
                 if (newForm != null)
                 {
@@ -273,7 +272,7 @@ namespace TelvoTra.Modules.Designer.Views
             var item = (e.OriginalSource as ListViewItem)?.DataContext as FormModel;
             if (item != null)
             {
-                var groupName = ((KeyValuePair<string, string>)GroupList.SelectedItem).Key;
+                var groupName = (GroupList.SelectedItem as KeyValuePair<string, string>?)?.Key;
                 var newForm = (DataContext as FormsViewModel)?.CreateFormAt(item, 1, groupName);
                 if (newForm != null)
                 {
@@ -290,7 +289,7 @@ namespace TelvoTra.Modules.Designer.Views
 
         private void ExecutedCreateLastCommand(object sender, ExecutedRoutedEventArgs e)
         {
-            var groupName = ((KeyValuePair<string, string>)GroupList.SelectedItem).Key;
+            var groupName = (GroupList.SelectedItem as KeyValuePair<string, string>?)?.Key;
             // A null anchor together with position 0 is how this view asks for a form at the end
             // of the list.
             var newForm = (DataContext as FormsViewModel)?.CreateFormAt(null, 0, groupName);

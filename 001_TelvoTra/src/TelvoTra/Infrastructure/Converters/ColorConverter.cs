@@ -4,7 +4,7 @@ using System.Windows.Data;
 using System.Windows.Media;
 using SyvaRel;
 
-namespace TelvoTra.Modules.Designer.Converters
+namespace TelvoTra.Infrastructure.Converters
 {
     /// <summary>
     /// Between a model colour, an AARRGGBB int, and the picker's Color. A value that is not an
