@@ -15,9 +15,10 @@ namespace TelvoTra
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
-            DispatcherUnhandledException += App_DispatcherUnhandledException;
             var bootstrapper = new TelvoTraBootstrapper();
             bootstrapper.Run();
+            // Once the main window is up; a start that fails still ends the program.
+            DispatcherUnhandledException += App_DispatcherUnhandledException;
             bootstrapper.Container.Resolve<IRegionManager>().RequestNavigate("ContentRegion", "StartView", null);
         }
 
