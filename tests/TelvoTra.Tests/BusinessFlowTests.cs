@@ -35,17 +35,19 @@ namespace TelvoTra.Tests
         }
 
         [Fact]
-        public void SavingWritesTheFlowFileAndLeavesTheProjectFileAlone()
+        public void SavingWritesTheFlowFileLeavesTheProjectFileAloneAndClearsTheCloseCheck()
         {
             using (var sample = new SampleProject())
             {
                 var editor = Editor();
-                events.GetEvent<UniProjectEvent>().Publish(sample.Open());
+                var project = sample.Open();
+                events.GetEvent<UniProjectEvent>().Publish(project);
                 var projectFile = File.ReadAllText(sample.ProjectPath);
                 editor.TreeViewSource.Single().Add(new XElement("Element", new XAttribute("SEQ", "2"), new XAttribute("Level", "1"), new XAttribute("Name", "Flow2")));
 
                 editor.SaveCommand.Execute();
 
+                Assert.False(project.IsBusinessFileDirty);
                 Assert.Equal(projectFile, File.ReadAllText(sample.ProjectPath));
                 var saved = XDocument.Load(Path.Combine(sample.Folder, "Demo.ufb"));
                 Assert.Equal(new[] { "Flow1", "Flow2" }, saved.Root.Elements("Element").Select(e => e.Attribute("Name").Value));

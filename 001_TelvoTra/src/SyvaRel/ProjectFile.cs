@@ -119,6 +119,15 @@ namespace SyvaRel
         public bool IsBusinessFileDirty => this.OldXml != this.Value?.BusinessFile?.XMLDocument?.ToString();
 
         /// <summary>
+        /// Writes the business file and makes the text written what IsBusinessFileDirty compares against.
+        /// </summary>
+        public void SaveBusinessFile()
+        {
+            this.Value.BusinessFile.SaveXml();
+            this.OldXml = this.Value.BusinessFile.XMLDocument.ToString();
+        }
+
+        /// <summary>
         /// プロジェクトファイル ( UAF ) 全体を保存する。
         /// </summary>
         public void SaveWholeProject()
@@ -148,8 +157,7 @@ namespace SyvaRel
             // BusinessFileを保存する
             if (this.Value.BusinessFile.BasePath != "" && this.Value.BusinessFile.XMLDocument.Elements().Count() != 0)
             {
-                this.Value.BusinessFile.SaveXml();
-                this.OldXml = this.Value.BusinessFile.XMLDocument.ToString();
+                this.SaveBusinessFile();
             }
 
             this.Value.MarkSaved();

@@ -73,7 +73,7 @@ namespace TelvoTra.Modules.Business.ViewModels
         }
 
         /// <summary>
-        /// Writes the flow to the project's business file.
+        /// Writes the flow to the project's business file; closing then compares against the flow as saved.
         /// </summary>
         public DelegateCommand SaveCommand { get; }
 
@@ -82,7 +82,10 @@ namespace TelvoTra.Modules.Business.ViewModels
             _rm = rm;
             _container = container;
             _ea = ea;
-            SaveCommand = new DelegateCommand(() => Project?.Value?.BusinessFile?.SaveXml());
+            SaveCommand = new DelegateCommand(() =>
+            {
+                if (Project?.Value?.BusinessFile != null) Project.SaveBusinessFile();
+            });
             _ea.GetEvent<UniProjectEvent>().Subscribe(project => Project = project);
         }
 

@@ -186,6 +186,7 @@ namespace TelvoTra.Modules.Business.Views
         {
             EditBusinessView editBusinessView = new EditBusinessView(treeView.SelectedItem as XElement);
             editBusinessView.ShowDialog();
+            RefreshListBox(treeView.SelectedItem as XElement);
         }
 
 

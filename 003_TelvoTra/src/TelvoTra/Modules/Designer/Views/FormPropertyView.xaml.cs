@@ -162,14 +162,15 @@ namespace TelvoTra.Modules.Designer.Views
 
 				void update()
 				{
-					// With several forms, overwrite each form's list with the dialog's list, but
-					// only once the patterns match or the user has edited them.
+					// With several forms, overwrite each form's list with clones of the dialog's
+					// patterns, so no two forms share a stop, but only once the patterns match or
+					// the user has edited them.
 					if (Forms.Count != 1 && syncBrushPattern)
 					{
 						foreach (var f in Forms)
 						{
 							patternSelector(f.Form.Value.ActiveLayout).Clear();
-							patternSelector(f.Form.Value.ActiveLayout).AddRange(dialog.BrushPatterns);
+							patternSelector(f.Form.Value.ActiveLayout).AddRange(dialog.BrushPatterns.Select(p => p.Clone()));
 						}
 					}
 					model?.SourceUpdated();
