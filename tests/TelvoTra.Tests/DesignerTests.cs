@@ -76,5 +76,41 @@ namespace TelvoTra.Tests
                 Assert.Single(form.LayoutList);
             }
         }
+
+        [Fact]
+        public void ADuplicatedFormHasItsOwnControlsInTheSameOrderUnderNewIdsAndNames()
+        {
+            using (var sample = new SampleProject())
+            {
+                var project = sample.Open();
+                var form = new FormInfo();
+                form.LayoutList.Add(new FormInfo.FormLayout());
+                form.LayoutList.Add(new FormInfo.FormLayout());
+                form.ActiveLayout = form.LayoutList[0];
+                // Two buttons share a left edge with a label between them.
+                foreach (var (name, left) in new[] { ("Button1", 10), ("Label1", 20), ("Button2", 10) })
+                {
+                    var control = new FormInfo.UniControl { Name = name };
+                    form.ControlList.Add(control);
+                    foreach (var layout in form.LayoutList)
+                    {
+                        layout.ControlLayoutList.Add(new FormInfo.ControlLayout { ModelId = control.UniId, Left = left });
+                    }
+                }
+                form.SetupParent(project.Value);
+                form.FinishInitialization();
+
+                var copy = form.Clone();
+
+                Assert.Equal(new[] { "Button3", "Label2", "Button4" }, copy.ControlList.Select(c => c.Name));
+                Assert.Equal(new[] { "Button1", "Label1", "Button2" }, form.ControlList.Select(c => c.Name));
+                Assert.DoesNotContain(copy.ControlList, c => form.UniIdExists(c.UniId));
+                foreach (var layout in copy.LayoutList)
+                {
+                    Assert.Equal(copy.ControlList.Select(c => c.UniId), layout.ControlLayoutList.Select(l => l.ModelId));
+                    Assert.DoesNotContain(layout.ControlLayoutList, l => form.UniIdExists(l.LayoutId) || l.ParentLayout != layout);
+                }
+            }
+        }
     }
 }

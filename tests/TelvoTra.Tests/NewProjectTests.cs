@@ -88,6 +88,7 @@ namespace TelvoTra.Tests
             Assert.False(notification.Confirmed);
             Assert.Equal("プロジェクト名を入力してください。", System.Windows.MessageBox.Shown.Single());
             Assert.Empty(Directory.GetFiles(folder));
+            Assert.Equal(folder, dialog.Location);
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -61,6 +62,62 @@ namespace TelvoTra.Tests
         }
 
         [Fact]
+        public void AProjectWhoseFlowFileIsMissingStillSavesTheRest()
+        {
+            using (var sample = new SampleProject())
+            {
+                File.Delete(Path.Combine(sample.Folder, "Demo.ufb"));
+                var project = sample.Open();
+                project.Value.ProjectName = "Renamed";
+
+                // The save goes on to the .uap export, which stops without a licence as above.
+                Assert.ThrowsAny<Exception>(() => project.SaveWholeProject());
+
+                Assert.False(project.Value.CheckDirty());
+                Assert.True(File.Exists(Path.Combine(sample.Folder, "Demo.uap")));
+                Assert.False(File.Exists(Path.Combine(sample.Folder, "Demo.ufb")));
+            }
+        }
+
+        [Fact]
+        public void AMethodWritesTheNumbersItsStepsHoldTheSameOnEveryMachine()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            try
+            {
+                // German writes 4,5 and groups thousands with a dot.
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                using (var sample = new SampleProject())
+                {
+                    var method = sample.Open().Value.MethodFiles.Single().Value;
+                    method.LogicList.Add(new MethodInfo.LogicInfo
+                    {
+                        ComponentId = MethodInfo.COMPONENT_ID.COMPID_ORGN_SCRIPT,
+                        ParamList =
+                        {
+                            new MethodInfo.ParamInfo { ParamType = MethodInfo.PARAM_TYPE.VALUE, TargetId1 = MethodInfo.PARAM_VALUE_TYPE_VALUE, Text = "42" },
+                            new MethodInfo.ParamInfo { ParamType = MethodInfo.PARAM_TYPE.NUMBER, TargetId1 = MethodInfo.PARAM_VALUE_TYPE_VALUE, Text = "4.5" },
+                        },
+                    });
+                    var written = new MemoryStream();
+                    method.BinarySerialize(written);
+
+                    var integer = new MemoryStream();
+                    integer.WriteProperty(UNIJID.PARAM_VALUE, 42L);
+                    var number = new MemoryStream();
+                    number.WriteProperty(UNIJID.PARAM_VALUE, 4.5);
+                    var text = Convert.ToHexString(written.ToArray());
+                    Assert.Contains(Convert.ToHexString(integer.ToArray()), text);
+                    Assert.Contains(Convert.ToHexString(number.ToArray()), text);
+                }
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void UndoAndRedoReplayChangesThroughTheProjectsManager()
         {
             using (var sample = new SampleProject())
@@ -81,6 +138,18 @@ namespace TelvoTra.Tests
                 Assert.Equal("Renamed", project.ProjectName);
                 Assert.Equal(2, project.GlobalVariableList.Count);
                 Assert.False(rollbacker.CanRedo);
+
+                // A replaced or moved item comes back where it was, and goes again on redo.
+                var count = project.GlobalVariableList[0];
+                var total = project.GlobalVariableList[1];
+                project.GlobalVariableList[0] = new GlobalVariableInfo { VariableName = "Sum" };
+                project.GlobalVariableList.Move(1, 0);
+                rollbacker.Undo();
+                rollbacker.Undo();
+                Assert.Equal(new[] { count, total }, project.GlobalVariableList);
+                rollbacker.Redo();
+                rollbacker.Redo();
+                Assert.Equal(new[] { "Total", "Sum" }, project.GlobalVariableList.Select(v => v.VariableName));
             }
         }
 
@@ -119,6 +188,25 @@ namespace TelvoTra.Tests
                 rollbacker.Undo();
                 Assert.Equal("Demo", project.ProjectName);
                 Assert.Equal(0, project.MajorVersion);
+                Assert.False(rollbacker.CanUndo);
+
+                // An empty group inside others leaves the changes around it in their one step.
+                using (rollbacker.CreateCommandGroup())
+                {
+                    project.ProjectName = "A";
+                    using (rollbacker.CreateCommandGroup())
+                    {
+                        project.MajorVersion = 2;
+                        using (rollbacker.CreateCommandGroup())
+                        {
+                        }
+                    }
+                    project.MinorVersion = 3;
+                }
+                rollbacker.Undo();
+                Assert.Equal("Demo", project.ProjectName);
+                Assert.Equal(0, project.MajorVersion);
+                Assert.Equal(0, project.MinorVersion);
                 Assert.False(rollbacker.CanUndo);
             }
         }

@@ -162,7 +162,7 @@ namespace Dorrafen
             {
                 // Stored as an argument array so the replay passes the same arguments as a live
                 // call.
-                this.queue.Enqueue(Tuple.Create(funcName, new[] { param }));
+                this.queue?.Enqueue(Tuple.Create(funcName, new[] { param }));
             }
             
         }
@@ -185,7 +185,7 @@ namespace Dorrafen
             {
                 // Both values are kept in order, so the replay calls notify_event with two
                 // arguments.
-                this.queue.Enqueue(Tuple.Create("notify_event", new[] { eventName, param }));
+                this.queue?.Enqueue(Tuple.Create("notify_event", new[] { eventName, param }));
             }
             
         }

@@ -256,14 +256,16 @@ namespace SyvaRel
                 // "01-AB", not decoded text. Slot 0 holds the result set and slot 1 the message
                 // list; either stays null when its size is 0.
                 resStr[0] = BitConverter.ToString(bRet);
+                CsCppFree(pt);
             }
             if (resEx > 0)
             {
                 byte[] bRetEx = new byte[resEx];
-                // Neither native buffer is passed to CsCppFree here, unlike GetDataDictionary and
-                // UapEncrypt.
+                // Each native buffer is copied, then released with CsCppFree, as GetDataDictionary
+                // and UapEncrypt do.
                 Marshal.Copy(ptEx, bRetEx, 0, resEx);
                 resStr[1] = BitConverter.ToString(bRetEx);
+                CsCppFree(ptEx);
             }
             return resStr;
         }

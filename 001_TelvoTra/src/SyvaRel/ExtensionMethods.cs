@@ -308,11 +308,11 @@ namespace SyvaRel
                         {
                             y2++;
                         }
+                        // Crops off the 1-pixel border so only the content is stored.
                         using (var ms = new MemoryStream())
+                        using (var cropped = bmp.Clone(new System.Drawing.Rectangle(1, 1, bmp.Width - 2, bmp.Height - 2), bmp.PixelFormat))
                         {
-                            // Crops off the 1-pixel border so only the content is stored.
-                            bmp.Clone(new System.Drawing.Rectangle(1, 1, bmp.Width - 2, bmp.Height - 2), bmp.PixelFormat)
-                                .Save(ms, System.Drawing.Imaging.ImageFormat.Png);
+                            cropped.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
                             info.image = ms.ToArray();
                             // Margins are measured on the cropped image, so the border pixel is
                             // subtracted. Example: on the top row, the first opaque pixel at x=3
@@ -401,6 +401,11 @@ namespace SyvaRel
                 {
                     saveBmp.Save(ms, format);
                     bytes = ms.ToArray();
+                }
+                // A scaled copy made here is released; the caller's bitmap is left to the caller.
+                if (saveBmp != bmp)
+                {
+                    saveBmp.Dispose();
                 }
             }
             return bytes;

@@ -43,6 +43,9 @@ namespace SyvaRel
             // The copy gets its own id. Layouts written by BinarySerialize take their model id
             // from ParentForm.UniId, so the copy's layouts are stored under this new id.
             cloned.UniId = Util.GenerateUniId();
+            // Its controls get new ids too, the same new id in every layout, so that no control id
+            // stands in two forms of the project.
+            var newControlIds = ControlList.ToDictionary(c => c.UniId, c => Util.GenerateUniId());
 
             //██ControlList
             foreach (FormLayout layout in LayoutList)
@@ -61,7 +64,7 @@ namespace SyvaRel
                 //██選択中のレイアウトごとにループする
                 foreach (GroupSelection.SelectedLayout sel in ControlList
                     .Select(c => new GroupSelection.SelectedLayout(c, layout))
-                    .GroupBy(sel => sel.Layout.Left)
+                    .GroupBy(sel => sel.Layout.ModelId)
                     .Select(sel => new GroupSelection(sel))
                     .ToList()
                     .SelectMany(g => g))
@@ -70,12 +73,17 @@ namespace SyvaRel
                     if (sel.Control != null)
                     {
                         // Controls are reparented to the copy as they are gathered, so they take
-                        // the copy's Rollbacker.
+                        // the copy's Rollbacker. Grid column ids are renewed as a paste does.
+                        sel.Control.UniId = newControlIds[sel.Control.UniId];
+                        foreach (var column in sel.Control.GridColumns)
+                            column.ColumnId = Util.GenerateUniId();
                         sel.Control.SetupParent(cloned);
                         newControlList.Add(sel.Control);
                     }
                     // Each gathered control layout is reparented to the matching copied layout
                     // before it is appended, keeping parent and list membership in step.
+                    sel.Layout.ModelId = newControlIds[sel.Layout.ModelId];
+                    sel.Layout.LayoutId = Util.GenerateUniId();
                     sel.Layout.SetupParent(clonedLayout);
                     clonedLayout.ControlLayoutList.Add(sel.Layout);
                 }
@@ -102,7 +110,7 @@ namespace SyvaRel
             cloned.ActiveLayout = cloned.LayoutList[LayoutList.IndexOf(ActiveLayout)];
             cloned.FlowMemoList = new ObservableCollection<FlowMemo>(newFlowMemoList);
 
-            RenewName(newControlList);
+            cloned.RenewName(newControlList);
 
             return cloned;
         }

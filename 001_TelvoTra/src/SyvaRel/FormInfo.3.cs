@@ -551,12 +551,11 @@ namespace SyvaRel
             public short CalendarReserveHeaderHeight
             {
                 get { return _CalendarReserveHeaderHeight; }
-                // Unlike the other setters here, this one assigns the field directly instead of
-                // going through SetProperty. It clamps the value to the range 1 to 9999, so 0 or a
+                // This setter clamps the value to the range 1 to 9999, so 0 or a
                 // negative number becomes 1 and 12000 becomes 9999. XmlSerializer also sets
                 // attributes through this setter, so values loaded from a file are clamped in the
                 // same way.
-                set { _CalendarReserveHeaderHeight = (short)Math.Min(Math.Max(value, (short)1), (short)9999); }
+                set { SetProperty(val => _CalendarReserveHeaderHeight = val, _CalendarReserveHeaderHeight, (short)Math.Min(Math.Max(value, (short)1), (short)9999), true, nameof(CalendarReserveHeaderHeight)); }
             }
 
             [System.Xml.Serialization.XmlAttribute]

@@ -626,9 +626,6 @@ namespace SyvaRel
                         // 時刻表示位置
                         temp.WriteProperty(UNIJID.CONTROL_CALENDAR_TIME_POSITION, CalendarTimePosition);
 
-                        // 色文字フィールドID
-                        temp.WriteProperty(UNIJID.CONTROL_CALENDAR_CONDITION_CHARACTER_FIELD_ID, CalendarRelationConditionCharacterFieldId);
-
                         // 色VWテーブルID
                         temp.WriteProperty(UNIJID.CONTROL_CALENDAR_COLOR_TABLE_ID, CalendarRelationColorTableId);
 

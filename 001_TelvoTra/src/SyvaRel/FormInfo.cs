@@ -589,9 +589,9 @@ namespace SyvaRel
 
         public WriteableBitmap GetImageBitmap(FormLayout layout, double dScale)
         {
-            // A null layout gives a null bitmap here, which this method does not check for before
-            // using it as the source.
+            // A null layout gives a null bitmap, as the unscaled overload does.
             var bitmap = GetImageBitmap(layout);
+            if (bitmap == null) return null;
             TransformedBitmap transformedbitmap = new TransformedBitmap();
             transformedbitmap.BeginInit();
             transformedbitmap.Source = bitmap;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows;
@@ -854,12 +855,13 @@ namespace SyvaRel
                                 {
                                     // TargetId1 holds the value kind. A plain value
                                     // (PARAM_VALUE_TYPE_VALUE) is narrowed by the parameter type.
-                                    // For example, a NUMBER parameter with TargetId1 = 1 is
-                                    // written as kind 12.
+                                    // For example, a NUMBER or integer VALUE parameter with
+                                    // TargetId1 = 1 is written as kind 12.
                                     long valueType = param.TargetId1;
                                     switch (param.ParamType)
                                     {
                                         case PARAM_TYPE.NUMBER:
+                                        case PARAM_TYPE.VALUE:
                                             valueType = valueType == PARAM_VALUE_TYPE_VALUE ? PARAM_VALUE_TYPE_NUMBER : valueType;
                                             break;
 
@@ -915,12 +917,12 @@ namespace SyvaRel
                                             // Try long first so whole numbers such as "42" stay
                                             // integers. "4.5" falls through to double, and
                                             // anything else is written as the raw text. Both
-                                            // parses use the current culture.
-                                            if (long.TryParse(param.Text, out wvalueL))
+                                            // parses read the text the same on every machine.
+                                            if (long.TryParse(param.Text, NumberStyles.Integer, CultureInfo.InvariantCulture, out wvalueL))
                                             {
                                                 lms.WriteProperty(UNIJID.PARAM_VALUE, wvalueL);
                                             }
-                                            else if (double.TryParse(param.Text, out wvalueD))
+                                            else if (double.TryParse(param.Text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out wvalueD))
                                             {
                                                 lms.WriteProperty(UNIJID.PARAM_VALUE, wvalueD);
                                             }

@@ -155,7 +155,8 @@ namespace SyvaRel
             }
 
             // BusinessFileを保存する
-            if (this.Value.BusinessFile.BasePath != "" && this.Value.BusinessFile.XMLDocument.Elements().Count() != 0)
+            // A business file that could not be loaded has no document; none is written.
+            if (this.Value.BusinessFile.BasePath != "" && this.Value.BusinessFile.XMLDocument?.Elements().Count() > 0)
             {
                 this.SaveBusinessFile();
             }

@@ -680,7 +680,9 @@ namespace SyvaRel
         {
             long start = s.Length;
 
-            var path = Path.GetDirectoryName("hoge.txt");
+            // The resource folder sits beside the project file, whose path the business file
+            // holds as its base.
+            var path = Path.GetDirectoryName(this.BusinessFile.BasePath);
             path = Path.Combine(path, DesignerRosetta.RES_DIR);
 
             foreach (var x in this.ResourceList)

@@ -194,6 +194,7 @@ namespace SyvaRel
                         {
                             var result = shellObject.Thumbnail.ExtraLargeBitmap;
                             result.MakeTransparent();
+                            using (result)
                             using (var ms = new MemoryStream())
                             {
                                 result.Save(ms, System.Drawing.Imaging.ImageFormat.Png);

@@ -104,9 +104,10 @@ namespace SyvaRel
             {
                 throw new InvalidOperationException();
             }
-            var commandGroup = this.GetCurrentCommandGroup();
-            // Only the innermost open group is undone. Its entry is removed here once it reports a
-            // full undo, and this level reports false so the outer groups stay.
+            var commandGroup = this.Commands.LastOrDefault() as UndoRedoCommandList;
+            // Only the innermost open group is undone: the call goes down through the open group
+            // at each level, each level removes its own entry once that group reports a full
+            // undo, and reports false so the outer groups stay.
             if (commandGroup != null && commandGroup.IsInitializing && commandGroup != this)
             {
                 if (commandGroup.RollbackChanges())

@@ -166,11 +166,11 @@ namespace SyvaRel
             // Paused so that any edits made while rolling back are not recorded as new steps.
             using (CreateDiscardChangesRegion())
             {
-                var group = GetCurrentCommandGroup();
-                if (group != null)
+                var group = this.undoStack.Count > 0 ? this.undoStack[this.undoStack.Count - 1] as UndoRedoCommandList : null;
+                if (group != null && group.IsInitializing)
                 {
-                    // The top entry is popped only when the group reports that its changes were
-                    // rolled back.
+                    // The top entry rolls back its innermost open group, and is popped only when
+                    // it reports that it was that group.
                     if (group.RollbackChanges())
                     {
                         this.undoStack.Pop();

@@ -22,7 +22,7 @@ namespace SyvaRel
         /// </summary>
         private static ConcurrentDictionary<long, bool> UniIdBag = new ConcurrentDictionary<long, bool>();
         /// <summary>
-        /// Random is not thread-safe, and this shared instance is used without a lock.
+        /// Random is not thread-safe, so this shared instance is used under a lock on itself.
         /// </summary>
         private static readonly Random cRandom = new Random();
 
@@ -86,7 +86,10 @@ namespace SyvaRel
             long id;
             do
             {
-                cRandom.NextBytes(bytes);
+                lock (cRandom)
+                {
+                    cRandom.NextBytes(bytes);
+                }
                 // Folds the 8 bytes big-endian into a long, for example 00..01 02 gives 258. The
                 // result may be negative because the top bit is random.
                 id = bytes.Select(b => (long)(b)).Aggregate((left, right) => left * 256 + right);

@@ -1091,8 +1091,8 @@ namespace SyvaRel
                 // library's own free function. The return value of that call is ignored.
                 NativeCall(() => { return NativeMethod.CsCppFree(pReslut); });
 
-                // The whole buffer, including the added zero byte, is decoded.
-                strData = Encoding.UTF8.GetString(tmpRecvData);
+                // Only the text is decoded, not the added zero byte.
+                strData = Encoding.UTF8.GetString(tmpRecvData, 0, iResultLength);
             }
             return strData;
         }

@@ -118,7 +118,7 @@ namespace TelvoTra.Infrastructure.Notifications
 
         public bool IsAnyGroupSelected
         {
-            get { return SelectedGroups.Any(tpl => tpl.GroupId == tpl.Layouts.First().Layout.GroupId); }
+            get { return SelectedGroups.Any(tpl => tpl.GroupId != 0); }
         }
 
         public void ClearSelection()

@@ -152,18 +152,9 @@ namespace TelvoTra.Infrastructure.Notifications
                         return;
                     }
 
-                    // A Replace carries both new and old items, so it records inserts followed by
-                    // removals.
-                    if (e.NewItems != null)
-                    {
-                        int index = e.NewStartingIndex;
-                        foreach (T item in e.NewItems)
-                        {
-                            Rollbacker?.Push(new CollectionInsertCommand<T>(Collection, index, item));
-                            index++;
-                        }
-                    }
-
+                    // A Replace or a Move carries both old and new items, so it records removals
+                    // followed by inserts, as the collection made them; undo then takes the new
+                    // items out before it puts the old ones back.
                     if (e.OldItems != null)
                     {
                         // Removals are recorded from the last index down. Undo can then reinsert
@@ -175,6 +166,16 @@ namespace TelvoTra.Infrastructure.Notifications
                             T item = (T)e.OldItems[i];
                             Rollbacker?.Push(new CollectionRemoveCommand<T>(Collection, index, item));
                             index--;
+                        }
+                    }
+
+                    if (e.NewItems != null)
+                    {
+                        int index = e.NewStartingIndex;
+                        foreach (T item in e.NewItems)
+                        {
+                            Rollbacker?.Push(new CollectionInsertCommand<T>(Collection, index, item));
+                            index++;
                         }
                     }
                 }

@@ -282,6 +282,7 @@ namespace TelvoTra.Infrastructure.ViewModels
         // 新規プロジェクト開始
         private void StartNewProjectWithSettings()
         {
+            var chosenLocation = Location;
             try
             {
                 //プロジェクト名が空白か
@@ -505,10 +506,10 @@ namespace TelvoTra.Infrastructure.ViewModels
             finally
             {
                 // Runs on every exit path, including the early returns after validation. When
-                // CreateDir is set, Location gets the project name appended, so reading it back
-                // from the saved setting stops a second attempt from nesting another subfolder
+                // CreateDir is set, Location gets the project name appended, so putting back the
+                // location the user chose stops a second attempt from nesting another subfolder
                 // inside the first.
-                Location = Settings.Default.Location;
+                Location = chosenLocation;
             }
         }
 

@@ -46,11 +46,11 @@ namespace TelvoTra.Infrastructure.Views {
                 if( Instances.TryGetValue( str, out type ) ) {
                     return type;
                 }
-                // Any other text is taken as a numeric ratio; double.Parse uses the current
-                // culture and throws on text that is not a number, for example "1.5" gives Zoom
-                // 1.5.
+                // Any other text is taken as a numeric ratio; double.Parse uses the culture the
+                // converter is given and throws on text that is not a number, for example "1.5"
+                // gives Zoom 1.5.
                 return new ZoomTypeSpecRatio() {
-                    Zoom = double.Parse( str ),
+                    Zoom = double.Parse( str, culture ),
                 };
             }
             return null;
