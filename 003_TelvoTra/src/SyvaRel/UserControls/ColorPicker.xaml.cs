@@ -313,14 +313,16 @@ namespace SyvaRel.UserControls {
     public class ColorToBrushConverter : System.Windows.Data.IValueConverter {
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture) {
             Color baseColor = (Color)value;
-            if (baseColor != Colors.Transparent) {
+            // Any colour with alpha 0 is transparent, such as the last preset and an unset colour
+            // (0), as well as Colors.Transparent.
+            if (baseColor.A != 0) {
                 // Alpha is forced to 0xFF so a semi-transparent colour still draws as a solid
                 // swatch. For example, 0x80FF0000 is shown as 0xFFFF0000.
                 Color color = Color.FromArgb(0xFF, baseColor.R, baseColor.G, baseColor.B);
                 return new SolidColorBrush(color);
             } else {
-                // A null brush leaves the swatch undrawn for Transparent, which is also the
-                // default SelectedColor.
+                // A null brush leaves the swatch undrawn for a transparent colour; Transparent is
+                // also the default SelectedColor.
                 return null;
             }
         }
@@ -336,7 +338,7 @@ namespace SyvaRel.UserControls {
     public class ColorToBrushCheckConverter : System.Windows.Data.IValueConverter {
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture) {
             Color baseColor = (Color)value;
-            if (baseColor != Colors.Transparent) {
+            if (baseColor.A != 0) {
                 // Only the border of non-transparent swatches gets a visible brush.
                 return Brushes.WhiteSmoke;
             } else {

@@ -44,6 +44,8 @@ namespace TelvoTra.Modules.Designer.ViewModels
             get { return _Form; }
             set
             {
+                if (_Form?.Thumbnail != null)
+                    _Form.Thumbnail.Changed -= ThumbnailUpdated;
                 SetProperty(ref _Form, value);
                 if (value?.Thumbnail != null)
                 {
@@ -796,6 +798,8 @@ namespace TelvoTra.Modules.Designer.ViewModels
         {
             Form.SelectedGroups.Clear();
             Form.SelectedGroups.Add(new FormInfo.GroupSelection { GroupId = tpl.layout.Layout.GroupId, Layouts = new List<FormInfo.GroupSelection.SelectedLayout> { tpl.layout } });
+            foreach (var c in Commands.OfType<DelegateCommand>())
+                c.RaiseCanExecuteChanged();
             ControlUpdatedEvent?.Invoke(Form?.SelectedGroups);
         }
 

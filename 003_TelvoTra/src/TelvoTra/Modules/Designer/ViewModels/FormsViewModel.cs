@@ -134,8 +134,8 @@ namespace TelvoTra.Modules.Designer.ViewModels
 
         void GroupUpdated(string groupName)
         {
-            // The label for null here has no full-width brackets, unlike the one built in Groups.
-            var displayName = groupName == null ? "未選択" : (string.IsNullOrEmpty(groupName) ? "（グループなし）" : groupName);
+            // The labels are the ones built in Groups, so the pair matches its entry there.
+            var displayName = groupName == null ? "（未選択）" : (string.IsNullOrEmpty(groupName) ? "（グループなし）" : groupName);
             SelectedGroup = new KeyValuePair<string, string>(groupName, displayName);
             RaisePropertyChanged(nameof(Groups));
 
@@ -415,11 +415,11 @@ namespace TelvoTra.Modules.Designer.ViewModels
                         Forms.Remove(form);
                     }
 
-                    // After undo the property panel is cleared; after redo it shows the deleted
+                    // After redo the property panel is cleared; after undo it shows the restored
                     // forms again, either as a multi-selection or as a single form.
                     group.Commands.OnExecuted += (isUndo) => {
                         SetupForms(_Project);
-                        if (isUndo) {
+                        if (!isUndo) {
                             OnFormSelected(null);
                         }
                         else if (targer.Count > 1) {

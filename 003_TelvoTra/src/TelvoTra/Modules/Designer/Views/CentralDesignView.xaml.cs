@@ -55,9 +55,9 @@ namespace TelvoTra.Modules.Designer.Views
             ZoomStepProperty = DependencyProperty.Register("ZoomStep", typeof(double), typeof(CentralDesignView),
                 new FrameworkPropertyMetadata(1.1));
             MinZoomProperty = DependencyProperty.Register("MinZoom", typeof(double), typeof(CentralDesignView),
-                new FrameworkPropertyMetadata(0.05, new PropertyChangedCallback(OnZoomChanged)));
+                new FrameworkPropertyMetadata(0.05));
             MaxZoomProperty = DependencyProperty.Register("MaxZoom", typeof(double), typeof(CentralDesignView),
-                new FrameworkPropertyMetadata(20.0, new PropertyChangedCallback(OnZoomChanged)));
+                new FrameworkPropertyMetadata(20.0));
             ZoomProperty = DependencyProperty.Register("Zoom", typeof(double), typeof(CentralDesignView),
                 new FrameworkPropertyMetadata(1.0, new PropertyChangedCallback(OnZoomChanged)));
         }

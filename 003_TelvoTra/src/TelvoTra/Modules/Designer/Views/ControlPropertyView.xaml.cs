@@ -425,7 +425,7 @@ namespace TelvoTra.Modules.Designer.Views
           // Every control's list is compared with the first one; a single mismatch means the
           // selection has no common gradient to show.
           var comparer    = BrushPattern.CollectionComparer;
-          var first       = patternSelector(Controls.First().Layout);
+          var first       = Controls.Select(c => patternSelector(c.Layout)).FirstOrDefault();
           var anyNotEqual = Controls.Count == 0 || Controls.Any(c => !comparer.Equals(patternSelector(c.Layout), first));
           ObservableCollection<BrushPattern> clonedClone;
           if (anyNotEqual)

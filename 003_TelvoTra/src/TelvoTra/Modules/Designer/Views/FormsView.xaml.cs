@@ -340,10 +340,11 @@ namespace TelvoTra.Modules.Designer.Views
         private void FormList_TargetUpdated(object sender, DataTransferEventArgs e)
         {
             // When the bound list is replaced, the filter and selection are reset: the search is
-            // cleared, the first group is chosen and the first form is selected. Each reset that
-            // changes a value rebuilds the filter through its change handler.
+            // cleared, the first group is chosen, the new list's view gets the filter, and the first
+            // form is selected.
             SearchBox.Text = null;
             GroupList.SelectedIndex = 0;
+            UpdateFormFilter();
             FormList.SelectedIndex = 0;
         }
 

@@ -28,6 +28,9 @@ namespace TelvoTra.Modules.Designer.Views
                 Dispatcher.Invoke(new Action(UpdateCreatedDateText));
             };
             timer.Start();
+            // The timer runs only while the view is shown.
+            Loaded += (_, __) => timer.Start();
+            Unloaded += (_, __) => timer.Stop();
         }
 
         public void UpdateCreatedDateText()
