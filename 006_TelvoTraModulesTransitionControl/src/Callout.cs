@@ -20,7 +20,7 @@ namespace TelvoTra.Modules.Transition.Controls
         public double CornerRadius
         {
             get { return FCornerRadius; }
-            set { FCornerRadius = value; }
+            set { FCornerRadius = value; InvalidateVisual(); }
         }
         private double FCornerRadius;
 
@@ -94,14 +94,14 @@ namespace TelvoTra.Modules.Transition.Controls
         {
             LineSegment lTopLineSegment = new LineSegment(new Point(Width - FCornerRadius, 0), true);
             ArcSegment lTopArcSegment = new ArcSegment();
-            lTopArcSegment.Size = new Size(FCornerRadius * 2, FCornerRadius * 2);
+            lTopArcSegment.Size = new Size(FCornerRadius, FCornerRadius);
             lTopArcSegment.RotationAngle = 90;
             lTopArcSegment.IsLargeArc = false;
             lTopArcSegment.SweepDirection = SweepDirection.Clockwise;
             lTopArcSegment.Point = new Point(Width, FCornerRadius);
             LineSegment lRightLineSegment = new LineSegment(new Point(Width, Height - ARROWLENGTH - FCornerRadius), true);
             ArcSegment lBottomArcSegment = new ArcSegment();
-            lBottomArcSegment.Size = new Size(FCornerRadius * 2, FCornerRadius * 2);
+            lBottomArcSegment.Size = new Size(FCornerRadius, FCornerRadius);
             lBottomArcSegment.RotationAngle = 90;
             lBottomArcSegment.IsLargeArc = false;
             lBottomArcSegment.SweepDirection = SweepDirection.Clockwise;
@@ -113,14 +113,14 @@ namespace TelvoTra.Modules.Transition.Controls
             LineSegment lBottomLineSegment3 = new LineSegment(new Point(ARROWLENGTH, Height - ARROWLENGTH), true);
             LineSegment lBottomLineSegment4 = new LineSegment(new Point(FCornerRadius, Height - ARROWLENGTH), true);
             ArcSegment lLeftArcSegment = new ArcSegment();
-            lLeftArcSegment.Size = new Size(FCornerRadius * 2, FCornerRadius * 2);
+            lLeftArcSegment.Size = new Size(FCornerRadius, FCornerRadius);
             lLeftArcSegment.RotationAngle = 90;
             lLeftArcSegment.IsLargeArc = false;
             lLeftArcSegment.SweepDirection = SweepDirection.Clockwise;
             lLeftArcSegment.Point = new Point(0, Height - ARROWLENGTH - FCornerRadius);
             LineSegment lLeftLineSegment = new LineSegment(new Point(0, FCornerRadius), true);
             ArcSegment lLeftTopArcSegment = new ArcSegment();
-            lLeftTopArcSegment.Size = new Size(FCornerRadius * 2, FCornerRadius * 2);
+            lLeftTopArcSegment.Size = new Size(FCornerRadius, FCornerRadius);
             lLeftTopArcSegment.RotationAngle = 90;
             lLeftTopArcSegment.IsLargeArc = false;
             lLeftTopArcSegment.SweepDirection = SweepDirection.Clockwise;

@@ -24,18 +24,14 @@ namespace TelvoTra.Modules.Transition.Controls
             var transitionItemViewModelBase = this.DataContext as TransitionItemViewModelBase;
             if (transitionItemViewModelBase != null && transitionItemViewModelBase.IsSelected)
             {
-                double minLeft = double.MaxValue;
-                double minTop = double.MaxValue;
+                var selectedItems = transitionItemViewModelBase.SelectedItems.OfType<TransitionItemViewModelBase>().ToList();
+                // The minimum is taken over every selected item before any of them moves, so all
+                // move by the same offset; a NaN coordinate counts as 0.
+                double minLeft = selectedItems.Min(item => double.IsNaN(item.Left) ? 0 : item.Left);
+                double minTop = selectedItems.Min(item => double.IsNaN(item.Top) ? 0 : item.Top);
 
-                foreach (var item in transitionItemViewModelBase.SelectedItems.OfType<TransitionItemViewModelBase>())
+                foreach (var item in selectedItems)
                 {
-                    double left = item.Left;
-                    double top = item.Top;
-                    // The minimum is a running one over the items seen so far; a NaN coordinate
-                    // resets it to 0.
-                    minLeft = double.IsNaN(left) ? 0 : Math.Min(left, minLeft);
-                    minTop = double.IsNaN(top) ? 0 : Math.Min(top, minTop);
-
                     // A negative change is clamped to that minimum, so moved items stop at 0
                     // instead of going negative.
                     double deltaHorizontal = Math.Max(-minLeft, e.HorizontalChange);
