@@ -511,6 +511,10 @@ namespace TelvoTra.Modules.Business.Views
             SubBusinessListBox.Visibility = Visibility.Collapsed;
             DetailBusinessListBox.Visibility = Visibility.Visible;
 
+            // A collapsed node has no containers for its children until it is expanded and laid
+            // out.
+            treeViewItemSelected.IsExpanded = true;
+            treeViewItemSelected.UpdateLayout();
             for (int index = 0; index < treeViewItemSelected.Items.Count; index++)
             {
                 TreeViewItem treeViewItem =
