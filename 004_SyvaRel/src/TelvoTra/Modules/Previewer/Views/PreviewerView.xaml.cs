@@ -728,7 +728,8 @@ namespace TelvoTra.Modules.Previewer.Views
                         String result = "";
                         try
                         {
-                            result = webBrowser.InvokeScript("eval", new[] { task }).ToString();
+                            // A script that returns nothing gives an empty result.
+                            result = webBrowser.InvokeScript("eval", new[] { task })?.ToString() ?? "";
                         }
                         catch (Exception exception)
                         {
