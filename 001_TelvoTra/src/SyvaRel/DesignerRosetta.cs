@@ -324,7 +324,7 @@ namespace SyvaRel
         {
             // The 256-char capacity sets the buffer size the native side may write into.
             var interopStr = new StringBuilder(256);
-            CsCppStrTest(1, interopStr);
+            CsCppStrTest(x, interopStr);
 
         }
 

@@ -255,7 +255,10 @@ namespace SyvaRel
                 {
                     // fileName is a relative pack resource URI. An empty or null name gives an
                     // empty array, not null.
-                    Application.GetResourceStream(new Uri(fileName, UriKind.Relative)).Stream.CopyTo(ms);
+                    using (var stream = Application.GetResourceStream(new Uri(fileName, UriKind.Relative)).Stream)
+                    {
+                        stream.CopyTo(ms);
+                    }
                 }
                 bytes = ms.ToArray();
             }

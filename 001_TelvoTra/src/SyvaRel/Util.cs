@@ -72,8 +72,10 @@ namespace SyvaRel
                 return null;
             }
 
-            var sha256 = new SHA256CryptoServiceProvider();
-            return sha256.ComputeHash(source);
+            using (var sha256 = new SHA256CryptoServiceProvider())
+            {
+                return sha256.ComputeHash(source);
+            }
         }
 
         /// <summary>
