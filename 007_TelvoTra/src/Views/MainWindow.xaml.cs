@@ -290,6 +290,8 @@ namespace TelvoTra.Views
                     sysInfo.cpu_info = processorName;
                     item.Dispose();
                 }
+                moc.Dispose();
+                mo.Dispose();
 
                 // memory
                 mo = new ManagementClass("Win32_OperatingSystem");
