@@ -8,6 +8,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Windows;
 using System.Windows.Media.Imaging;
+using TelvoTra.Infrastructure.Notifications;
 
 namespace SyvaRel
 {
@@ -167,14 +168,14 @@ namespace SyvaRel
             return newName;
         }
 
-        internal static void MarkSaved<T>(this IEnumerable<T> seq) where T : TelvoTra.Infrastructure.Notifications.RollbackableModel
+        internal static void MarkSaved<T>(this IEnumerable<T> seq) where T : RollbackableModel
         {
             foreach (T item in seq)
             {
                 item.MarkSaved();
             }
         }
-        internal static void MarkFileSaved<T>(this IEnumerable<FileSavedObject<T>> seq) where T : TelvoTra.Infrastructure.Notifications.RollbackableModel
+        internal static void MarkFileSaved<T>(this IEnumerable<FileSavedObject<T>> seq) where T : RollbackableModel
         {
             foreach (FileSavedObject<T> item in seq)
             {
@@ -182,11 +183,11 @@ namespace SyvaRel
             }
         }
 
-        public static bool CheckDirty<T>(this IEnumerable<T> seq) where T : TelvoTra.Infrastructure.Notifications.RollbackableModel
+        public static bool CheckDirty<T>(this IEnumerable<T> seq) where T : RollbackableModel
         {
             return seq.Any(item => item.CheckDirty());
         }
-        public static bool CheckFileDirty<T>(this IEnumerable<FileSavedObject<T>> seq) where T : TelvoTra.Infrastructure.Notifications.RollbackableModel
+        public static bool CheckFileDirty<T>(this IEnumerable<FileSavedObject<T>> seq) where T : RollbackableModel
         {
             return seq.Any(item => item.Value.CheckDirty());
         }

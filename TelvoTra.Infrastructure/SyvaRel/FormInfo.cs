@@ -12,11 +12,12 @@ using System.Windows.Media.Imaging;
 using System.Xml;
 using System.Xml.Serialization;
 using Microsoft.WindowsAPICodePack.Shell;
+using TelvoTra.Infrastructure.Notifications;
 
 namespace SyvaRel
 {
     [XmlRoot("Form")]
-    public partial class FormInfo : TelvoTra.Infrastructure.Notifications.RollbackableModel, IUniObject
+    public partial class FormInfo : RollbackableModel, IUniObject
     {
         public const string DefaultName = "FormDesigner";
 

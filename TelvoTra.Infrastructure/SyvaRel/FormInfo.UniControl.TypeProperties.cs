@@ -1,11 +1,13 @@
 using Newtonsoft.Json;
 using System;
+using System.Collections.ObjectModel;
+using TelvoTra.Infrastructure.Notifications;
 
 namespace SyvaRel
 {
-    public partial class FormInfo : TelvoTra.Infrastructure.Notifications.RollbackableModel, IUniObject
+    public partial class FormInfo : RollbackableModel, IUniObject
     {
-        public partial class UniControl : TelvoTra.Infrastructure.Notifications.RollbackableModel
+        public partial class UniControl : RollbackableModel
         {
             #region コントロールの共通項目
             /// <summary>
@@ -89,7 +91,7 @@ namespace SyvaRel
             /// element.
             /// </summary>
             [System.Xml.Serialization.XmlElement("LabelTableFilterColumn")]
-            public System.Collections.ObjectModel.ObservableCollection<FilterColumn> LabelTableFilterColumns
+            public ObservableCollection<FilterColumn> LabelTableFilterColumns
             {
                 get { return _LabelTableFilterColumns; }
                 // This uses the ref overload of SetProperty, unlike the scalar properties.
@@ -161,7 +163,7 @@ namespace SyvaRel
             /// wrapper, in the same way as the label filter columns.
             /// </summary>
             [System.Xml.Serialization.XmlElement("PlaceHolderTableFilterColumn")]
-            public System.Collections.ObjectModel.ObservableCollection<FilterColumn> PlaceHolderTableFilterColumns
+            public ObservableCollection<FilterColumn> PlaceHolderTableFilterColumns
             {
                 get { return _PlaceHolderTableFilterColumns; }
                 // Only replacing the collection passes through SetProperty. Edits to its items are
