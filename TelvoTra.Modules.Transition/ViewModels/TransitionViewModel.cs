@@ -19,7 +19,7 @@ namespace TelvoTra.Modules.Transition.ViewModels
 
         public List<ToolBoxData> ToolBox { get; } = new List<ToolBoxData>
         {
-            new ToolBoxData("/TelvoTra.Modules.Transition;component/src/images/callout.png", typeof(Callout)),
+            new ToolBoxData("/TelvoTra.Modules.Transition;component/images/callout.png", typeof(Callout)),
         };
 
         public TransitionViewModel(IRegionManager regionManager, IEventAggregator eventAggregator, IUnityContainer container)
