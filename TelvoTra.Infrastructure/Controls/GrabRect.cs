@@ -18,7 +18,7 @@ namespace TelvoTra.Infrastructure.Controls
         private static Brush GrabbableBorderBrush { get; } = Brushes.DarkSlateGray;
         private static Brush UngrabbableBorderBrush { get; } = Brushes.SlateGray;
         private static Brush GrabbableFillBrush { get; } = Brushes.Transparent;
-        private static Brush UngrabbalbeFillBrush { get; } = new SolidColorBrush(Color.FromArgb(80, 96, 112, 128));
+        private static Brush UngrabbableFillBrush { get; } = new SolidColorBrush(Color.FromArgb(80, 96, 112, 128));
 
         private List<GrabHandle> Handles { get; }
         private SelectionRect BoundingBox { get; }
@@ -112,7 +112,7 @@ namespace TelvoTra.Infrastructure.Controls
                 // Eight null slots keep the list length and indices the same as in the grabbable
                 // case, so index-based code works unchanged and only skips nulls.
                 Handles = new List<GrabHandle>() { null, null, null, null, null, null, null, null };
-                BoundingBox = new SelectionRect() { BorderBrush = UngrabbableBorderBrush, FillBrush = UngrabbalbeFillBrush, BorderThickness = new Thickness(1) };
+                BoundingBox = new SelectionRect() { BorderBrush = UngrabbableBorderBrush, FillBrush = UngrabbableFillBrush, BorderThickness = new Thickness(1) };
             }
             foreach (var handle in Handles) {
                 if (handle != null) parent.Children.Add(handle);

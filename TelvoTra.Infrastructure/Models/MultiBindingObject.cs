@@ -105,16 +105,16 @@ namespace TelvoTra.Infrastructure.Models
 
         #region INotifyDataErrorInfo
 
-        public bool HasErrors => this.GetErrorsG(null).Any();
+        public bool HasErrors => this.GetErrorMessages(null).Any();
 
         public event EventHandler<DataErrorsChangedEventArgs> ErrorsChanged;
 
         public IEnumerable GetErrors(string propertyName)
         {
-            return this.GetErrorsG(propertyName);
+            return this.GetErrorMessages(propertyName);
         }
 
-        private IEnumerable<string> GetErrorsG(string propertyName)
+        private IEnumerable<string> GetErrorMessages(string propertyName)
         {
             if (String.IsNullOrEmpty(propertyName))
                 return this.Errors.SelectMany(kv => kv.Value);

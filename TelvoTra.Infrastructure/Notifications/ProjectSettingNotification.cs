@@ -52,6 +52,6 @@ namespace TelvoTra.Infrastructure.Notifications
         /// </summary>
         public string ProjectPath { get; set; }
 
-        public NewProjectInfo CreationProperites { get; set; }
+        public NewProjectInfo CreationProperties { get; set; }
     }
 }

@@ -37,10 +37,10 @@ namespace SyvaRel
             // The log path goes to the native side as Shift_JIS bytes while the other strings in
             // this class are UTF-8, so the native side must decode each with the matching code
             // page.
-            var byte0 = Encoding.GetEncoding("Shift_JIS").GetBytes(logFilePath);
-            var bytePrg = Encoding.UTF8.GetBytes(System.Environment.OSVersion.ToString());
+            var logFilePathBytes = Encoding.GetEncoding("Shift_JIS").GetBytes(logFilePath);
+            var osVersionBytes = Encoding.UTF8.GetBytes(Environment.OSVersion.ToString());
             // The trailing 1 is passed through to the native create call unchanged.
-            return CsCppCreate(byte0, bytePrg, 1);
+            return CsCppCreate(logFilePathBytes, osVersionBytes, 1);
         }
 
         /// <summary>
@@ -73,8 +73,7 @@ namespace SyvaRel
         }
         public static int CreateTblExec()
         {
-            var intRet = CsCppCreateTblExec();
-            return intRet;
+            return CsCppCreateTblExec();
         }
 
         private static int CsCppDropTblExec()
@@ -84,8 +83,7 @@ namespace SyvaRel
         
         public static int DropTblExec()
         {
-            var intRet = CsCppDropTblExec();
-            return intRet;
+            return CsCppDropTblExec();
         }
 
         private static int CsCppExecSql(byte[] sql, int length)
@@ -94,10 +92,10 @@ namespace SyvaRel
         }
         public static int ExecSql(string sql)
         {
-            var byte0 = Encoding.UTF8.GetBytes(sql);
+            var sqlBytes = Encoding.UTF8.GetBytes(sql);
             // The byte length is passed explicitly because a multi-byte UTF-8 string has more
             // bytes than chars, and the array carries no terminator.
-            return CsCppExecSql(byte0, byte0.Length);
+            return CsCppExecSql(sqlBytes, sqlBytes.Length);
         }
 
         private static int CsCppGetDataDictionary(byte[] objectType, byte[] objectName, out IntPtr pResult, out int iResultLength)

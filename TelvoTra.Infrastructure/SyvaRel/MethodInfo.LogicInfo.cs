@@ -206,7 +206,7 @@ namespace SyvaRel
             /// 8 bytes per parameter id, in ParamList order, using the machine's byte order. An
             /// empty list gives an empty array.
             /// </summary>
-            public byte[] GetParamldIdBytes()
+            public byte[] GetParamIdBytes()
             {
                 byte[] wLstByeData = new byte[ParamList.Count * 8];
 

@@ -824,7 +824,7 @@ namespace SyvaRel
                 {
                     lms.WriteProperty(UNIJID.LOGIC_COMPONENT_ID, (long)logic.ComponentId);
 
-                    lms.WriteProperty(UNIJID.LOGIC_PARAM_ID_LIST, logic.GetParamldIdBytes());
+                    lms.WriteProperty(UNIJID.LOGIC_PARAM_ID_LIST, logic.GetParamIdBytes());
                     // The step's position li is its index in the filtered list, so commented-out
                     // steps leave no gaps.
                     stream.WriteObject(UNIJID.LOGIC, logic.UniId, UniId, li, lms);

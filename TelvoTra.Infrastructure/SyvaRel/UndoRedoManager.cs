@@ -190,8 +190,7 @@ namespace SyvaRel
             // If another group is still initializing, this one is nested inside it rather than
             // becoming a separate step.
             Push(commands);
-            var group = new CommandGroup(this, commands);
-            return group;
+            return new CommandGroup(this, commands);
         }
 
         public UndoRedoCommandList GetCurrentCommandGroup()

@@ -1408,7 +1408,7 @@ namespace SyvaRel
             /// </summary>
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]
             private byte[] _signature = null;
-            public string sigunature
+            public string signature
             {
                 get
                 {

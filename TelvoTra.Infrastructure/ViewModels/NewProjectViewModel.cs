@@ -483,7 +483,7 @@ namespace TelvoTra.Infrastructure.ViewModels
                     notification.Confirmed = true;
 
                     var ver = Assembly.GetExecutingAssembly().GetName().Version;
-                    notification.CreationProperites = new NewProjectInfo
+                    notification.CreationProperties = new NewProjectInfo
                     {
                         app_version = "1.0.0.0",
                         compiler_version = $"{ver.Major}.{ver.Minor}.{ver.Build}.{ver.Revision}",

@@ -356,7 +356,7 @@ namespace TelvoTra.Modules.Start.ViewModels
                     catch
                     {
                     }
-                    returned.CreationProperites.author = authorId;
+                    returned.CreationProperties.author = authorId;
                     NewProject(returned);
                 }
                 else
@@ -421,7 +421,7 @@ namespace TelvoTra.Modules.Start.ViewModels
             navigationSvc.OpenProject("BusinessView", path, (project) =>
             {
                 _ea.GetEvent<SetCurrentProjectEvent>().Publish(project);
-                _ea.GetEvent<CreateProjectEvent>().Publish(notification.CreationProperites);
+                _ea.GetEvent<CreateProjectEvent>().Publish(notification.CreationProperties);
             }, notification.ProjectName);
         }
 

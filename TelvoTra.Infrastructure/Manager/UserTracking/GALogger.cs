@@ -43,7 +43,7 @@ namespace TelvoTra.Infrastructure.Manager.UserTracking
 		{
 			ea.GetEvent<ShowStartViewEvent>().Subscribe(send_view_start_event);
 			ea.GetEvent<ShowBusinessViewEvent>().Subscribe(send_view_business_event);
-			ea.GetEvent<ShowTransitionViewEvent>().Subscribe(send_view_tarnsition_event);
+			ea.GetEvent<ShowTransitionViewEvent>().Subscribe(send_view_transition_event);
 			ea.GetEvent<ShowDesignViewEvent>().Subscribe(send_view_design_event);
 			ea.GetEvent<ShowRegisterDialogEvent>().Subscribe(send_view_auth_event);
 			ea.GetEvent<ShowNewProjectDialogEvent>().Subscribe(send_view_create_project_event);
@@ -161,7 +161,7 @@ namespace TelvoTra.Infrastructure.Manager.UserTracking
 			SendEvent(@"view.business");
 		}
 
-		public void send_view_tarnsition_event()
+		public void send_view_transition_event()
 		{
 			SendEvent(@"view.transition");
 		}
