@@ -45,9 +45,9 @@ namespace TelvoTra.Modules.Business.ViewModels
             {
                 // Any notification that is not a BusinessNotification is ignored, so the old one
                 // stays in place.
-                if (value is BusinessNotification)
+                if (value is BusinessNotification businessNotification)
                 {
-                    this.notification = value as BusinessNotification;
+                    this.notification = businessNotification;
                     OnPropertyChanged(() => this.Notification);
                 }
             }
@@ -59,7 +59,7 @@ namespace TelvoTra.Modules.Business.ViewModels
             {
                 // Fails if NodeName is null. A whitespace-only name counts as empty and keeps the
                 // dialog open.
-                if(notification.NodeName.ToString().Trim() == "")
+                if(notification.NodeName.Trim() == "")
                 {
                     MessageBox.Show("業務フロー名は必須項目です", "業務追加エラー", MessageBoxButton.OK, MessageBoxImage.Error);
                     // Turns the name label red after the error so the missing field stands out.

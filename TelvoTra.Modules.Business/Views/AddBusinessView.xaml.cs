@@ -91,9 +91,9 @@ namespace TelvoTra.Modules.Business.Views
                 // Renumbers all children 1..n in document order. For example, inserting after SEQ
                 // 2 of 3 gives the new entry 3, and the old 3 becomes 4.
                 int i = 1;
-                foreach(var X in element.Elements())
+                foreach(var child in element.Elements())
                 {
-                    X.Attribute("SEQ").Value = i.ToString();
+                    child.Attribute("SEQ").Value = i.ToString();
                     i++;
                 }
             }

@@ -117,12 +117,12 @@ namespace TelvoTra.Modules.Business.Views
         }
         private void PreviewMouseRightButtonDown_Click(object sender, MouseButtonEventArgs e)
         {
-            VisualUpwardSeach<TreeViewItem>(e.OriginalSource as DependencyObject);
+            VisualUpwardSearch<TreeViewItem>(e.OriginalSource as DependencyObject);
         }
 
         private void TreeViewItem_PreviewMouseRightButtonDown(object sender, MouseEventArgs e)
         {
-            TreeViewItem item = VisualUpwardSeach<TreeViewItem>(e.OriginalSource as DependencyObject) as TreeViewItem;
+            TreeViewItem item = VisualUpwardSearch<TreeViewItem>(e.OriginalSource as DependencyObject) as TreeViewItem;
             if (item != null)
             {
                 item.ContextMenu = GetItemRightContextMenu();
@@ -135,7 +135,7 @@ namespace TelvoTra.Modules.Business.Views
         /// Matches the exact runtime type only, so subclasses of T are not found. Returns null when
         /// the walk reaches the top without a match.
         /// </summary>
-        private static DependencyObject VisualUpwardSeach<T>(DependencyObject source)
+        private static DependencyObject VisualUpwardSearch<T>(DependencyObject source)
         {
             while (source != null && source.GetType() != typeof(T))
                 source = VisualTreeHelper.GetParent(source);
@@ -365,7 +365,7 @@ namespace TelvoTra.Modules.Business.Views
                             SelectedNodeList.Add(selectedItem);
                         }
                     }
-                    //If exits nodes and no nodegoup
+                    //If nodes exist and no node group
                     if (SelectedNodeList.Count == 0)
                     {
                         BusinessModel selectedItem = new BusinessModel();
@@ -424,10 +424,10 @@ namespace TelvoTra.Modules.Business.Views
         {
             XElement selectedItem;
             selectedItem = (XElement)treeView.SelectedItem;
-            BusinessModel listSeletedItem = new BusinessModel();
+            BusinessModel listSelectedItem = new BusinessModel();
             if (SubBusinessListBox.SelectedItem != null)
             {
-                listSeletedItem = (BusinessModel)SubBusinessListBox.SelectedItem;
+                listSelectedItem = (BusinessModel)SubBusinessListBox.SelectedItem;
             }
             // The cards of the node now selected, once the chosen card's mode has been read.
             RefreshListBox(selectedItem);
@@ -440,7 +440,7 @@ namespace TelvoTra.Modules.Business.Views
             // card). Leaves always show the detail list.
             if (selectedItem.FirstNode != null)
             {
-                if (listSeletedItem.ForDetailNode)
+                if (listSelectedItem.ForDetailNode)
                 {
                     SubBusinessListBox.Visibility = Visibility.Collapsed;
                     DetailBusinessListBox.Visibility = Visibility.Visible;
@@ -583,9 +583,8 @@ namespace TelvoTra.Modules.Business.Views
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var ret = ex.Message;
             }
         }
         //マウスドラッグ中の処理
@@ -655,20 +654,20 @@ namespace TelvoTra.Modules.Business.Views
         /// node inside its own subtree. It also rejects a drop when either node has Level "0". The
         /// comparison is an exact string match.
         /// </summary>
-        private Boolean CheckDropTarget(XElement _sourceElement, XElement _targetElement)
+        private Boolean CheckDropTarget(XElement sourceElement, XElement targetElement)
         {
             // check whether the target node is a child of the source node
-            if (_targetElement.AncestorsAndSelf().Contains(_sourceElement))
+            if (targetElement.AncestorsAndSelf().Contains(sourceElement))
             {
                 return false;
             }
 
-            if (_sourceElement.Attribute("Level").Value.Equals("0"))
+            if (sourceElement.Attribute("Level").Value.Equals("0"))
             {
                 return false;
             }
 
-            if (_targetElement.Attribute("Level").Value.Equals("0"))
+            if (targetElement.Attribute("Level").Value.Equals("0"))
             {
                 return false;
             }
@@ -711,9 +710,8 @@ namespace TelvoTra.Modules.Business.Views
                         RefreshListBox(sourceParent);
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    var ret = ex.Message;
                 }
             }
         }
@@ -722,12 +720,12 @@ namespace TelvoTra.Modules.Business.Views
         /// Copies only the headers, recursing through the subtree. The new items carry no
         /// DataContext.
         /// </summary>
-        public void addChild(TreeViewItem _sourceItem, TreeViewItem _targetItem)
+        public void addChild(TreeViewItem sourceItem, TreeViewItem targetItem)
         {
             TreeViewItem item = new TreeViewItem();
-            item.Header = _sourceItem.Header;
-            _targetItem.Items.Add(item);
-            foreach (TreeViewItem subItem in _sourceItem.Items)
+            item.Header = sourceItem.Header;
+            targetItem.Items.Add(item);
+            foreach (TreeViewItem subItem in sourceItem.Items)
             {
                 this.addChild(subItem, item);
             }
@@ -943,10 +941,10 @@ namespace TelvoTra.Modules.Business.Views
             {
                 // Selects the first root item on load by focusing it; the focus sets SelectedItem,
                 // which the next lines read.
-                TreeViewItem lastTVI = (TreeViewItem)treeView.ItemContainerGenerator.ContainerFromIndex(0);
-                if (lastTVI != null)
+                TreeViewItem firstItem = (TreeViewItem)treeView.ItemContainerGenerator.ContainerFromIndex(0);
+                if (firstItem != null)
                 {
-                    treeViewItemSelectedListItem = lastTVI;
+                    treeViewItemSelectedListItem = firstItem;
                     treeViewItemSelectedListItem.Focus();
                     XElement element = treeView.SelectedItem as XElement;
                     RefreshListBox(element);
