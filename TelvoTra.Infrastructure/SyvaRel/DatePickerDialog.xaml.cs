@@ -100,7 +100,7 @@ namespace SyvaRel
 				}
 			}
 
-			return dialog.mCleared ? null : (bool?)(result == true);
+			return dialog.mCleared ? null : result == true;
 		}
 
 		private void okButton_Click(object sender, RoutedEventArgs e)

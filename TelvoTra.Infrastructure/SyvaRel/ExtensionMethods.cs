@@ -50,7 +50,7 @@ namespace SyvaRel
             stream.Write(BitConverter.GetBytes(parentId));
             stream.Write(BitConverter.GetBytes(serialNumber));
             // Fixed zero in the last header field, so the header always stays 32 bytes.
-            stream.Write(BitConverter.GetBytes((int)0));
+            stream.Write(BitConverter.GetBytes(0));
             if (data != null)
             {
                 // Rewinds so the whole payload is copied even if the caller left the position at
@@ -68,11 +68,11 @@ namespace SyvaRel
             // Property record layout: uint jid, int value length, long type tag, then the value
             // bytes. The header is 16 bytes. A bool gives 4+4+8+1 = 21 bytes.
             stream.Write(BitConverter.GetBytes((uint)jid));
-            stream.Write(BitConverter.GetBytes((int)(1)));
+            stream.Write(BitConverter.GetBytes(1));
             // Tag 3 is shared by bool, byte, short, int and long. Only the length field tells
             // these types apart: 1, 1, 2, 4 or 8.
             stream.Write(BitConverter.GetBytes((long)(3)));
-            stream.Write(BitConverter.GetBytes((bool)value));
+            stream.Write(BitConverter.GetBytes(value));
         }
         /// <summary>プロパティの書き込み（バイト型）</summary>
         /// <param name="stream"></param>
@@ -81,10 +81,10 @@ namespace SyvaRel
         public static void WriteProperty(this Stream stream, UNIJID jid, byte value)
         {
             stream.Write(BitConverter.GetBytes((uint)jid));
-            stream.Write(BitConverter.GetBytes((int)(1)));
+            stream.Write(BitConverter.GetBytes(1));
             stream.Write(BitConverter.GetBytes((long)(3)));
             // A single raw byte, matching the length of 1 written above.
-            stream.WriteByte((byte)value);
+            stream.WriteByte(value);
         }
         /// <summary>プロパティの書き込み（16bit整数型）</summary>
         /// <param name="stream"></param>
@@ -93,9 +93,9 @@ namespace SyvaRel
         public static void WriteProperty(this Stream stream, UNIJID jid, short value)
         {
             stream.Write(BitConverter.GetBytes((uint)jid));
-            stream.Write(BitConverter.GetBytes((int)(2)));
+            stream.Write(BitConverter.GetBytes(2));
             stream.Write(BitConverter.GetBytes((long)(3)));
-            stream.Write(BitConverter.GetBytes((short)value));
+            stream.Write(BitConverter.GetBytes(value));
         }
         /// <summary>プロパティの書き込み（32bit整数型）</summary>
         /// <param name="stream"></param>
@@ -104,9 +104,9 @@ namespace SyvaRel
         public static void WriteProperty(this Stream stream, UNIJID jid, int value)
         {
             stream.Write(BitConverter.GetBytes((uint)jid));
-            stream.Write(BitConverter.GetBytes((int)(4)));
+            stream.Write(BitConverter.GetBytes(4));
             stream.Write(BitConverter.GetBytes((long)(3)));
-            stream.Write(BitConverter.GetBytes((int)value));
+            stream.Write(BitConverter.GetBytes(value));
         }
         /// <summary>プロパティの書き込み（64bit整数型）</summary>
         /// <param name="stream"></param>
@@ -115,9 +115,9 @@ namespace SyvaRel
         public static void WriteProperty(this Stream stream, UNIJID jid, long value)
         {
             stream.Write(BitConverter.GetBytes((uint)jid));
-            stream.Write(BitConverter.GetBytes((int)(8)));
+            stream.Write(BitConverter.GetBytes(8));
             stream.Write(BitConverter.GetBytes((long)(3)));
-            stream.Write(BitConverter.GetBytes((long)value));
+            stream.Write(BitConverter.GetBytes(value));
         }
         /// <summary>プロパティの書き込み（浮動小数点型）</summary>
         /// <param name="stream"></param>
@@ -126,7 +126,7 @@ namespace SyvaRel
         public static void WriteProperty(this Stream stream, UNIJID jid, double value)
         {
             stream.Write(BitConverter.GetBytes((uint)jid));
-            stream.Write(BitConverter.GetBytes((int)(8)));
+            stream.Write(BitConverter.GetBytes(8));
             // Tag 4 is used only for double. Its length is 8, the same as long, so the tag is what
             // separates them.
             stream.Write(BitConverter.GetBytes((long)(4)));
@@ -143,7 +143,7 @@ namespace SyvaRel
             // tell them apart.
             if (string.IsNullOrEmpty(value))
             {
-                stream.Write(BitConverter.GetBytes((int)(0)));
+                stream.Write(BitConverter.GetBytes(0));
                 stream.Write(BitConverter.GetBytes((long)(1)));
             }
             else
@@ -151,7 +151,7 @@ namespace SyvaRel
                 // Length is the UTF-8 byte count, not the character count. For example, a
                 // 3-character Japanese string gives 9 bytes.
                 var data = Encoding.UTF8.GetBytes(value);
-                stream.Write(BitConverter.GetBytes((int)data.Length));
+                stream.Write(BitConverter.GetBytes(data.Length));
                 stream.Write(BitConverter.GetBytes((long)1));
                 stream.Write(data);
             }
@@ -166,12 +166,12 @@ namespace SyvaRel
             // A null array writes length 0 with tag 2 and no payload, the same as an empty array.
             if (value == null)
             {
-                stream.Write(BitConverter.GetBytes((int)(0)));
+                stream.Write(BitConverter.GetBytes(0));
                 stream.Write(BitConverter.GetBytes((long)(2)));
             }
             else
             {
-                stream.Write(BitConverter.GetBytes((int)value.Length));
+                stream.Write(BitConverter.GetBytes(value.Length));
                 stream.Write(BitConverter.GetBytes((long)2));
                 stream.Write(value);
             }
@@ -185,20 +185,20 @@ namespace SyvaRel
             // 37-byte payload: int 2, byte 4, int 24, int 0, then six ints from year to second.
             // That is 4+1+4+4+6*4 = 37. The 24 equals the six date ints times 4 bytes.
             var data = new byte[37];
-            BitConverter.GetBytes((int)2).CopyTo(data, 0);
+            BitConverter.GetBytes(2).CopyTo(data, 0);
             data[4] = 4;
-            BitConverter.GetBytes((int)24).CopyTo(data, 5);
-            BitConverter.GetBytes((int)0).CopyTo(data, 9);
+            BitConverter.GetBytes(24).CopyTo(data, 5);
+            BitConverter.GetBytes(0).CopyTo(data, 9);
             // Fields are taken as they stand, with no time-zone conversion. Milliseconds are
             // dropped.
-            BitConverter.GetBytes((int)value.Year).CopyTo(data, 13);
-            BitConverter.GetBytes((int)value.Month).CopyTo(data, 17);
-            BitConverter.GetBytes((int)value.Day).CopyTo(data, 21);
-            BitConverter.GetBytes((int)value.Hour).CopyTo(data, 25);
-            BitConverter.GetBytes((int)value.Minute).CopyTo(data, 29);
-            BitConverter.GetBytes((int)value.Second).CopyTo(data, 33);
+            BitConverter.GetBytes(value.Year).CopyTo(data, 13);
+            BitConverter.GetBytes(value.Month).CopyTo(data, 17);
+            BitConverter.GetBytes(value.Day).CopyTo(data, 21);
+            BitConverter.GetBytes(value.Hour).CopyTo(data, 25);
+            BitConverter.GetBytes(value.Minute).CopyTo(data, 29);
+            BitConverter.GetBytes(value.Second).CopyTo(data, 33);
             stream.Write(BitConverter.GetBytes((uint)jid));
-            stream.Write(BitConverter.GetBytes((int)(data.Length)));
+            stream.Write(BitConverter.GetBytes(data.Length));
             // Dates are sent with binary tag 2, so to a reader they look like a byte-array
             // property.
             stream.Write(BitConverter.GetBytes((long)(2)));
@@ -440,7 +440,7 @@ namespace SyvaRel
         {
             // A = 0x80 or higher sets the sign bit, so semi-transparent and opaque colours come
             // out negative. Example: opaque white gives -1.
-            return (int)((color.A << 24) | (color.R << 16) | (color.G << 8) | (color.B));
+            return (color.A << 24) | (color.R << 16) | (color.G << 8) | (color.B);
         }
         /// <summary>Dorrafen用のAARRGGBB形式の32ビット整数値を色に変換</summary>
         /// <param name="value"></param>

@@ -64,7 +64,7 @@ namespace SyvaRel
                     temp.WriteProperty(UNIJID.CONTROL_DRAW_RESOURCE, DrawResource);
 
                     // コンテンツ
-                    if ((byte)RelationDataType == 0 && ControlType != CONTROL_TYPE.SLIDER)
+                    if (RelationDataType == 0 && ControlType != CONTROL_TYPE.SLIDER)
                     {
                         // The content is written here only for plain text (relation data type 0)
                         // and never for sliders. The slider branch writes CONTROL_CONTENT itself
@@ -81,7 +81,7 @@ namespace SyvaRel
                     temp.WriteProperty(UNIJID.CONTROL_FORMAT_TEXT, FormatText);
 
                     // データ種別（リレーションデータ種別）
-                    temp.WriteProperty(UNIJID.CONTROL_DATALINK_TYPE, (byte)RelationDataType == 0 ? (byte)0 : (byte)1);
+                    temp.WriteProperty(UNIJID.CONTROL_DATALINK_TYPE, RelationDataType == 0 ? (byte)0 : (byte)1);
 
                     // データウェア連携ソース（テーブルID）
                     temp.WriteProperty(UNIJID.CONTROL_TABLE_ID, DisplayRelationTableId);
@@ -179,7 +179,7 @@ namespace SyvaRel
                         temp.WriteProperty(UNIJID.CONTROL_PLACE_HOLDER_TEXT, PlaceHolderText);
 
                         // プレースホルダーデータ種別
-                        temp.WriteProperty(UNIJID.CONTROL_PLACE_HOLDER_DATA_TYPE, (byte)PlaceHolderDataType == 0 ? (byte)0 : (byte)1);
+                        temp.WriteProperty(UNIJID.CONTROL_PLACE_HOLDER_DATA_TYPE, PlaceHolderDataType == 0 ? (byte)0 : (byte)1);
 
                         // プレースホルダーデータウェア連携ソース（テーブルID）
                         temp.WriteProperty(UNIJID.CONTROL_PLACE_HOLDER_TABLE_ID, PlaceHolderTableId);
@@ -232,7 +232,7 @@ namespace SyvaRel
                         temp.WriteProperty(UNIJID.CONTROL_LABEL_TEXT, LabelText);
 
                         // ラベルデータ種別（INT型）
-                        temp.WriteProperty(UNIJID.CONTROL_LABEL_DATA_TYPE, (byte)LabelDataType == 0 ? (byte)0 : (byte)1);
+                        temp.WriteProperty(UNIJID.CONTROL_LABEL_DATA_TYPE, LabelDataType == 0 ? (byte)0 : (byte)1);
 
                         // ラベルデータウェア連携ソース（テーブルID）
                         temp.WriteProperty(UNIJID.CONTROL_LABEL_TABLE_ID, LabelTableId);
@@ -258,7 +258,7 @@ namespace SyvaRel
                         temp.WriteProperty(UNIJID.CONTROL_LABEL_TEXT, LabelText);
 
                         // ラベルデータ種別（INT型）
-                        temp.WriteProperty(UNIJID.CONTROL_LABEL_DATA_TYPE, (byte)LabelDataType == 0 ? (byte)0 : (byte)1);
+                        temp.WriteProperty(UNIJID.CONTROL_LABEL_DATA_TYPE, LabelDataType == 0 ? (byte)0 : (byte)1);
 
                         // ラベルデータウェア連携ソース（テーブルID）
                         temp.WriteProperty(UNIJID.CONTROL_LABEL_TABLE_ID, LabelTableId);

@@ -557,7 +557,7 @@ namespace SyvaRel
                 // negative number becomes 1 and 12000 becomes 9999. XmlSerializer also sets
                 // attributes through this setter, so values loaded from a file are clamped in the
                 // same way.
-                set { SetProperty(val => _CalendarReserveHeaderHeight = val, _CalendarReserveHeaderHeight, (short)Math.Min(Math.Max(value, (short)1), (short)9999), true, nameof(CalendarReserveHeaderHeight)); }
+                set { SetProperty(val => _CalendarReserveHeaderHeight = val, _CalendarReserveHeaderHeight, Math.Min(Math.Max(value, (short)1), (short)9999), true, nameof(CalendarReserveHeaderHeight)); }
             }
 
             [System.Xml.Serialization.XmlAttribute]

@@ -571,7 +571,7 @@ namespace SyvaRel
             }
             bitmap.Lock();
             WindowsRosetta.Draw(0);
-            bitmap.AddDirtyRect(new Int32Rect(0, 0, (int)layout.Width, (int)layout.Height));
+            bitmap.AddDirtyRect(new Int32Rect(0, 0, layout.Width, layout.Height));
             bitmap.Unlock();
         }
         
@@ -580,9 +580,9 @@ namespace SyvaRel
             WriteableBitmap writeableBitmap = null;
             if (layout != null)
             {
-                // Bgr32 at 96 dpi, sized from the layout with its width and height cast down to
-                // whole pixels. A null layout returns null.
-                writeableBitmap = new WriteableBitmap((int)layout.Width, (int)layout.Height, 96, 96, PixelFormats.Bgr32, null);
+                // Bgr32 at 96 dpi, one pixel per unit of the layout's width and height. A null
+                // layout returns null.
+                writeableBitmap = new WriteableBitmap(layout.Width, layout.Height, 96, 96, PixelFormats.Bgr32, null);
                 InvalidateForm(writeableBitmap, layout);
             }
             return writeableBitmap;

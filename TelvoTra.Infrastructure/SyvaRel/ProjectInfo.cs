@@ -710,8 +710,8 @@ namespace SyvaRel
                 s.Write(BitConverter.GetBytes((int)(src.Length + 16)));
                 s.Write(BitConverter.GetBytes(x.UniId));
                 s.Write(BitConverter.GetBytes((long)1));
-                s.Write(BitConverter.GetBytes((int)0));
-                s.Write(BitConverter.GetBytes((int)0));
+                s.Write(BitConverter.GetBytes(0));
+                s.Write(BitConverter.GetBytes(0));
                 s.Write(BitConverter.GetBytes(33555200u));
                 s.Write(BitConverter.GetBytes((int)src.Length));
                 s.Write(BitConverter.GetBytes((long)2));

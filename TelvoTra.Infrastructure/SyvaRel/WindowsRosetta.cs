@@ -820,7 +820,7 @@ namespace SyvaRel
         public static void OnFormRotate()
         {
             // The orientation is always sent as 0.
-            CsCppFormRotate((byte)0);
+            CsCppFormRotate(0);
         }
         private static int CsCppPointerDown(int x, int y, long time)
         {
