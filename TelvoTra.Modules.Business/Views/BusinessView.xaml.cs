@@ -894,7 +894,7 @@ namespace TelvoTra.Modules.Business.Views
             {
                 var obj = sender as Button;
                 // コンテキストメニューを取得
-                var menu = obj.ContextMenu as ContextMenu;
+                var menu = obj.ContextMenu;
                 // 実行するオブジェクトを登録(現在のコントロールを登録)
                 menu.PlacementTarget = obj;
                 // メニューを表示
