@@ -110,7 +110,7 @@ namespace TelvoTra.Modules.Designer.Views
 			var model = this.DataContext as FormPropertyViewModel;
 			// Open one command group so every change made through the dialog undoes as a single
 			// step. With no Rollbacker the edits still apply but are not grouped.
-			using (var _ = ((RollbackableModel)Forms.First().Form.Value).Rollbacker?.CreateCommandGroup("HandleGradationClicked"))
+			using (var _ = Forms.First().Form.Value.Rollbacker?.CreateCommandGroup("HandleGradationClicked"))
 			{
 				void syncRollbackEvent(bool c) => model?.SourceUpdated();
 
