@@ -37,8 +37,8 @@ namespace TelvoTra.Modules.Transition.Controls
         {
             Width = 100;
             Height = 60;
-            Background = (Brush)Brushes.GhostWhite;
-            BorderBrush = (Brush)Brushes.Black;
+            Background = Brushes.GhostWhite;
+            BorderBrush = Brushes.Black;
             BorderThickness = new Thickness(1);
             FCornerRadius = 6;
         }
