@@ -86,7 +86,7 @@ namespace TelvoTra.Views
         {
             base.OnSourceInitialized(e);
 
-            var mainWindowPtr = new WindowInteropHelper(this as Window).Handle;
+            var mainWindowPtr = new WindowInteropHelper(this).Handle;
             // With no handle there is nothing to hook, and maximize sizing falls back to the
             // default behavior.
             if (mainWindowPtr == IntPtr.Zero)
