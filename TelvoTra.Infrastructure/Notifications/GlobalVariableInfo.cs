@@ -137,16 +137,14 @@ namespace TelvoTra.Infrastructure.Notifications
                             break;
                         }
                     case UNBOXING_TYPE.NUMBER:
-                        long intValue = 0;
-                        double doubleValue = 0.0;
                         // Integer parsing is tried first, so "42" is written as a long and "4.2"
                         // as a double. Text that parses as neither is written as the original
                         // string.
-                        if (Int64.TryParse(this._InitialValue, out intValue))
+                        if (Int64.TryParse(this._InitialValue, out long intValue))
                         {
                             ms.WriteProperty(UNIJID.GLOBAL_VARIABLE_INITIAL_VALUE, intValue);
                         }
-                        else if (Double.TryParse(this._InitialValue, out doubleValue))
+                        else if (Double.TryParse(this._InitialValue, out double doubleValue))
                         {
                             ms.WriteProperty(UNIJID.GLOBAL_VARIABLE_INITIAL_VALUE, doubleValue);
                         }
@@ -156,10 +154,9 @@ namespace TelvoTra.Infrastructure.Notifications
                         }
                         break;
                     case UNBOXING_TYPE.DATE:
-                        DateTime dateTime = new DateTime();
                         // The TryParse result is ignored. Text that fails to parse is written as
                         // DateTime.MinValue.
-                        DateTime.TryParse(this._InitialValue, out dateTime);
+                        DateTime.TryParse(this._InitialValue, out DateTime dateTime);
                         ms.WriteProperty(UNIJID.GLOBAL_VARIABLE_INITIAL_VALUE, dateTime);
                         break;
                     default:

@@ -113,10 +113,8 @@ namespace SyvaRel
             byte[] byteData = null;
             var typBytes = Encoding.UTF8.GetBytes(objectType);
             var nameBytes = Encoding.UTF8.GetBytes(objectName);
-            IntPtr pResult = IntPtr.Zero;
-            int resultLen = 0;
             var res = CsCppGetDataDictionary(typBytes, nameBytes
-                                    , out pResult, out resultLen);
+                                    , out IntPtr pResult, out int resultLen);
             // A negative result or zero length means no data; the copy is skipped and null is
             // returned.
             if ((res >= 0) && (resultLen > 0))
@@ -241,11 +239,8 @@ namespace SyvaRel
 
             int resb = 0;
             int resEx = 0;
-            // Result
-            IntPtr pt = IntPtr.Zero;
-            IntPtr ptEx = IntPtr.Zero;
             // The return code is ignored; only the two sizes decide whether anything is read.
-            CsCppDirectLogicExec(llLogicId, out pt, ref resb, out ptEx, ref resEx);
+            CsCppDirectLogicExec(llLogicId, out IntPtr pt, ref resb, out IntPtr ptEx, ref resEx);
             byte[] bRet = new byte[resb];
             if (resb > 0)
             {

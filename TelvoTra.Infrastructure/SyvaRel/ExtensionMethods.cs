@@ -471,10 +471,9 @@ namespace SyvaRel
         /// <returns></returns>
         public static byte ToByteOrDefault(this string s, byte defaultValue = default(byte))
         {
-            var result = (byte)0;
             // Parses with the current culture. Null, empty, out-of-range or non-numeric input
             // gives defaultValue.
-            if (byte.TryParse(s, out result))
+            if (byte.TryParse(s, out byte result))
             {
                 return result;
             }
@@ -489,8 +488,7 @@ namespace SyvaRel
         /// <returns></returns>
         public static int ToIntOrDefault(this string s, int defaultValue = default(int))
         {
-            var result = 0;
-            if (int.TryParse(s, out result))
+            if (int.TryParse(s, out int result))
             {
                 return result;
             }
@@ -505,8 +503,7 @@ namespace SyvaRel
         /// <returns></returns>
         public static short ToShortOrDefault(this string s, short defaultValue = default(short))
         {
-            var result = (short)0;
-            if (short.TryParse(s, out result))
+            if (short.TryParse(s, out short result))
             {
                 return result;
             }
@@ -521,8 +518,7 @@ namespace SyvaRel
         /// <returns></returns>
         public static long ToLongOrDefault(this string s, long defaultValue = default(long))
         {
-            var result = 0L;
-            if (long.TryParse(s, out result))
+            if (long.TryParse(s, out long result))
             {
                 return result;
             }

@@ -97,11 +97,9 @@ namespace SyvaRel
 					}
 					break;
 				case TEXT_INPUT_TYPE.NUMBER:
-					long lv;
-					double dlv;
 					if (!"-".Equals(postText))
 					{
-						if (!(long.TryParse(postText, out lv) || double.TryParse(postText, out dlv)))
+						if (!(long.TryParse(postText, out _) || double.TryParse(postText, out _)))
 						{
 							return preText;
 						}

@@ -971,8 +971,7 @@ namespace SyvaRel
         /// </summary>
         public static long GetNowForm()
         {
-            long formId = 0;
-            CsCppGetNowForm(out formId);
+            CsCppGetNowForm(out long formId);
             return formId;
         }
         private static int CsCppBinaryLoad(byte[] customerCd, int activateType, byte[] userId, byte[] password,
