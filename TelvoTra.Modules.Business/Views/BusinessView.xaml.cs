@@ -205,8 +205,7 @@ namespace TelvoTra.Modules.Business.Views
         {
             if (SubBusinessListBox.ContainerFromElement((TextBox)sender) != null)
             {
-                BusinessModel selectedItem = new BusinessModel();
-                selectedItem = (BusinessModel)((ListBoxItem)SubBusinessListBox.ContainerFromElement((TextBox)sender)).Content;
+                BusinessModel selectedItem = (BusinessModel)((ListBoxItem)SubBusinessListBox.ContainerFromElement((TextBox)sender)).Content;
                 SubBusinessListBox.SelectedItem = selectedItem;
                 WriteCard(selectedItem);
             }
@@ -504,8 +503,7 @@ namespace TelvoTra.Modules.Business.Views
         /// </summary>
         private void ListBoxItem_Click(object sender, RoutedEventArgs e)
         {
-            BusinessModel selectedItem = new BusinessModel();
-            selectedItem = (BusinessModel)((ListBoxItem)SubBusinessListBox.ContainerFromElement((MenuItem)sender)).Content;
+            BusinessModel selectedItem = (BusinessModel)((ListBoxItem)SubBusinessListBox.ContainerFromElement((MenuItem)sender)).Content;
             selectedItem.ForDetailNode = true;
             SubBusinessListBox.SelectedItem = selectedItem;
             SubBusinessListBox.Visibility = Visibility.Collapsed;
@@ -863,8 +861,7 @@ namespace TelvoTra.Modules.Business.Views
 
         private void addBefore_Click(object sender, RoutedEventArgs e)
         {
-            BusinessModel selectedItem = new BusinessModel();
-            selectedItem = (BusinessModel)((ListBoxItem)SubBusinessListBox.ContainerFromElement((MenuItem)sender)).Content;
+            BusinessModel selectedItem = (BusinessModel)((ListBoxItem)SubBusinessListBox.ContainerFromElement((MenuItem)sender)).Content;
             SubBusinessListBox.SelectedItem = selectedItem;
 
             XElement element = treeView.SelectedItem as XElement;
@@ -878,8 +875,7 @@ namespace TelvoTra.Modules.Business.Views
 
         private void addAfter_Click(object sender, RoutedEventArgs e)
         {
-            BusinessModel selectedItem = new BusinessModel();
-            selectedItem = (BusinessModel)((ListBoxItem)SubBusinessListBox.ContainerFromElement((MenuItem)sender)).Content;
+            BusinessModel selectedItem = (BusinessModel)((ListBoxItem)SubBusinessListBox.ContainerFromElement((MenuItem)sender)).Content;
             SubBusinessListBox.SelectedItem = selectedItem;
 
             XElement element = treeView.SelectedItem as XElement;
@@ -919,8 +915,7 @@ namespace TelvoTra.Modules.Business.Views
             {
                 return;
             }
-            BusinessModel selectedItem = new BusinessModel();
-            selectedItem = (BusinessModel)((ListBoxItem)SubBusinessListBox.ContainerFromElement((MenuItem)sender)).Content;
+            BusinessModel selectedItem = (BusinessModel)((ListBoxItem)SubBusinessListBox.ContainerFromElement((MenuItem)sender)).Content;
             SubBusinessListBox.SelectedItem = selectedItem;
             var node = CardElement(selectedItem);
             if (node != null)
