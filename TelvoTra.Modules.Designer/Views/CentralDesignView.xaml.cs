@@ -926,7 +926,7 @@ namespace TelvoTra.Modules.Designer.Views
                 viewModel?.CreateControlAt(dragged.Value, mousePoint);
                 e.Handled = true;
             }
-            else if (e.Data.GetData(typeof(DragAndDropItem<MemoItem>)) is DragAndDropItem<MemoItem> dragged2)
+            else if (e.Data.GetData(typeof(DragAndDropItem<MemoItem>)) is DragAndDropItem<MemoItem>)
             {
                 viewModel?.CreateMemoIcon(mousePoint);
                 e.Handled = true;
