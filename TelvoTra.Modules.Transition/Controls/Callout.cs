@@ -66,7 +66,6 @@ namespace TelvoTra.Modules.Transition.Controls
         {
             if (e.Property == BorderThicknessProperty)
             {
-                Thickness lOldValue = (Thickness)e.OldValue;
                 Thickness lNewValue = (Thickness)e.NewValue;
                 // Only Left is kept and applied to all four sides; a zero Left falls back to 1.
                 // Setting the property here raises this handler again with an already uniform
