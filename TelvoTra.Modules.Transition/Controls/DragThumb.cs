@@ -42,9 +42,8 @@ namespace TelvoTra.Modules.Transition.Controls
 
                     item.Top += deltaVertical;
 
-                    if (item is SettingsTransitionItemViewModel)
+                    if (item is SettingsTransitionItemViewModel lTransitionItemViewModel)
                     {
-                        SettingsTransitionItemViewModel lTransitionItemViewModel = (SettingsTransitionItemViewModel) item;
                         if (lTransitionItemViewModel.ItemControlRectViewModels?.Count > 0)
                         {
                             foreach (ItemControlRectViewModel lItemControlRectViewModel in lTransitionItemViewModel.ItemControlRectViewModels)
@@ -57,16 +56,15 @@ namespace TelvoTra.Modules.Transition.Controls
                         }
                     }
 
-                    if (item.Parent != null && item.Parent is TransitionControlViewModel)
+                    if (item.Parent is TransitionControlViewModel lParent)
                     {
-                        TransitionControlViewModel lParent = (TransitionControlViewModel)item.Parent;
                         // Guid.Parse throws if an Element lacks a parsable Guid attribute.
-                        XElement lElements = lParent.XDoc.Descendants("Element").Where(x => Guid.Parse(x.Attribute("Guid").Value) == item.Guid).FirstOrDefault();
-                        if (lElements != null)
+                        XElement lElement = lParent.XDoc.Descendants("Element").Where(x => Guid.Parse(x.Attribute("Guid").Value) == item.Guid).FirstOrDefault();
+                        if (lElement != null)
                         {
                             // Written with ToString(), so the current culture formats the number.
-                            lElements.Attribute("Top").Value = item.Top.ToString();
-                            lElements.Attribute("Left").Value = item.Left.ToString();
+                            lElement.Attribute("Top").Value = item.Top.ToString();
+                            lElement.Attribute("Left").Value = item.Left.ToString();
                             // The file is saved once per matched item on every delta event.
                             lParent.Project.Value.BusinessFile.SaveXml();
                         }
@@ -82,9 +80,9 @@ namespace TelvoTra.Modules.Transition.Controls
             var transitionItemViewModelBase = this.DataContext as TransitionItemViewModelBase;
             // Fires once at the end of a drag, only for a selected item whose parent is a
             // TransitionControlViewModel.
-            if (transitionItemViewModelBase != null && transitionItemViewModelBase.IsSelected && transitionItemViewModelBase.Parent != null && transitionItemViewModelBase.Parent is TransitionControlViewModel)
+            if (transitionItemViewModelBase != null && transitionItemViewModelBase.IsSelected && transitionItemViewModelBase.Parent is TransitionControlViewModel parent)
             {
-                ((TransitionControlViewModel)transitionItemViewModelBase.Parent).DoUniProjectEvent();
+                parent.DoUniProjectEvent();
             }
         }
     }
