@@ -40,7 +40,7 @@ namespace TelvoTra.Views
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+        private void Window_Closing(object sender, CancelEventArgs e)
         {
             // 保存せずに閉じるときの確認
             var vm = this.DataContext as MainWindowViewModel;
@@ -154,7 +154,7 @@ namespace TelvoTra.Views
                 GAFlowLogger.Instance.set_system_info(getSystemInfo());
                 // Recent projects whose app header comes back null are dropped before the launch
                 // event is sent.
-                var apps = TelvoTra.Infrastructure.Manager.RecentProjectManager.RecentProjects.Select(project => new
+                var apps = RecentProjectManager.RecentProjects.Select(project => new
                 {
                     project,
                     header = SyvaRel.WindowsRosetta.GetAppHeader(project.FilePath)
@@ -261,7 +261,7 @@ namespace TelvoTra.Views
             try
             {
                 // OS
-                sysInfo.os = System.Environment.OSVersion.ToString();
+                sysInfo.os = Environment.OSVersion.ToString();
                 // app version
                 int major = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.Major;
                 int minor = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.Minor;
@@ -286,8 +286,7 @@ namespace TelvoTra.Views
                 // When there are several processors, the last name read is the one kept.
                 foreach (ManagementObject item in moc)
                 {
-                    string processorName = item.Properties["Name"].Value.ToString();
-                    sysInfo.cpu_info = processorName;
+                    sysInfo.cpu_info = item.Properties["Name"].Value.ToString();
                     item.Dispose();
                 }
                 moc.Dispose();
@@ -306,8 +305,8 @@ namespace TelvoTra.Views
                 mo.Dispose();
 
                 // language
-                System.Globalization.CultureInfo currentCulture2 = System.Threading.Thread.CurrentThread.CurrentCulture; // 現在のスレッドロケール 
-                sysInfo.language = currentCulture2.Name;
+                System.Globalization.CultureInfo currentCulture = System.Threading.Thread.CurrentThread.CurrentCulture; // 現在のスレッドロケール 
+                sysInfo.language = currentCulture.Name;
 
                 // window_size
                 sysInfo.window_size = Width + "x" + Height;
