@@ -105,7 +105,7 @@ namespace TelvoTra.Modules.Previewer.Views
             }
         }
 
-        public int GetHight
+        public int GetHeight
         {
             get
             {
@@ -279,8 +279,8 @@ namespace TelvoTra.Modules.Previewer.Views
                 WebBrowser webView = null;
                 foreach (WebBrowser obj in rootGrid.Children.OfType<WebBrowser>())
                 {
-                    if (obj.Tag is UniWebViewInfo &&
-                        ((UniWebViewInfo)obj.Tag).uniId == info.uniId)
+                    if (obj.Tag is UniWebViewInfo tagInfo &&
+                        tagInfo.uniId == info.uniId)
                     {
                         webView = obj;
                         break;
@@ -336,7 +336,7 @@ namespace TelvoTra.Modules.Previewer.Views
 
         private void webView_Navigating(object sender, NavigatingCancelEventArgs e)
         {
-            if ((sender as WebBrowser).Document as HTMLDocument != null)
+            if ((sender as WebBrowser).Document is HTMLDocument)
             {
                 try
                 {
@@ -348,7 +348,7 @@ namespace TelvoTra.Modules.Previewer.Views
                         (sender as WebBrowser).Navigating -= webView_Navigating;
                     }
                 }
-                catch (Exception exception)
+                catch (Exception)
                 {
                     ShowToast("Failed start external browser.");
                 }
@@ -413,8 +413,8 @@ namespace TelvoTra.Modules.Previewer.Views
                 WebBrowser drawView = null;
                 foreach (WebBrowser obj in rootGrid.Children.OfType<WebBrowser>())
                 {
-                    if (obj.Tag is UniDrawViewInfo &&
-                        ((UniDrawViewInfo)obj.Tag).uniId == info.uniId)
+                    if (obj.Tag is UniDrawViewInfo tagInfo &&
+                        tagInfo.uniId == info.uniId)
                     {
                         drawView = obj;
                         break;
@@ -576,7 +576,7 @@ namespace TelvoTra.Modules.Previewer.Views
                         string input = GetPointerStringUTF8(info.input, info.inputSize);
                         string suffix = GetPointerStringUTF8(info.suffix, info.suffixSize);
                         TEXT_SUFFIX_OPTION suffixOption = info.suffixOption;
-                        bool multiLine = (info.multiLine == 0) ? false : true;
+                        bool multiLine = info.multiLine != 0;
                         if (info.uniId == 0 || info.popup != 0)
                         {
                             if (info.uniId == 0)
@@ -731,7 +731,7 @@ namespace TelvoTra.Modules.Previewer.Views
                             // A script that returns nothing gives an empty result.
                             result = webBrowser.InvokeScript("eval", new[] { task })?.ToString() ?? "";
                         }
-                        catch (Exception exception)
+                        catch (Exception)
                         {
                             ShowToast("Failed JavaScript.");
                         }
@@ -747,7 +747,7 @@ namespace TelvoTra.Modules.Previewer.Views
                         {
                             Process.Start(appName, param);
                         }
-                        catch (Exception exception)
+                        catch (Exception)
                         {
                             ShowToast(string.Format("Execute failed.{0}",appName));
                         }
@@ -794,7 +794,7 @@ namespace TelvoTra.Modules.Previewer.Views
                         {
                             Process.Start(uri);
                         }
-                        catch (Exception exception)
+                        catch (Exception)
                         {
                             ShowToast("Failed start external browser.");
                         }
@@ -835,27 +835,27 @@ namespace TelvoTra.Modules.Previewer.Views
                             var minor = version.Minor;
                             var build = version.Build;
                             var revision = version.Revision;
-                            var x = "";
+                            var versionText = "";
                             switch (type)
                             {
                                 case 1:
-                                    x = major.ToString();
+                                    versionText = major.ToString();
                                     break;
                                 case 2:
-                                    x = minor.ToString();
+                                    versionText = minor.ToString();
                                     break;
                                 case 3:
-                                    x = build.ToString();
+                                    versionText = build.ToString();
                                     break;
                                 case 4:
-                                    x = revision.ToString();
+                                    versionText = revision.ToString();
                                     break;
                                 default:
-                                    x = major.ToString() + "." + minor.ToString() + "." + build.ToString() + "." + revision.ToString();
+                                    versionText = major.ToString() + "." + minor.ToString() + "." + build.ToString() + "." + revision.ToString();
                                     break;
                             }
 
-                            WindowsRosetta.SetLogicResult(x);
+                            WindowsRosetta.SetLogicResult(versionText);
                         }
                         catch (Exception e)
                         {
@@ -1017,7 +1017,7 @@ namespace TelvoTra.Modules.Previewer.Views
             mTextId = info.uniId;
             mSuffix = suffix;
             mSuffixOption = suffixOption;
-            bool multiLine = (info.multiLine == 0) ? false : true;
+            bool multiLine = info.multiLine != 0;
             if (info.password != 0)
             {
                 inlinePassword.Password = mSaveText;
