@@ -59,7 +59,6 @@ namespace TelvoTra.Modules.Start
             }
 
             bool exists = false;
-            string json = string.Empty;
 
             if (Directory.Exists(cacheDirFullPath))
             {
@@ -87,8 +86,7 @@ namespace TelvoTra.Modules.Start
                 {
                     using (var stream = new StreamReader(cacheFileFullPath))
                     {
-                        json = stream.ReadToEnd();
-                        News = JsonUtility.Deserialize<DorrafenNewsArray>(json);
+                        News = JsonUtility.Deserialize<DorrafenNewsArray>(stream.ReadToEnd());
                     }
                 }
                 catch (Exception ex)
@@ -129,7 +127,7 @@ namespace TelvoTra.Modules.Start
         }
 
         /// <summary>
-        /// Public stuff
+        /// JSON through the data-contract serializer, as UTF-8 text.
         /// </summary>
         public static class JsonUtility
         {
@@ -183,7 +181,5 @@ namespace TelvoTra.Modules.Start
             }
             return News;
         }
-
-}
-
+    }
 }

@@ -236,7 +236,7 @@ namespace TelvoTra.Modules.Start.ViewModels
             this.container = container;
             // Base folder for template paths. It comes from the process's main module, while the
             // start guide is found next to the executing assembly, so the two bases can differ.
-            DirectoryInfo parent = Directory.GetParent(System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName);
+            DirectoryInfo parent = Directory.GetParent(Process.GetCurrentProcess().MainModule.FileName);
             RuntimeRootDir = parent.FullName;
 
             NewsViewModel = new NewsViewModel(_ea);
@@ -260,12 +260,12 @@ namespace TelvoTra.Modules.Start.ViewModels
             ShowStartGuideCommand = new DelegateCommand(() => {
                 // The PDF opens only when Util.FindExecutableFile returns a non-empty result for
                 // it. Any failure, including from Process.Start, is ignored without a message.
-                string ufhelptool = Path.Combine(Directory.GetParent(Assembly.GetExecutingAssembly().Location).FullName, "doc", "StartGuide.pdf");
+                string startGuidePath = Path.Combine(Directory.GetParent(Assembly.GetExecutingAssembly().Location).FullName, "doc", "StartGuide.pdf");
                 try
                 {
-                    if (!String.IsNullOrEmpty(Util.FindExecutableFile(ufhelptool)))
+                    if (!String.IsNullOrEmpty(Util.FindExecutableFile(startGuidePath)))
                     {
-                        Process.Start(ufhelptool);
+                        Process.Start(startGuidePath);
                     }
                 }
                 catch { }
@@ -452,24 +452,24 @@ namespace TelvoTra.Modules.Start.ViewModels
 
         public void LoadRecentProject()
         {
-            var project = SelectedRecentProject.FilePath;
+            var projectPath = SelectedRecentProject.FilePath;
             // Published even when the path is empty.
-            _ea.GetEvent<SelectedPathEvent>().Publish(project);
+            _ea.GetEvent<SelectedPathEvent>().Publish(projectPath);
 
             //プロジェクトパスが有効かどうかを判定する
-            bool isEmpty = string.IsNullOrEmpty(project) == true;
+            bool isEmpty = string.IsNullOrEmpty(projectPath);
 
             //プロジェクトパスが存在しなければ
-            if (!isEmpty && System.IO.File.Exists(project) == false)
+            if (!isEmpty && !File.Exists(projectPath))
             {
                 System.Windows.MessageBox.Show("該当プロジェクトがディスク上に存在しないため、履歴から削除します", "最近使用したプロジェクト", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
                 //履歴から削除する
-                RecentProjectManager.SaveRecentProject(project, true);
+                RecentProjectManager.SaveRecentProject(projectPath, true);
             }
             else if (!isEmpty)
             {
-                LoadProject(project);
-                RecentProjectManager.SaveRecentProject(project, false);
+                LoadProject(projectPath);
+                RecentProjectManager.SaveRecentProject(projectPath, false);
             }
         }
 
@@ -486,9 +486,9 @@ namespace TelvoTra.Modules.Start.ViewModels
         {
             // Normalised to a full path only when the file exists. The recent-list lookup compares
             // exact strings, so a relative or differently written path gives no match.
-            if (System.IO.File.Exists(filepath))
+            if (File.Exists(filepath))
             {
-                System.IO.FileInfo file = new System.IO.FileInfo(filepath);
+                FileInfo file = new FileInfo(filepath);
                 filepath = file.FullName;
             }
 
@@ -502,10 +502,10 @@ namespace TelvoTra.Modules.Start.ViewModels
                     _ea.GetEvent<SetCurrentProjectEvent>().Publish(project);
 
                     var appHeader = WindowsRosetta.GetAppHeader();
-                    var proj_info = Dorrafen.GALoggerBase.getProjectInfo(System.IO.Path.GetFileNameWithoutExtension(filepath), appHeader);
+                    var projectInfo = Dorrafen.GALoggerBase.getProjectInfo(Path.GetFileNameWithoutExtension(filepath), appHeader);
 
-                    _ea.GetEvent<OpenProjectEvent>().Publish(  new RecentProjectInfo(proj_info){
-                        Index = index < 0 ? new Nullable<int>() : index
+                    _ea.GetEvent<OpenProjectEvent>().Publish(  new RecentProjectInfo(projectInfo){
+                        Index = index < 0 ? null : (int?)index
                     } );
                 }, null);
             }
@@ -517,9 +517,9 @@ namespace TelvoTra.Modules.Start.ViewModels
                     _ea.GetEvent<SetCurrentProjectEvent>().Publish(project);
 
                     var appHeader = WindowsRosetta.GetAppHeader();
-                    var proj_info = Dorrafen.GALoggerBase.getProjectInfo(System.IO.Path.GetFileNameWithoutExtension(filepath), appHeader);
+                    var projectInfo = Dorrafen.GALoggerBase.getProjectInfo(Path.GetFileNameWithoutExtension(filepath), appHeader);
 
-                    _ea.GetEvent<OpenTemplateProjectEvent>().Publish(new TemplateProjectInfo(proj_info){
+                    _ea.GetEvent<OpenTemplateProjectEvent>().Publish(new TemplateProjectInfo(projectInfo){
                         Name = templateName
                     });
                 }, null);
@@ -573,7 +573,7 @@ namespace TelvoTra.Modules.Start.ViewModels
             if (File.Exists(ufpPath))
             {
                 //テンプレートを開く
-                LoadProject(ufpPath, System.IO.Path.GetFileNameWithoutExtension(templatePath));
+                LoadProject(ufpPath, Path.GetFileNameWithoutExtension(templatePath));
             }
             else
             {
@@ -594,7 +594,7 @@ namespace TelvoTra.Modules.Start.ViewModels
 
             foreach (FileInfo file in dir.EnumerateFiles())
             {
-                string targetFilePath = System.IO.Path.Combine(parentDir.FullName, file.Name);
+                string targetFilePath = Path.Combine(parentDir.FullName, file.Name);
                 if (File.Exists(targetFilePath) || Directory.Exists(targetFilePath))
                 {
                     return true;
@@ -603,7 +603,7 @@ namespace TelvoTra.Modules.Start.ViewModels
 
             foreach (DirectoryInfo dirItem in dir.EnumerateDirectories())
             {
-                string targetFilePath = System.IO.Path.Combine(parentDir.FullName, dirItem.Name);
+                string targetFilePath = Path.Combine(parentDir.FullName, dirItem.Name);
 
                 if (File.Exists(targetFilePath))
                 {
@@ -645,7 +645,7 @@ namespace TelvoTra.Modules.Start.ViewModels
             // Get the files in the directory and copy them to the new location.
             foreach (FileInfo file in dir.GetFiles())
             {
-                string targetFilePath = System.IO.Path.Combine(destDirName, file.Name);
+                string targetFilePath = Path.Combine(destDirName, file.Name);
                 //存在したら削除する
                 if (Directory.Exists(targetFilePath))
                 {
