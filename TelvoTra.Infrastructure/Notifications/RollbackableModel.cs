@@ -79,7 +79,7 @@ namespace TelvoTra.Infrastructure.Notifications
                     // The same wrapper is used for the first apply and for undo and redo.
                     // Replaying a command therefore raises PropertyChanged and marks dirty again,
                     // rather than restoring the earlier dirty state.
-                    Action<T> wraped = (value) =>
+                    Action<T> wrapped = (value) =>
                     {
                         setter(value);
                         RaisePropertyChanged(caller);
@@ -91,9 +91,9 @@ namespace TelvoTra.Infrastructure.Notifications
 
                     // The change is applied before the command is pushed, so Push receives a
                     // command whose new value is already in effect.
-                    wraped(newValue);
+                    wrapped(newValue);
 
-                    Rollbacker.Push(new PropertyChangeCommand<T>(wraped, oldValue, newValue));
+                    Rollbacker.Push(new PropertyChangeCommand<T>(wrapped, oldValue, newValue));
                 }
                 else
                 {

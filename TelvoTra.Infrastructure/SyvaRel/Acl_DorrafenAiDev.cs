@@ -319,7 +319,7 @@ namespace SyvaRel
         /// Each sz* pointer is paired with the n*Size field right after it. Field order has to
         /// match the native layout exactly, since inserting a field shifts every offset after it.
         /// </summary>
-        public IntPtr szUUID; // UUID of device to be searched.Comma delimitered.
+        public IntPtr szUUID; // UUID of device to be searched.Comma delimited.
         public int nUUIDSize;
         public IntPtr szAddr; // When specifying the MAC address of the device to search for
         public int nAddrSize;

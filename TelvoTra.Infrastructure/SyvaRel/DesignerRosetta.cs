@@ -370,7 +370,7 @@ namespace SyvaRel
             destLen = NativeCall(() => DevToolNativeMethod.CsCppUapEncrypt(src, dataLen, out _dest));
             dest = _dest;
             // On failure dest is not freed here and the caller returns null without touching it.
-            return (destLen != 0) ? true : false;
+            return destLen != 0;
         }
 
         public static byte[] UapEncrypt(byte[] src)

@@ -631,9 +631,9 @@ namespace SyvaRel
         /// <summary>真偽値を可視性列挙型に変換</summary>
         /// <param name="value"></param>
         /// <returns></returns>
-        public static Visibility ToVisibility(this bool value, Visibility falsedVisibility = Visibility.Collapsed)
+        public static Visibility ToVisibility(this bool value, Visibility falseVisibility = Visibility.Collapsed)
         {
-            return value ? Visibility.Visible : falsedVisibility;
+            return value ? Visibility.Visible : falseVisibility;
         }
     }
 }

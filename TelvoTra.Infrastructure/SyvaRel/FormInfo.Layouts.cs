@@ -734,12 +734,12 @@ namespace SyvaRel
             /// </summary>
             private byte[] GetControlLayoutIdBytes()
             {
-                var bytesLims = new byte[ControlLayoutList.Count * sizeof(long)];
+                var layoutIdBytes = new byte[ControlLayoutList.Count * sizeof(long)];
                 for (int i = 0; i < ControlLayoutList.Count; i++)
                 {
-                    BitConverter.GetBytes(ControlLayoutList[i].LayoutId).CopyTo(bytesLims, i * sizeof(long));
+                    BitConverter.GetBytes(ControlLayoutList[i].LayoutId).CopyTo(layoutIdBytes, i * sizeof(long));
                 }
-                return bytesLims;
+                return layoutIdBytes;
             }
 
             /// <summary>
@@ -795,12 +795,12 @@ namespace SyvaRel
             /// </summary>
             public ControlLayout GetControl(int x, int y)
             {
-                foreach (ControlLayout cltl in ControlLayoutList)
+                foreach (ControlLayout layout in ControlLayoutList)
                 {
-                    if (cltl != null && cltl.Left <= x && x <= cltl.Left + cltl.Width
-                        && cltl.Top <= y && y <= cltl.Top + cltl.Height)
+                    if (layout != null && layout.Left <= x && x <= layout.Left + layout.Width
+                        && layout.Top <= y && y <= layout.Top + layout.Height)
                     {
-                        return cltl;
+                        return layout;
                     }
                 }
                 return null;

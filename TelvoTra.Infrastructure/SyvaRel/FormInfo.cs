@@ -534,7 +534,7 @@ namespace SyvaRel
             // The list is filled from the topmost layout down, but only membership is used after
             // that. The result is the control with the highest index in ControlList among those
             // under the point, not the layout drawn on top.
-            var overlaping = new List<long>();
+            var overlapping = new List<long>();
             var controlLayoutList = layout.ControlLayoutList;
             var clCount = layout.ControlLayoutList.Count;
             // Inclusion is decided by IsInsideControl with its third argument set to true.
@@ -543,15 +543,15 @@ namespace SyvaRel
                 var l = controlLayoutList[j];
                 if (l.IsInsideControl(x, y, true))
                 {
-                    overlaping.Add(l.ModelId);
+                    overlapping.Add(l.ModelId);
                 }
             }
 
-            if (overlaping.Count == 0) return null;
+            if (overlapping.Count == 0) return null;
 
             for (var i = ControlList.Count - 1; i >= 0; --i)
             {
-                if (overlaping.Contains(ControlList[i].UniId)) return ControlList[i];
+                if (overlapping.Contains(ControlList[i].UniId)) return ControlList[i];
             }
             return null;
         }
@@ -593,15 +593,15 @@ namespace SyvaRel
             // A null layout gives a null bitmap, as the unscaled overload does.
             var bitmap = GetImageBitmap(layout);
             if (bitmap == null) return null;
-            TransformedBitmap transformedbitmap = new TransformedBitmap();
-            transformedbitmap.BeginInit();
-            transformedbitmap.Source = bitmap;
-            transformedbitmap.Transform = new ScaleTransform(dScale, dScale);
-            transformedbitmap.EndInit();
+            TransformedBitmap transformedBitmap = new TransformedBitmap();
+            transformedBitmap.BeginInit();
+            transformedBitmap.Source = bitmap;
+            transformedBitmap.Transform = new ScaleTransform(dScale, dScale);
+            transformedBitmap.EndInit();
 
             // Copying into a new WriteableBitmap gives the caller a bitmap that can be edited,
             // with the scale already applied.
-            return new WriteableBitmap(transformedbitmap);
+            return new WriteableBitmap(transformedBitmap);
         }
 
         private int updateCount = 0;
@@ -619,22 +619,22 @@ namespace SyvaRel
 
         public Boolean IsUpdating { get { return updateCount > 0; } }
 
-        private static uint PalletId2ARGB(byte palletId)
+        private static uint PaletteId2ARGB(byte paletteId)
         {
             uint argb = 0;
             // 0 means no colour. Ids from 1 to the length of DEFAULT_COLORS index that table; the
             // next ids index THEMA_COLORS; anything past both tables gives 0.
-            if (palletId <= 0)
+            if (paletteId <= 0)
             {
                 argb = 0;
             }
-            else if (palletId <= DEFAULT_COLORS.Length)
+            else if (paletteId <= DEFAULT_COLORS.Length)
             {
-                argb = DEFAULT_COLORS[palletId - 1];
+                argb = DEFAULT_COLORS[paletteId - 1];
             }
-            else if (palletId - DEFAULT_COLORS.Length <= THEMA_COLORS.Length)
+            else if (paletteId - DEFAULT_COLORS.Length <= THEMA_COLORS.Length)
             {
-                argb = THEMA_COLORS[palletId - DEFAULT_COLORS.Length - 1];
+                argb = THEMA_COLORS[paletteId - DEFAULT_COLORS.Length - 1];
             }
 
             return argb;

@@ -792,7 +792,7 @@ namespace SyvaRel
             for (int li = 0; li < LogicList.Count; li++)
             {
                 LogicInfo logic = LogicList[li];
-                if (logic.IsComment == false && logic.ComponentId != COMPONENT_ID.COMPID_SYTX_COMMENT && logic.ComponentId != 0)
+                if (!logic.IsComment && logic.ComponentId != COMPONENT_ID.COMPID_SYTX_COMMENT && logic.ComponentId != 0)
                 {
                     newLogList.Add(logic);
                 }
@@ -999,7 +999,7 @@ namespace SyvaRel
                                             isFindLogic = true;
                                         }
                                         
-                                        if (LogicList[preLg].IsComment == false && LogicList[preLg].ComponentId != COMPONENT_ID.COMPID_SYTX_COMMENT && LogicList[preLg].ComponentId != 0)
+                                        if (!LogicList[preLg].IsComment && LogicList[preLg].ComponentId != COMPONENT_ID.COMPID_SYTX_COMMENT && LogicList[preLg].ComponentId != 0)
                                         {
                                             if (isFindLogic)
                                             {

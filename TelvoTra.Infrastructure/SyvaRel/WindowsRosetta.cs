@@ -950,11 +950,11 @@ namespace SyvaRel
             byte[] uBuffer = null;
             // A null data array throws NullReferenceException at data.Length. A zero result length
             // returns null instead of an empty array.
-            CsCppGetProjNameFromBinary(data, data.Length, out IntPtr pis, out int iLene);
-            if (iLene > 0)
+            CsCppGetProjNameFromBinary(data, data.Length, out IntPtr pis, out int iLength);
+            if (iLength > 0)
             {
-                uBuffer = new byte[iLene];
-                System.Runtime.InteropServices.Marshal.Copy(pis, uBuffer, 0, iLene);
+                uBuffer = new byte[iLength];
+                System.Runtime.InteropServices.Marshal.Copy(pis, uBuffer, 0, iLength);
             }
             return uBuffer;
         }
@@ -1046,14 +1046,14 @@ namespace SyvaRel
         public static string GetCurrentProject()
         {
             string data = null;
-            CsCppGetCurrentProject(out IntPtr pis, out int iLene);
+            CsCppGetCurrentProject(out IntPtr pis, out int iLength);
             // A zero length returns null, and the pointer is not read.
-            if (iLene > 0)
+            if (iLength > 0)
             {
                 //文字列用のマスページを確保
-                byte[] uBuffer = new byte[iLene];
+                byte[] uBuffer = new byte[iLength];
                 //文字列用のマスページから文字列を取得
-                System.Runtime.InteropServices.Marshal.Copy(pis, uBuffer, 0, iLene);
+                System.Runtime.InteropServices.Marshal.Copy(pis, uBuffer, 0, iLength);
                 //データバッファーをデータに渡す
                 data = Encoding.UTF8.GetString(uBuffer);
             }
@@ -1076,19 +1076,19 @@ namespace SyvaRel
         {
             string strData = null;
 
-            CsCppGetControlText(uniId, out IntPtr pReslut, out int iResultLength);
+            CsCppGetControlText(uniId, out IntPtr pResult, out int iResultLength);
             // A zero length leaves the pointer unread and not freed, and the method returns null.
             if (iResultLength > 0)
             {
                 //文字列用のマスページを確保
                 byte[] tmpRecvData = new byte[iResultLength + 1];
                 //文字列用のマスページから文字列を取得
-                Marshal.Copy(pReslut, tmpRecvData, 0, iResultLength);
+                Marshal.Copy(pResult, tmpRecvData, 0, iResultLength);
                 tmpRecvData[iResultLength] = 0;
 
                 // The native side allocated this result buffer, and it is released through the
                 // library's own free function. The return value of that call is ignored.
-                NativeCall(() => { return NativeMethod.CsCppFree(pReslut); });
+                NativeCall(() => { return NativeMethod.CsCppFree(pResult); });
 
                 // Only the text is decoded, not the added zero byte.
                 strData = Encoding.UTF8.GetString(tmpRecvData, 0, iResultLength);

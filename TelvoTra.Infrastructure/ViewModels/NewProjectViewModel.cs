@@ -146,13 +146,13 @@ namespace TelvoTra.Infrastructure.ViewModels
 
 
         private List<string> targetDeviceList = new List<string>();
-        private string selectedtargetDevice = "";
+        private string selectedTargetDevice = "";
 
         private List<string> layoutList = new List<string>();
-        private string selectedlayout = "";
+        private string selectedLayout = "";
 
         private List<string> themeList = new List<string>();
-        private string selectedtheme = "";
+        private string selectedTheme = "";
 
 
         // コンストラクタ
@@ -310,9 +310,9 @@ namespace TelvoTra.Infrastructure.ViewModels
                 }
 
                 //保存場所に利用できない文字がないか
-                char[] invaludPathChars = Path.GetInvalidPathChars();
+                char[] invalidPathChars = Path.GetInvalidPathChars();
                 // Uses the backing field, which always holds the same value as Location.
-                if (location.IndexOfAny(invaludPathChars) >= 0)
+                if (location.IndexOfAny(invalidPathChars) >= 0)
                 {
                     System.Windows.MessageBox.Show("保存場所に利用できない文字が使用されています。", messageBoxTitle, MessageBoxButton.OK, MessageBoxImage.Error);
                     return;
@@ -535,10 +535,10 @@ namespace TelvoTra.Infrastructure.ViewModels
         /// </summary>
         public string SelectedTargetDevice
         {
-            get { return selectedtargetDevice; }
+            get { return selectedTargetDevice; }
             set
             {
-                selectedtargetDevice = value;
+                selectedTargetDevice = value;
                 RaisePropertyChanged("SelectedTargetDevice");
             }
         }
@@ -550,32 +550,32 @@ namespace TelvoTra.Infrastructure.ViewModels
         /// </summary>
         private void TargetDeviceSelectionChange()
         {
-            if (selectedtargetDevice == "汎用(960x540)")
+            if (selectedTargetDevice == "汎用(960x540)")
             {
                 ProjectWidth = 960;
                 ProjectHeight = 540;
             }
-            else if (selectedtargetDevice == "汎用(1280x720)")
+            else if (selectedTargetDevice == "汎用(1280x720)")
             {
                 ProjectWidth = 1280;
                 ProjectHeight = 720;
             }
-            else if (selectedtargetDevice == "汎用(1920x1080)")
+            else if (selectedTargetDevice == "汎用(1920x1080)")
             {
                 ProjectWidth = 1920;
                 ProjectHeight = 1080;
             }
-            else if (selectedtargetDevice == "iphone5(1136x568)")
+            else if (selectedTargetDevice == "iphone5(1136x568)")
             {
                 ProjectWidth = 1136;
                 ProjectHeight = 568;
             }
-            else if (selectedtargetDevice == "iphone6/7/8(1334x750)")
+            else if (selectedTargetDevice == "iphone6/7/8(1334x750)")
             {
                 ProjectWidth = 1334;
                 ProjectHeight = 750;
             }
-            else if (selectedtargetDevice == "iphoneX(2436x1125)")
+            else if (selectedTargetDevice == "iphoneX(2436x1125)")
             {
                 ProjectWidth = 2436;
                 ProjectHeight = 1125;
@@ -595,10 +595,10 @@ namespace TelvoTra.Infrastructure.ViewModels
 
         public string SelectedLayout
         {
-            get { return selectedlayout; }
+            get { return selectedLayout; }
             set
             {
-                selectedlayout = value;
+                selectedLayout = value;
                 RaisePropertyChanged("SelectedLayout");
             }
         }
@@ -615,10 +615,10 @@ namespace TelvoTra.Infrastructure.ViewModels
 
         public string SelectedTheme
         {
-            get { return selectedtheme; }
+            get { return selectedTheme; }
             set
             {
-                selectedtheme = value;
+                selectedTheme = value;
                 RaisePropertyChanged("SelectedTheme");
             }
         }
@@ -649,7 +649,7 @@ namespace TelvoTra.Infrastructure.ViewModels
         /// </summary>
         private void ThemeSelectionChange()
         {
-            if (selectedtheme == "Dark")
+            if (selectedTheme == "Dark")
             {
                 ThemeImage = "../images/Dark.png";
                 ProjectGridBackground = Theme.Unidesigner_Dark_GridBackground;
@@ -657,7 +657,7 @@ namespace TelvoTra.Infrastructure.ViewModels
                 ProjectForeground = Theme.Unidesigner_Dark_Foreground;
                 ProjectBorderBrush = Theme.Unidesigner_Dark_Borderbrush;
             }
-            else if (selectedtheme == "Sophisticated")
+            else if (selectedTheme == "Sophisticated")
             {
                 ThemeImage = "../images/Sophisticated.png";
                 ProjectGridBackground = Theme.Unidesigner_Sophisticated_GridBackground;
@@ -665,7 +665,7 @@ namespace TelvoTra.Infrastructure.ViewModels
                 ProjectForeground = Theme.Unidesigner_Sophisticated_Foreground;
                 ProjectBorderBrush = Theme.Unidesigner_Sophisticated_Borderbrush;
             }
-            else if (selectedtheme == "Clean")
+            else if (selectedTheme == "Clean")
             {
                 ThemeImage = "../images/Clean.png";
                 ProjectGridBackground = Theme.Unidesigner_Clean_GridBackground;
@@ -673,7 +673,7 @@ namespace TelvoTra.Infrastructure.ViewModels
                 ProjectForeground = Theme.Unidesigner_Clean_Foreground;
                 ProjectBorderBrush = Theme.Unidesigner_Clean_Borderbrush;
             }
-            else if (selectedtheme == "Elegant")
+            else if (selectedTheme == "Elegant")
             {
                 ThemeImage = "../images/Elegant.png";
                 ProjectGridBackground = Theme.Unidesigner_Elegant_GridBackground;
@@ -681,7 +681,7 @@ namespace TelvoTra.Infrastructure.ViewModels
                 ProjectForeground = Theme.Unidesigner_Elegant_Foreground;
                 ProjectBorderBrush = Theme.Unidesigner_Elegant_Borderbrush;
             }
-            else if (selectedtheme == "Evolution")
+            else if (selectedTheme == "Evolution")
             {
                 ThemeImage = "../images/Evolution.png";
                 ProjectGridBackground = Theme.Unidesigner_Evolution_GridBackground;
@@ -689,7 +689,7 @@ namespace TelvoTra.Infrastructure.ViewModels
                 ProjectForeground = Theme.Unidesigner_Evolution_Foreground;
                 ProjectBorderBrush = Theme.Unidesigner_Evolution_Borderbrush;
             }
-            else if (selectedtheme == "Spark")
+            else if (selectedTheme == "Spark")
             {
                 ThemeImage = "../images/Spark.png";
                 ProjectGridBackground = Theme.Unidesigner_Spark_GridBackground;
