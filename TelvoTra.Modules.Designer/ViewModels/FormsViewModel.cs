@@ -389,17 +389,17 @@ namespace TelvoTra.Modules.Designer.ViewModels
         {
             // The selection is copied first because it may no longer be readable once the
             // confirmation dialog has been shown.
-            var targer = forms.ToList();//熟考時にSelectedでとれなくなるので固める
-            if (targer.Count == 0) { return; }
+            var targets = forms.ToList();//熟考時にSelectedでとれなくなるので固める
+            if (targets.Count == 0) { return; }
             string msg;
-            if (targer.Count == 1)
+            if (targets.Count == 1)
             {
-                var name = targer.First().Form.Value.Name;
+                var name = targets.First().Form.Value.Name;
                 msg = (string.IsNullOrEmpty(name) ? "名前のないフォーム" : name) + " を削除しますか？";
             }
             else
             {
-                msg = string.Format("これら {0} 個のフォームを削除しますか？", targer.Count);
+                msg = string.Format("これら {0} 個のフォームを削除しますか？", targets.Count);
             }
             AlertRequest.Raise(new Confirmation() { Title = "フォームの削除", Content = msg }, (cr) =>
             {
@@ -409,7 +409,7 @@ namespace TelvoTra.Modules.Designer.ViewModels
                 }
                 using (var group = _Project.Value?.Rollbacker?.CreateCommandGroup("DeleteForms"))
                 {
-                    foreach (var form in targer)
+                    foreach (var form in targets)
                     {
                         _Project.Value.FormFiles.Remove(form.Form);
                         Forms.Remove(form);
@@ -422,11 +422,11 @@ namespace TelvoTra.Modules.Designer.ViewModels
                         if (!isUndo) {
                             OnFormSelected(null);
                         }
-                        else if (targer.Count > 1) {
-                            OnFormsSelected(targer);
+                        else if (targets.Count > 1) {
+                            OnFormsSelected(targets);
                         }
                         else {
-                            OnFormSelected(targer.FirstOrDefault());
+                            OnFormSelected(targets.FirstOrDefault());
                         }
                     };
                 }

@@ -50,7 +50,7 @@ namespace TelvoTra.Modules.Designer.Views
                 (ControlDisplayLabelPanel, new[] { LABEL, CHECK, RADIO }),
                 (ControlValueListPanel, new[] { COMBO }),
                 (ControlNumShowListPanel, new[] { COMBO }),
-                (ControlInsertBrankPanel, new[] { COMBO }),
+                (ControlInsertBlankPanel, new[] { COMBO }),
                 (ControlEnableZoomPanel, new[] { WEBVIEW }),
                 (ControlExtBrowserPanel, new[] { WEBVIEW }),
                 (DrawViewPropertyPanel, new[] { DRAWVIEW }),

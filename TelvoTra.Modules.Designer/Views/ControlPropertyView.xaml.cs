@@ -35,27 +35,27 @@ namespace TelvoTra.Modules.Designer.Views
 
       #region T[Control Data Binding]
 
-      WmarkBind("C", "Name", this.ControlName, this.ControlNameWaterMark);
+      WatermarkBind("C", "Name", this.ControlName, this.ControlNameWaterMark);
 
       // Only size and position set NotifyOnSourceUpdated, so only these four raise SourceUpdated
       // and reach Control_OutlineUpdated.
-      WmarkBind("L", "Width", this.ControlWidth, this.ControlWidthWaterMark, notifySourceUpdate: true);
-      WmarkBind("L", "Height", this.ControlHeight, this.ControlHeightWaterMark, notifySourceUpdate: true);
-      WmarkBind("L", "Left", this.ControlLeft, this.ControlLeftWaterMark, notifySourceUpdate: true);
-      WmarkBind("L", "Top", this.ControlTop, this.ControlTopWaterMark, notifySourceUpdate: true);
-      WmarkBind("L", "PaddingLeft", this.ControlPaddingLeft, this.ControlPaddingLeftWaterMark);
-      WmarkBind("L", "PaddingRight", this.ControlPaddingRight, this.ControlPaddingRightWaterMark);
-      WmarkBind("L", "PaddingTop", this.ControlPaddingTop, this.ControlPaddingTopWaterMark);
-      WmarkBind("L", "PaddingBottom", this.ControlPaddingBottom, this.ControlPaddingBottomWaterMark);
-      SimplBind("C", "NextFormId", this.ControlTransition, Selector.SelectedValueProperty);
-      SimplBind("C", "NextFormId", this.ControlTransitionWaterMark, VisibilityProperty, null, new WatermarkVisibilityConverter());
+      WatermarkBind("L", "Width", this.ControlWidth, this.ControlWidthWaterMark, notifySourceUpdate: true);
+      WatermarkBind("L", "Height", this.ControlHeight, this.ControlHeightWaterMark, notifySourceUpdate: true);
+      WatermarkBind("L", "Left", this.ControlLeft, this.ControlLeftWaterMark, notifySourceUpdate: true);
+      WatermarkBind("L", "Top", this.ControlTop, this.ControlTopWaterMark, notifySourceUpdate: true);
+      WatermarkBind("L", "PaddingLeft", this.ControlPaddingLeft, this.ControlPaddingLeftWaterMark);
+      WatermarkBind("L", "PaddingRight", this.ControlPaddingRight, this.ControlPaddingRightWaterMark);
+      WatermarkBind("L", "PaddingTop", this.ControlPaddingTop, this.ControlPaddingTopWaterMark);
+      WatermarkBind("L", "PaddingBottom", this.ControlPaddingBottom, this.ControlPaddingBottomWaterMark);
+      SimpleBind("C", "NextFormId", this.ControlTransition, Selector.SelectedValueProperty);
+      SimpleBind("C", "NextFormId", this.ControlTransitionWaterMark, VisibilityProperty, null, new WatermarkVisibilityConverter());
 
       // only for TextBox
-      SimplBind("C", "TextPassword", this.ControlPassword, ToggleButton.IsCheckedProperty);
-      SimplBind("C", "TextPopup", this.ControlPopup, ToggleButton.IsCheckedProperty);
+      SimpleBind("C", "TextPassword", this.ControlPassword, ToggleButton.IsCheckedProperty);
+      SimpleBind("C", "TextPopup", this.ControlPopup, ToggleButton.IsCheckedProperty);
 
       // only for RadioButton
-      WmarkBind("C", "RadioGroupName", this.ControlRadioGroup, this.ControlRadioGroupWaterMark);
+      WatermarkBind("C", "RadioGroupName", this.ControlRadioGroup, this.ControlRadioGroupWaterMark);
       
       CheckBind("C", "ControlFlagEnabled", this.ControlEnabled);
       CheckBind("C", "ControlFlagVisible", this.ControlVisible);
@@ -74,33 +74,33 @@ namespace TelvoTra.Modules.Designer.Views
       CheckBind("C", "UseSystemFontWindows", this.ControlSystemFontWindows);
 
       // The data presentation is only for ComboBox, for others are display content
-      SimplBind("C", "DrawResource", this.DrawTextRadioButton, ToggleButton.IsCheckedProperty, false, new RadioConverter());
-      SimplBind("C", "DrawResource", this.DrawResourceRadioButton, ToggleButton.IsCheckedProperty, true, new RadioConverter());
+      SimpleBind("C", "DrawResource", this.DrawTextRadioButton, ToggleButton.IsCheckedProperty, false, new RadioConverter());
+      SimpleBind("C", "DrawResource", this.DrawResourceRadioButton, ToggleButton.IsCheckedProperty, true, new RadioConverter());
       // Two text fields show DisplayRelationText; an edit in either one appears in both.
-      WmarkBind("C", "DisplayRelationText", this.ResourceBindableContent, this.ResourceBindableWaterMark);
-      WmarkBind("C", "DisplayRelationText", this.ControlContent, this.ControlContentWaterMark);
+      WatermarkBind("C", "DisplayRelationText", this.ResourceBindableContent, this.ResourceBindableWaterMark);
+      WatermarkBind("C", "DisplayRelationText", this.ControlContent, this.ControlContentWaterMark);
 
       // Only for CheckBox
-      SimplBind("C", "IsChecked", this.ControlCheckedBox, ToggleButton.IsCheckedProperty);
+      SimpleBind("C", "IsChecked", this.ControlCheckedBox, ToggleButton.IsCheckedProperty);
 
       // Only for Slider
-      WmarkBind("C", "SliderInitial", this.ControlSliderInitial, this.ControlSliderInitialWaterMark);
+      WatermarkBind("C", "SliderInitial", this.ControlSliderInitial, this.ControlSliderInitialWaterMark);
       // Each radio button is checked for the value passed as its parameter. These values are byte.
-      SimplBind("C", "SliderType", this.ControlSliderHOriented, ToggleButton.IsCheckedProperty, (byte)1, new RadioConverter());
-      SimplBind("C", "SliderType", this.ControlSliderVOriented, ToggleButton.IsCheckedProperty, (byte)2, new RadioConverter());
+      SimpleBind("C", "SliderType", this.ControlSliderHOriented, ToggleButton.IsCheckedProperty, (byte)1, new RadioConverter());
+      SimpleBind("C", "SliderType", this.ControlSliderVOriented, ToggleButton.IsCheckedProperty, (byte)2, new RadioConverter());
 
       // Only for TextBox
-      WmarkBind("C", "PlaceHolderText", this.ControlPlaceHolder, this.ControlPlaceHolderWaterMark);
+      WatermarkBind("C", "PlaceHolderText", this.ControlPlaceHolder, this.ControlPlaceHolderWaterMark);
 
       // for labels, check boxes and radio buttons
-      WmarkBind("C", "LabelText", this.ControlDisplayLabel, this.ControlDisplayLabelWaterMark);
+      WatermarkBind("C", "LabelText", this.ControlDisplayLabel, this.ControlDisplayLabelWaterMark);
 
       //only for combobox, for others are display content
-      WmarkBind("C", "ComboRelationText", this.ControlValueList, this.ControlValueListWaterMark);
+      WatermarkBind("C", "ComboRelationText", this.ControlValueList, this.ControlValueListWaterMark);
 
       //only for combobox
-      WmarkBind("C", "ComboRowCount", this.ControlNumShowList, this.ControlNumShowListWaterMark);
-      CheckBind("C", "ComboTopBlankLine", this.ControlInsertBrank);
+      WatermarkBind("C", "ComboRowCount", this.ControlNumShowList, this.ControlNumShowListWaterMark);
+      CheckBind("C", "ComboTopBlankLine", this.ControlInsertBlank);
 
       // Only for WebView
       CheckBind("C", "WebViewZoom", this.ControlEnableZoom);
@@ -115,9 +115,9 @@ namespace TelvoTra.Modules.Designer.Views
       #region L[Layout Data Binding]
 
       // only for text boxes
-      SimplBind("L", "FontIndex", this.ControlFontFamily, Selector.SelectedValueProperty);
-      SimplBind("L", "FontIndex", this.ControlFontFamilyWaterMark, VisibilityProperty, null, new WatermarkVisibilityConverter());
-      WmarkBind("L", "FontSize", this.ControlFontSize, this.ControlFontSizeWaterMark);
+      SimpleBind("L", "FontIndex", this.ControlFontFamily, Selector.SelectedValueProperty);
+      SimpleBind("L", "FontIndex", this.ControlFontFamilyWaterMark, VisibilityProperty, null, new WatermarkVisibilityConverter());
+      WatermarkBind("L", "FontSize", this.ControlFontSize, this.ControlFontSizeWaterMark);
       CheckBind("L", "FontStyleBold", this.ControlFontBold);
       CheckBind("L", "FontStyleShadow", this.ControlTextShadow);
 
@@ -126,128 +126,128 @@ namespace TelvoTra.Modules.Designer.Views
       CheckBind("C", "ControlFlagMultiline", this.ControlMultiline);
 
       // Only for text boxes, labels
-      SimplBind("L", "TextHAlign", this.ControlHAlignLeftButton, ToggleButton.IsCheckedProperty, ControlLayout.HorizontalAlignment.Left, new HAlignConverter());
-      SimplBind("L", "TextHAlign", this.ControlHAlignCenterButton, ToggleButton.IsCheckedProperty, ControlLayout.HorizontalAlignment.Center, new HAlignConverter());
-      SimplBind("L", "TextHAlign", this.ControlHAlignRightButton, ToggleButton.IsCheckedProperty, ControlLayout.HorizontalAlignment.Right, new HAlignConverter());
-      SimplBind("L", "TextVAlign", this.ControlVAlignTopButton, ToggleButton.IsCheckedProperty, ControlLayout.VerticalAlignment.Top, new VAlignConverter());
-      SimplBind("L", "TextVAlign", this.ControlVAlignMiddleButton, ToggleButton.IsCheckedProperty, ControlLayout.VerticalAlignment.Middle, new VAlignConverter());
-      SimplBind("L", "TextVAlign", this.ControlVAlignBottomButton, ToggleButton.IsCheckedProperty, ControlLayout.VerticalAlignment.Bottom, new VAlignConverter());
+      SimpleBind("L", "TextHAlign", this.ControlHAlignLeftButton, ToggleButton.IsCheckedProperty, ControlLayout.HorizontalAlignment.Left, new HAlignConverter());
+      SimpleBind("L", "TextHAlign", this.ControlHAlignCenterButton, ToggleButton.IsCheckedProperty, ControlLayout.HorizontalAlignment.Center, new HAlignConverter());
+      SimpleBind("L", "TextHAlign", this.ControlHAlignRightButton, ToggleButton.IsCheckedProperty, ControlLayout.HorizontalAlignment.Right, new HAlignConverter());
+      SimpleBind("L", "TextVAlign", this.ControlVAlignTopButton, ToggleButton.IsCheckedProperty, ControlLayout.VerticalAlignment.Top, new VAlignConverter());
+      SimpleBind("L", "TextVAlign", this.ControlVAlignMiddleButton, ToggleButton.IsCheckedProperty, ControlLayout.VerticalAlignment.Middle, new VAlignConverter());
+      SimpleBind("L", "TextVAlign", this.ControlVAlignBottomButton, ToggleButton.IsCheckedProperty, ControlLayout.VerticalAlignment.Bottom, new VAlignConverter());
 
       // only for calendars
-      SimplBind("L", "DayAlign", this.ControlDayLeftButton, ToggleButton.IsCheckedProperty, (byte)(1 | 32), new RadioConverter());
-      SimplBind("L", "DayAlign", this.ControlDayCenterButton, ToggleButton.IsCheckedProperty, (byte)(2 | 32), new RadioConverter());
-      SimplBind("L", "DayAlign", this.ControlDayRightButton, ToggleButton.IsCheckedProperty, (byte)(4 | 32), new RadioConverter());
+      SimpleBind("L", "DayAlign", this.ControlDayLeftButton, ToggleButton.IsCheckedProperty, (byte)(1 | 32), new RadioConverter());
+      SimpleBind("L", "DayAlign", this.ControlDayCenterButton, ToggleButton.IsCheckedProperty, (byte)(2 | 32), new RadioConverter());
+      SimpleBind("L", "DayAlign", this.ControlDayRightButton, ToggleButton.IsCheckedProperty, (byte)(4 | 32), new RadioConverter());
 
       // only for calendars
-      WmarkBind("L", "CalendarScheduleRowCount", this.ControlNumSchedule, this.ControlNumScheduleWaterMark);
+      WatermarkBind("L", "CalendarScheduleRowCount", this.ControlNumSchedule, this.ControlNumScheduleWaterMark);
 
-      SimplBind("L", "ForegroundColor", this.NormalForeColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "BackgroundColor", this.NormalBackColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "BorderColor", this.NormalBorderColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "SelectedForegroundColor", this.SelectedForeColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "SelectedBackgroundColor", this.SelectedBackColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "SelectedBorderColor", this.SelectedBorderColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "HeaderForegroundColor", this.HeaderForeColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "HeaderBackgroundColor", this.HeaderBackColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "HeaderBorderColor", this.HeaderBorderColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "DotwHeaderForegroundColor", this.WeekHeaderForeColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "DotwHeaderBackgroundColor", this.WeekHeaderBackColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "DotwHeaderBorderColor", this.WeekHeaderBorderColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "EvenRowsBackgroundColor", this.EvenRowBackColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "ButtonForegroundColor", this.CheckColorForeColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "ForegroundColor", this.NormalForeColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "BackgroundColor", this.NormalBackColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "BorderColor", this.NormalBorderColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "SelectedForegroundColor", this.SelectedForeColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "SelectedBackgroundColor", this.SelectedBackColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "SelectedBorderColor", this.SelectedBorderColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "HeaderForegroundColor", this.HeaderForeColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "HeaderBackgroundColor", this.HeaderBackColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "HeaderBorderColor", this.HeaderBorderColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "DotwHeaderForegroundColor", this.WeekHeaderForeColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "DotwHeaderBackgroundColor", this.WeekHeaderBackColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "DotwHeaderBorderColor", this.WeekHeaderBorderColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "EvenRowsBackgroundColor", this.EvenRowBackColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "ButtonForegroundColor", this.CheckColorForeColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
       // Two pickers share ButtonForegroundColor, so changing one also changes the other.
-      SimplBind("L", "ButtonForegroundColor", this.ButtonForeColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "ButtonBackgroundColor", this.ButtonBackColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "ButtonBorderColor", this.ButtonBorderColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "TodayForegroundColor", this.TodayForeColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "TodayBackgroundColor", this.TodayBackColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "OthersMonthForegroundColor", this.OtherDayForeColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "OthersMonthBackgroundColor", this.OtherDayBackColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "ButtonForegroundColor", this.ButtonForeColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "ButtonBackgroundColor", this.ButtonBackColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "ButtonBorderColor", this.ButtonBorderColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "TodayForegroundColor", this.TodayForeColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "TodayBackgroundColor", this.TodayBackColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "OthersMonthForegroundColor", this.OtherDayForeColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "OthersMonthBackgroundColor", this.OtherDayBackColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
       // The group pickers reuse the day-of-week header keys, so they always match the week header
       // pickers.
-      SimplBind("L", "DotwHeaderForegroundColor", this.GroupForeColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "DotwHeaderBackgroundColor", this.GroupBackColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "DotwHeaderBorderColor", this.GroupBorderColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "TimeHeaderForegroundColor", this.TimeForeColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "TimeHeaderBackgroundColor", this.TimeBackColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "TimeHeaderBorderColor", this.TimeBorderColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "DisabledButtonForegroundColor", this.DisabledCheckColorForeColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "DisabledForegroundColor", this.DisabledForeColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "DisabledBackgroundColor", this.DisabledBackColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "DisabledBorderColor", this.DisabledBorderColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "PlaceHolderForegroundColor", this.PlaceHolderForeColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "DotwHeaderForegroundColor", this.GroupForeColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "DotwHeaderBackgroundColor", this.GroupBackColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "DotwHeaderBorderColor", this.GroupBorderColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "TimeHeaderForegroundColor", this.TimeForeColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "TimeHeaderBackgroundColor", this.TimeBackColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "TimeHeaderBorderColor", this.TimeBorderColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "DisabledButtonForegroundColor", this.DisabledCheckColorForeColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "DisabledForegroundColor", this.DisabledForeColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "DisabledBackgroundColor", this.DisabledBackColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "DisabledBorderColor", this.DisabledBorderColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "PlaceHolderForegroundColor", this.PlaceHolderForeColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
       // The slider pickers reuse the normal, selected and disabled keys of the shared color panel.
-      SimplBind("L", "ForegroundColor", this.SliderNormalForeColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "BackgroundColor", this.SliderNormalBackColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "BorderColor", this.SliderNormalBorderColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "SelectedBackgroundColor", this.SliderSelectedBackColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "DisabledForegroundColor", this.SliderDisabledForeColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "DisabledBackgroundColor", this.SliderDisabledBackColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "DisabledBorderColor", this.SliderDisabledBorderColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "OptionColorSun", this.SundayColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "OptionColorMon", this.MondayColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "OptionColorTue", this.TuesdayColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "OptionColorWed", this.WednesdayColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "OptionColorThu", this.ThursdayColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "OptionColorFri", this.FridayColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
-      SimplBind("L", "OptionColorSat", this.SaturdayColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "ForegroundColor", this.SliderNormalForeColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "BackgroundColor", this.SliderNormalBackColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "BorderColor", this.SliderNormalBorderColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "SelectedBackgroundColor", this.SliderSelectedBackColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "DisabledForegroundColor", this.SliderDisabledForeColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "DisabledBackgroundColor", this.SliderDisabledBackColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "DisabledBorderColor", this.SliderDisabledBorderColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "OptionColorSun", this.SundayColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "OptionColorMon", this.MondayColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "OptionColorTue", this.TuesdayColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "OptionColorWed", this.WednesdayColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "OptionColorThu", this.ThursdayColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "OptionColorFri", this.FridayColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
+      SimpleBind("L", "OptionColorSat", this.SaturdayColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
 
       // only for calendars
-      SimplBind("L", "ButtonType", this.ControlButtonTypeA, ToggleButton.IsCheckedProperty, 0, new RadioConverter());
-      SimplBind("L", "ButtonType", this.ControlButtonTypeB, ToggleButton.IsCheckedProperty, 1, new RadioConverter());
+      SimpleBind("L", "ButtonType", this.ControlButtonTypeA, ToggleButton.IsCheckedProperty, 0, new RadioConverter());
+      SimpleBind("L", "ButtonType", this.ControlButtonTypeB, ToggleButton.IsCheckedProperty, 1, new RadioConverter());
       // Stored in the Control dictionary although it sits among the layout settings.
-      WmarkBind("C", "CalendarDayOfWeekDisplay", this.ControlWeekName, this.ControlWeekNameWaterMark);
-      SimplBind("C", "CalendarDayOfWeekNumber", this.ControlStartWeekday, Selector.SelectedValueProperty);
-      SimplBind("C", "CalendarDayOfWeekNumber", this.ControlStartWeekdayWaterMark, VisibilityProperty, null, new WatermarkVisibilityConverter());
-      SimplBind("C", "CalendarFillCurrentDate", this.ControlDayFillTypeA, ToggleButton.IsCheckedProperty, (byte)0, new RadioConverter());
-      SimplBind("C", "CalendarFillCurrentDate", this.ControlDayFillTypeB, ToggleButton.IsCheckedProperty, (byte)1, new RadioConverter());
-      WmarkBind("C", "CalendarReserveColumnNumber", this.ControlCalendarRows, this.ControlCalendarRowsWaterMark);
-      WmarkBind("C", "CalendarReserveHeaderHeight", this.ControlHeaderHeight, this.ControlHeaderHeightWaterMark);
+      WatermarkBind("C", "CalendarDayOfWeekDisplay", this.ControlWeekName, this.ControlWeekNameWaterMark);
+      SimpleBind("C", "CalendarDayOfWeekNumber", this.ControlStartWeekday, Selector.SelectedValueProperty);
+      SimpleBind("C", "CalendarDayOfWeekNumber", this.ControlStartWeekdayWaterMark, VisibilityProperty, null, new WatermarkVisibilityConverter());
+      SimpleBind("C", "CalendarFillCurrentDate", this.ControlDayFillTypeA, ToggleButton.IsCheckedProperty, (byte)0, new RadioConverter());
+      SimpleBind("C", "CalendarFillCurrentDate", this.ControlDayFillTypeB, ToggleButton.IsCheckedProperty, (byte)1, new RadioConverter());
+      WatermarkBind("C", "CalendarReserveColumnNumber", this.ControlCalendarRows, this.ControlCalendarRowsWaterMark);
+      WatermarkBind("C", "CalendarReserveHeaderHeight", this.ControlHeaderHeight, this.ControlHeaderHeightWaterMark);
 
       // only for calendars
       CheckBind("L", "BorderLine", this.ControlDisplayBorder);
       CheckBind("L", "VerticalLine", this.ControlDisplayVLine);
       CheckBind("L", "HorizontalLine", this.ControlDisplayHLine);
-      WmarkBind("L", "LeftCutSize", this.ControlLinePaddingLeft, this.ControlLinePaddingLeftWaterMark);
-      WmarkBind("L", "RightCutSize", this.ControlLinePaddingRight, this.ControlLinePaddingRightWaterMark);
-      WmarkBind("L", "TopCutSize", this.ControlLinePaddingTop, this.ControlLinePaddingTopWaterMark);
-      WmarkBind("L", "BottomCutSize", this.ControlLinePaddingBottom, this.ControlLinePaddingBottomWaterMark);
+      WatermarkBind("L", "LeftCutSize", this.ControlLinePaddingLeft, this.ControlLinePaddingLeftWaterMark);
+      WatermarkBind("L", "RightCutSize", this.ControlLinePaddingRight, this.ControlLinePaddingRightWaterMark);
+      WatermarkBind("L", "TopCutSize", this.ControlLinePaddingTop, this.ControlLinePaddingTopWaterMark);
+      WatermarkBind("L", "BottomCutSize", this.ControlLinePaddingBottom, this.ControlLinePaddingBottomWaterMark);
 
       // only for calendars, numbers
-      WmarkBind("L", "DividerSize", this.ControlSeparatorWidth, this.ControlSeparatorWidthWaterMark);
-      WmarkBind("L", "DividerMargin", this.ControlSeparatorPadding, this.ControlSeparatorPaddingWaterMark);
-      WmarkBind("L", "Angle", this.ControlAngle, this.ControlAngleWaterMark);
-      WmarkBind("L", "BorderLength", this.ControlBorderWidth, this.ControlBorderWidthWaterMark);
-      WmarkBind("L", "RoundRadius", this.ControlRoundness, this.ControlRoundnessWaterMark);
-      WmarkBind("L", "Thickness", this.ControlThickness, this.ControlThicknessWaterMark);
+      WatermarkBind("L", "DividerSize", this.ControlSeparatorWidth, this.ControlSeparatorWidthWaterMark);
+      WatermarkBind("L", "DividerMargin", this.ControlSeparatorPadding, this.ControlSeparatorPaddingWaterMark);
+      WatermarkBind("L", "Angle", this.ControlAngle, this.ControlAngleWaterMark);
+      WatermarkBind("L", "BorderLength", this.ControlBorderWidth, this.ControlBorderWidthWaterMark);
+      WatermarkBind("L", "RoundRadius", this.ControlRoundness, this.ControlRoundnessWaterMark);
+      WatermarkBind("L", "Thickness", this.ControlThickness, this.ControlThicknessWaterMark);
 
       // Only for buttons
-      SimplBind("L", "PictImage", this.NormalBackImage, ImageSelectControl.ImageDataProperty);
-      SimplBind("L", "CheckedPictImage", this.PressBackImage, ImageSelectControl.ImageDataProperty);
-      SimplBind("L", "DisabledPictImage", this.DisableNormalBackImage, ImageSelectControl.ImageDataProperty);
-      SimplBind("L", "CheckedDisabledPictImage", this.DisablePressBackImage, ImageSelectControl.ImageDataProperty);
+      SimpleBind("L", "PictImage", this.NormalBackImage, ImageSelectControl.ImageDataProperty);
+      SimpleBind("L", "CheckedPictImage", this.PressBackImage, ImageSelectControl.ImageDataProperty);
+      SimpleBind("L", "DisabledPictImage", this.DisableNormalBackImage, ImageSelectControl.ImageDataProperty);
+      SimpleBind("L", "CheckedDisabledPictImage", this.DisablePressBackImage, ImageSelectControl.ImageDataProperty);
       // Image alignment uses RadioConverter with the alignment enum as parameter, while text
       // alignment uses its own converters.
-      SimplBind("L", "PictVAlign", this.ImageVAlignTopButton, ToggleButton.IsCheckedProperty, ControlLayout.VerticalAlignment.Top, new RadioConverter());
-      SimplBind("L", "PictVAlign", this.ImageVAlignMiddleButton, ToggleButton.IsCheckedProperty, ControlLayout.VerticalAlignment.Middle, new RadioConverter());
-      SimplBind("L", "PictVAlign", this.ImageVAlignBottomButton, ToggleButton.IsCheckedProperty, ControlLayout.VerticalAlignment.Bottom, new RadioConverter());
-      SimplBind("L", "PictHAlign", this.ImageHAlignLeftButton, ToggleButton.IsCheckedProperty, ControlLayout.HorizontalAlignment.Left, new RadioConverter());
-      SimplBind("L", "PictHAlign", this.ImageHAlignCenterButton, ToggleButton.IsCheckedProperty, ControlLayout.HorizontalAlignment.Center, new RadioConverter());
-      SimplBind("L", "PictHAlign", this.ImageHAlignRightButton, ToggleButton.IsCheckedProperty, ControlLayout.HorizontalAlignment.Right, new RadioConverter());
-      SimplBind("L", "PictFit", this.ImageFitCombo, Selector.SelectedValueProperty);
-      SimplBind("L", "PictFit", this.ImageFitWatermark, VisibilityProperty, null, new WatermarkVisibilityConverter());
+      SimpleBind("L", "PictVAlign", this.ImageVAlignTopButton, ToggleButton.IsCheckedProperty, ControlLayout.VerticalAlignment.Top, new RadioConverter());
+      SimpleBind("L", "PictVAlign", this.ImageVAlignMiddleButton, ToggleButton.IsCheckedProperty, ControlLayout.VerticalAlignment.Middle, new RadioConverter());
+      SimpleBind("L", "PictVAlign", this.ImageVAlignBottomButton, ToggleButton.IsCheckedProperty, ControlLayout.VerticalAlignment.Bottom, new RadioConverter());
+      SimpleBind("L", "PictHAlign", this.ImageHAlignLeftButton, ToggleButton.IsCheckedProperty, ControlLayout.HorizontalAlignment.Left, new RadioConverter());
+      SimpleBind("L", "PictHAlign", this.ImageHAlignCenterButton, ToggleButton.IsCheckedProperty, ControlLayout.HorizontalAlignment.Center, new RadioConverter());
+      SimpleBind("L", "PictHAlign", this.ImageHAlignRightButton, ToggleButton.IsCheckedProperty, ControlLayout.HorizontalAlignment.Right, new RadioConverter());
+      SimpleBind("L", "PictFit", this.ImageFitCombo, Selector.SelectedValueProperty);
+      SimpleBind("L", "PictFit", this.ImageFitWatermark, VisibilityProperty, null, new WatermarkVisibilityConverter());
 
       // Only for Slider
-      WmarkBind("C", "SliderMin", this.ControlMinValue, this.ControlMinValueWaterMark);
-      WmarkBind("C", "SliderMax", this.ControlMaxValue, this.ControlMaxValueWaterMark);
-      WmarkBind("C", "SliderQuantity", this.ControlMoveAmount, this.ControlMoveAmountWaterMark);
+      WatermarkBind("C", "SliderMin", this.ControlMinValue, this.ControlMinValueWaterMark);
+      WatermarkBind("C", "SliderMax", this.ControlMaxValue, this.ControlMaxValueWaterMark);
+      WatermarkBind("C", "SliderQuantity", this.ControlMoveAmount, this.ControlMoveAmountWaterMark);
 
       #endregion
     }
 
     // Scope: control, layout
     // Types: string, byte, Visibility
-    private void WmarkBind(string target, string path, FrameworkElement control, FrameworkElement watermark, bool notifySourceUpdate = false)
+    private void WatermarkBind(string target, string path, FrameworkElement control, FrameworkElement watermark, bool notifySourceUpdate = false)
     {
       // The prefix picks the dictionary: "C" reads DataContext.Control[...] and "L" reads
       // DataContext.Layout[...]. Only the first letter is checked, and any other prefix throws.
@@ -272,7 +272,7 @@ namespace TelvoTra.Modules.Designer.Views
       });
     }
 
-    private void SimplBind(string target, string path, FrameworkElement control, DependencyProperty property, object converterParameter = null, IValueConverter converter = null)
+    private void SimpleBind(string target, string path, FrameworkElement control, DependencyProperty property, object converterParameter = null, IValueConverter converter = null)
     {
       if      (target.StartsWith("C")) path = $"DataContext.Control[{path}]";
       else if (target.StartsWith("L")) path = $"DataContext.Layout[{path}]";
@@ -315,20 +315,20 @@ namespace TelvoTra.Modules.Designer.Views
 
     private void OnDataContextChanged(object render, DependencyPropertyChangedEventArgs e)
     {
-      if (e.OldValue is ControlPropertyViewModel oldm)
+      if (e.OldValue is ControlPropertyViewModel oldModel)
       {
-        oldm.OnControlsSelected -= OnControlsSelected;
+        oldModel.OnControlsSelected -= OnControlsSelected;
       }
 
-      if (e.NewValue is ControlPropertyViewModel newm)
+      if (e.NewValue is ControlPropertyViewModel newModel)
       {
         // Removing the handler before adding it keeps one subscription when the same view model is
         // set again.
-        newm.OnControlsSelected -= OnControlsSelected;
-        newm.OnControlsSelected += OnControlsSelected;
+        newModel.OnControlsSelected -= OnControlsSelected;
+        newModel.OnControlsSelected += OnControlsSelected;
         // Fills the panel at once from the current selection instead of waiting for the next
         // selection event.
-        this.OnControlsSelected(newm?.Form, newm.Controls);
+        this.OnControlsSelected(newModel?.Form, newModel.Controls);
       }
     }
 

@@ -43,12 +43,12 @@ namespace TelvoTra.Modules.Designer.Views
 
         private void ExecutedUndoCommand(object sender, ExecutedRoutedEventArgs e)
         {
-            var router = (this.DataContext as DesignerViewModel)?.Project?.Value?.Rollbacker;
+            var rollbacker = (this.DataContext as DesignerViewModel)?.Project?.Value?.Rollbacker;
             // Checked again so that Undo is only called while CanUndo holds, whatever CanExecute
             // last reported.
-            if (router?.CanUndo == true)
+            if (rollbacker?.CanUndo == true)
             {
-                router.Undo();
+                rollbacker.Undo();
             }
         }
 
@@ -59,10 +59,10 @@ namespace TelvoTra.Modules.Designer.Views
 
         private void ExecutedRedoCommand(object sender, ExecutedRoutedEventArgs e)
         {
-            var router = (this.DataContext as DesignerViewModel)?.Project?.Value?.Rollbacker;
-            if (router?.CanRedo == true)
+            var rollbacker = (this.DataContext as DesignerViewModel)?.Project?.Value?.Rollbacker;
+            if (rollbacker?.CanRedo == true)
             {
-                router.Redo();
+                rollbacker.Redo();
             }
         }
 
@@ -71,79 +71,79 @@ namespace TelvoTra.Modules.Designer.Views
         {
             // UNKNOWN means the sender is not one of the listed palette images, and then no drag
             // starts.
-            CONTROL_TYPE cct = CONTROL_TYPE.UNKNOWN;
+            CONTROL_TYPE controlType = CONTROL_TYPE.UNKNOWN;
 
-            if (sender == ButtonPallete)
+            if (sender == ButtonPalette)
             {
-                cct = CONTROL_TYPE.BUTTON;
+                controlType = CONTROL_TYPE.BUTTON;
             }
-            else if (sender == LabelPallete)
+            else if (sender == LabelPalette)
             {
-                cct = CONTROL_TYPE.LABEL;
+                controlType = CONTROL_TYPE.LABEL;
             }
-            else if (sender == TablePallete)
+            else if (sender == TablePalette)
             {
-                cct = CONTROL_TYPE.GRID;
+                controlType = CONTROL_TYPE.GRID;
             }
-            else if (sender == TextBoxPallete)
+            else if (sender == TextBoxPalette)
             {
-                cct = CONTROL_TYPE.TEXT;
+                controlType = CONTROL_TYPE.TEXT;
             }
-            else if (sender == CheckBoxPallete)
+            else if (sender == CheckBoxPalette)
             {
-                cct = CONTROL_TYPE.CHECK;
+                controlType = CONTROL_TYPE.CHECK;
             }
-            else if (sender == RadioButtonPallete)
+            else if (sender == RadioButtonPalette)
             {
-                cct = CONTROL_TYPE.RADIO;
+                controlType = CONTROL_TYPE.RADIO;
             }
-            else if (sender == SliderPallete)
+            else if (sender == SliderPalette)
             {
-                cct = CONTROL_TYPE.SLIDER;
+                controlType = CONTROL_TYPE.SLIDER;
             }
-            else if (sender == ComboBoxPallete)
+            else if (sender == ComboBoxPalette)
             {
-                cct = CONTROL_TYPE.COMBO;
+                controlType = CONTROL_TYPE.COMBO;
             }
-            else if (sender == MonthlyCalendarPallete)
+            else if (sender == MonthlyCalendarPalette)
             {
-                cct = CONTROL_TYPE.CALENDAR_MONTH;
+                controlType = CONTROL_TYPE.CALENDAR_MONTH;
             }
-            else if (sender == WeeklyCalendarPallete)
+            else if (sender == WeeklyCalendarPalette)
             {
-                cct = CONTROL_TYPE.CALENDAR_WEEK;
+                controlType = CONTROL_TYPE.CALENDAR_WEEK;
             }
-            else if (sender == WeeklyDetailCalendarPallete)
+            else if (sender == WeeklyDetailCalendarPalette)
             {
-                cct = CONTROL_TYPE.CALENDAR_WEEK2;
+                controlType = CONTROL_TYPE.CALENDAR_WEEK2;
             }
-            else if (sender == DailyCalendarPallete)
+            else if (sender == DailyCalendarPalette)
             {
-                cct = CONTROL_TYPE.CALENDAR_DAY;
+                controlType = CONTROL_TYPE.CALENDAR_DAY;
             }
-            else if (sender == ScheduleCalendarPallete)
+            else if (sender == ScheduleCalendarPalette)
             {
-                cct = CONTROL_TYPE.CALENDAR_RESERVE;
+                controlType = CONTROL_TYPE.CALENDAR_RESERVE;
             }
-            else if (sender == WebViewPallete)
+            else if (sender == WebViewPalette)
             {
-                cct = CONTROL_TYPE.WEBVIEW;
+                controlType = CONTROL_TYPE.WEBVIEW;
             }
-            else if (sender == DrawViewPallete)
+            else if (sender == DrawViewPalette)
             {
-                cct = CONTROL_TYPE.DRAWVIEW;
+                controlType = CONTROL_TYPE.DRAWVIEW;
             }
-            if (cct != CONTROL_TYPE.UNKNOWN)
+            if (controlType != CONTROL_TYPE.UNKNOWN)
             {
                 // The control type travels wrapped in DragAndDropItem<CONTROL_TYPE>, and the memo
                 // palette wraps MemoItem instead, so the two payloads differ by type. Copy leaves
                 // the palette item in place.
-                DragDrop.DoDragDrop(sender as DependencyObject, new DragAndDropItem<CONTROL_TYPE> { Value = cct }, DragDropEffects.Copy);
+                DragDrop.DoDragDrop(sender as DependencyObject, new DragAndDropItem<CONTROL_TYPE> { Value = controlType }, DragDropEffects.Copy);
             }
         }
         void MemoPalette_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            if (sender == MemoPallete)
+            if (sender == MemoPalette)
             {
                 // Each drag carries a new MemoItem.
                 DragDrop.DoDragDrop(sender as DependencyObject, new DragAndDropItem<MemoItem> { Value = new MemoItem() }, DragDropEffects.Copy);
@@ -170,7 +170,7 @@ namespace TelvoTra.Modules.Designer.Views
         {
             if (ResourceListExpander != null)
             {
-                if (ResourceListExpander.IsExpanded == true)
+                if (ResourceListExpander.IsExpanded)
                 {
                     // An element can have only one parent, so it is removed from one container
                     // before it is added to the other. The Contains check keeps it from being
@@ -195,7 +195,7 @@ namespace TelvoTra.Modules.Designer.Views
 
             if (ResourceListExpander != null && DesignResourceSplitter != null)
             {
-                if (ResourceListExpander.IsExpanded == true)
+                if (ResourceListExpander.IsExpanded)
                 {
                     DesignResourceSplitter.Visibility = Visibility.Visible;
                     DesignResourceSplitter.IsEnabled = true;
@@ -209,7 +209,7 @@ namespace TelvoTra.Modules.Designer.Views
 
             if (ResourceListExpander != null)
             {
-                if (ResourceListExpander.IsExpanded == true)
+                if (ResourceListExpander.IsExpanded)
                 {
                     // 復元
                     if (PrevResourceListWidth != default(GridLength) && ResourceListColumnDefinition != null)
@@ -239,7 +239,7 @@ namespace TelvoTra.Modules.Designer.Views
         {
             if (PropertyExpander != null)
             {
-                if (PropertyExpander.IsExpanded == true)
+                if (PropertyExpander.IsExpanded)
                 {
                     RightPaneExpanderList?.RemoveChild(PropertyExpander);
                     if (this.PropertyGrid?.Children?.Contains(PropertyExpander) == false)
@@ -258,7 +258,7 @@ namespace TelvoTra.Modules.Designer.Views
             }
             if (PropertyExpander != null && ResourcePropertySplitter != null)
             {
-                if (PropertyExpander.IsExpanded == true)
+                if (PropertyExpander.IsExpanded)
                 {
                     ResourcePropertySplitter.Visibility = Visibility.Visible;
                     ResourcePropertySplitter.IsEnabled = true;
@@ -271,7 +271,7 @@ namespace TelvoTra.Modules.Designer.Views
             }
             if (PropertyExpander != null)
             {
-                if (PropertyExpander.IsExpanded == true)
+                if (PropertyExpander.IsExpanded)
                 {
                     // 復元
                     if (PrevPropertyWidth != default(GridLength) && PropertyColumnDefinition != null)
