@@ -399,7 +399,7 @@ namespace TelvoTra.Modules.Previewer.Views
             {
                 if (e.Key == Key.OemMinus || e.Key == Key.OemPlus)
                 {
-                    e.Handled = true; // disenable ZOOM IN/ZOOM OUT
+                    e.Handled = true; // disable ZOOM IN/ZOOM OUT
                 }
             }
         }
@@ -1181,7 +1181,7 @@ namespace TelvoTra.Modules.Previewer.Views
                 {
                     if (imeFlag)
                     {
-                        e.Handled = true; // disenable TAB
+                        e.Handled = true; // disable TAB
                         return;
                     }
                     var prevNextControlTextInfo = WindowsRosetta.GetPrevNextControlTextInfo(mTextId);
