@@ -178,11 +178,11 @@ namespace TelvoTra.Views
                 // API-KEY
                 string API_KEY = @"YOUR_API_KEY";
                 // KEY
-                string KEY = @"flow/$VERSION/$TYPE-windows.html";
+                string KEY = GAFlowLogger.AWS_PATH;
                 // The version and type placeholders are filled into the template before it is sent
                 // as the request key.
                 KEY = KEY.Replace("$VERSION", GALoggerBase.ENGINE_VERSION_NUMBER);
-                KEY = KEY.Replace("$TYPE", "standard");
+                KEY = KEY.Replace("$TYPE", GALoggerBase.ENGINE_TYPE);
                 using (var client = new HttpClient())
                 {
                     client.DefaultRequestHeaders.Add("x-api-key", API_KEY);
