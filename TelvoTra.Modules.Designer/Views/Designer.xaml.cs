@@ -23,7 +23,7 @@ namespace TelvoTra.Modules.Designer.Views
         public const string FormListRegion = "FormListRegion";
         public const string CentralRegion = "DesignCentralRegion";
         public const string ResourceListRegion = "ResourceListRegion";
-        public const string PropertyListRegion = "PropertyRegion";
+        public const string PropertyRegion = "PropertyRegion";
 
         public Designer()
         {
