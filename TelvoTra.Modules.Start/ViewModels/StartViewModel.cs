@@ -380,7 +380,7 @@ namespace TelvoTra.Modules.Start.ViewModels
         {
             if (navigatePath != null)
             {
-                _regionManager.RequestNavigate("ContentRegion", new Uri(navigatePath, UriKind.Relative), nr =>
+                _regionManager.RequestNavigate(NavigationService.ContentRegion, new Uri(navigatePath, UriKind.Relative), nr =>
                 {
                     if (callback != null)
                     {
