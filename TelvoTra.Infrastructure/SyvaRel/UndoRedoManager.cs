@@ -199,9 +199,9 @@ namespace SyvaRel
             {
                 // Only the top entry is examined; older groups are never returned.
                 var last = this.undoStack[this.undoStack.Count - 1];
-                if (last is UndoRedoCommandList)
+                if (last is UndoRedoCommandList commandList)
                 {
-                    return ((UndoRedoCommandList)last).GetCurrentCommandGroup();
+                    return commandList.GetCurrentCommandGroup();
                 }
             }
             return null;

@@ -128,11 +128,11 @@ namespace TelvoTra.Infrastructure.ViewModels
             get { return notification; }
             set
             {
-                // Other notification types are ignored, so the cast result is never null. Location
-                // is refreshed each time the dialog is reused with a new notification.
-                if (value is ProjectSettingNotification)
+                // Other notification types are ignored. Location is refreshed each time the dialog
+                // is reused with a new notification.
+                if (value is ProjectSettingNotification projectSettingNotification)
                 {
-                    this.notification = value as ProjectSettingNotification;
+                    this.notification = projectSettingNotification;
 
                     Location = GetInitLocationPath();
 
@@ -365,32 +365,32 @@ namespace TelvoTra.Infrastructure.ViewModels
                 }
 
                 //ファイルがすでに存在している場合
-                var tmp = Location.ToString() + "\\" + ProjectName + ".ufp";
+                var filePath = Location + "\\" + ProjectName + ".ufp";
                 // Only the .ufp file is checked for an existing copy. The .ufb file written
                 // afterwards is always overwritten without a prompt.
-                if (File.Exists(tmp))
+                if (File.Exists(filePath))
                 {
                     // The default button is No, so pressing Enter keeps the existing file.
-                    if (System.Windows.MessageBox.Show($"{tmp}は既に存在します。上書きしますか？", messageBoxTitle, MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.No) == MessageBoxResult.No)
+                    if (System.Windows.MessageBox.Show($"{filePath}は既に存在します。上書きしますか？", messageBoxTitle, MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.No) == MessageBoxResult.No)
                     {
                         return;
                     }
                 }
 
                 //新規作成時ファイル出力
-                XDocument xdoc1 = new XDocument();
-                XElement elm1 = new XElement("Project");
-                elm1.SetAttributeValue("ProjectName", ProjectName);
+                XDocument projectDocument = new XDocument();
+                XElement projectElement = new XElement("Project");
+                projectElement.SetAttributeValue("ProjectName", ProjectName);
 
-                XElement record1 = new XElement("Business");
+                XElement businessElement = new XElement("Business");
                 // The project file refers to the flow file by a path relative to itself. Both
                 // files must keep the same base name and sit in the same folder.
-                record1.SetAttributeValue("path", ProjectName + ".ufb");
-                elm1.Add(record1);
+                businessElement.SetAttributeValue("path", ProjectName + ".ufb");
+                projectElement.Add(businessElement);
 
-                xdoc1.Add(elm1);
+                projectDocument.Add(projectElement);
 
-                try { xdoc1.Save(tmp); }
+                try { projectDocument.Save(filePath); }
                 catch
                 {
                     System.Windows.MessageBox.Show("ファイルの保存に失敗しました。", messageBoxTitle, MessageBoxButton.OK, MessageBoxImage.Error);
@@ -398,22 +398,22 @@ namespace TelvoTra.Infrastructure.ViewModels
                 }
 
                 //新規作成時ファイル出力
-                XDocument xdoc2 = new XDocument();
-                XElement elm2 = new XElement("ProjectRoot");
-                elm2.SetAttributeValue("SelectedImage", "0");
-                elm2.SetAttributeValue("Level", "0");
-                elm2.SetAttributeValue("SEQ", "1");
-                elm2.SetAttributeValue("Info1", "");
-                elm2.SetAttributeValue("Info2", "");
-                elm2.SetAttributeValue("Info3", "");
-                elm2.SetAttributeValue("Top", "");
-                elm2.SetAttributeValue("Left", "");
-                elm2.SetAttributeValue("Id", "");
-                elm2.SetAttributeValue("Name", ProjectName);
+                XDocument flowDocument = new XDocument();
+                XElement rootElement = new XElement("ProjectRoot");
+                rootElement.SetAttributeValue("SelectedImage", "0");
+                rootElement.SetAttributeValue("Level", "0");
+                rootElement.SetAttributeValue("SEQ", "1");
+                rootElement.SetAttributeValue("Info1", "");
+                rootElement.SetAttributeValue("Info2", "");
+                rootElement.SetAttributeValue("Info3", "");
+                rootElement.SetAttributeValue("Top", "");
+                rootElement.SetAttributeValue("Left", "");
+                rootElement.SetAttributeValue("Id", "");
+                rootElement.SetAttributeValue("Name", ProjectName);
 
-                // elm2 is created without a namespace, so nsp is the empty namespace. The child
+                // The root is created without a namespace, so nsp is the empty namespace. The child
                 // elements are then written without a prefix.
-                var nsp = elm2.Name.Namespace;
+                var nsp = rootElement.Name.Namespace;
                 // Seeds three top-level flows at Level 1 under the Level 0 root. SEQ runs 1, 2, 3
                 // in the order they are added.
                 var record = new XElement(nsp + "Element",
@@ -431,7 +431,7 @@ namespace TelvoTra.Infrastructure.ViewModels
                      )
                 { Value = "" };
 
-                elm2.Add(record);
+                rootElement.Add(record);
                 record = new XElement(nsp + "Element",
                     new XAttribute("SelectedImage", "0"),
                     new XAttribute("Level", "1"),
@@ -446,7 +446,7 @@ namespace TelvoTra.Infrastructure.ViewModels
                     new XAttribute("Name", "業務フロー２")
                     )
                 { Value = "" };
-                elm2.Add(record);
+                rootElement.Add(record);
                 record = new XElement(nsp + "Element",
                     new XAttribute("SelectedImage", "0"),
                     new XAttribute("Level", "1"),
@@ -461,14 +461,14 @@ namespace TelvoTra.Infrastructure.ViewModels
                     new XAttribute("Name", "業務フロー３")
                     )
                 { Value = "" };
-                elm2.Add(record);
-                xdoc2.Add(elm2);
+                rootElement.Add(record);
+                flowDocument.Add(rootElement);
 
-                tmp = Location.ToString() + "\\" + ProjectName + ".ufb";
+                filePath = Location + "\\" + ProjectName + ".ufb";
 
                 // If this save fails, the .ufp written above stays on disk and points to a .ufb
                 // that does not exist.
-                try { xdoc2.Save(tmp); }
+                try { flowDocument.Save(filePath); }
                 catch
                 {
                     System.Windows.MessageBox.Show("ファイルの保存に失敗しました。", messageBoxTitle, MessageBoxButton.OK, MessageBoxImage.Error);
