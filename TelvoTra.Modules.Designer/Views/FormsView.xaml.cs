@@ -80,7 +80,7 @@ namespace TelvoTra.Modules.Designer.Views
             // selection goes to OnFormSelected, and an empty selection gives null.
             if (FormList.SelectedItems.Count > 1)
             {
-                var forms = FormList.SelectedItems.Cast<object>().Where(form => form is FormModel).Select(form => (FormModel)form);
+                var forms = FormList.SelectedItems.OfType<FormModel>();
                 (DataContext as FormsViewModel)?.OnFormsSelected(forms);
             }
             else
@@ -142,7 +142,7 @@ namespace TelvoTra.Modules.Designer.Views
                 // The dragged form is added even when it is not selected, so dragging an
                 // unselected row moves it along with the current selection; the HashSet drops the
                 // duplicate when it is already selected.
-                var formSet = new HashSet<long>(FormList.SelectedItems.Cast<object>().Where(f => f is FormModel).Select(f => ((FormModel)f).Form.Value.UniId));
+                var formSet = new HashSet<long>(FormList.SelectedItems.OfType<FormModel>().Select(f => f.Form.Value.UniId));
                 formSet.Add(form.Form.Value.UniId);
 
                 // Dropping on the top half of a row gives 0 (before) and the bottom half gives 1
@@ -169,7 +169,7 @@ namespace TelvoTra.Modules.Designer.Views
                     return;
                 }
 
-                HashSet<long> formSet = new HashSet<long>(FormList.SelectedItems.Cast<object>().Where(f => f is FormModel).Select(f => ((FormModel)f).Form.Value.UniId));
+                HashSet<long> formSet = new HashSet<long>(FormList.SelectedItems.OfType<FormModel>().Select(f => f.Form.Value.UniId));
                 if (formSet.Count == 0)
                 {
                     return;
@@ -189,7 +189,7 @@ namespace TelvoTra.Modules.Designer.Views
             var item = (e.OriginalSource as ListViewItem)?.DataContext as FormModel;
             if (item != null)
             {
-                HashSet<long> formSet = new HashSet<long>(FormList.SelectedItems.Cast<object>().Where(f => f is FormModel).Select(f => ((FormModel)f).Form.Value.UniId));
+                HashSet<long> formSet = new HashSet<long>(FormList.SelectedItems.OfType<FormModel>().Select(f => f.Form.Value.UniId));
                 if (formSet.Count == 0)
                 {
                     return;
@@ -210,7 +210,7 @@ namespace TelvoTra.Modules.Designer.Views
             var item = (e.OriginalSource as ListViewItem)?.DataContext as FormModel;
             if (item != null)
             {
-                HashSet<long> formSet = new HashSet<long>(FormList.SelectedItems.Cast<object>().Where(f => f is FormModel).Select(f => ((FormModel)f).Form.Value.UniId));
+                HashSet<long> formSet = new HashSet<long>(FormList.SelectedItems.OfType<FormModel>().Select(f => f.Form.Value.UniId));
                 if (formSet.Count == 0)
                 {
                     return;
@@ -230,7 +230,7 @@ namespace TelvoTra.Modules.Designer.Views
             var item = (e.OriginalSource as ListViewItem)?.DataContext as FormModel;
             if (item != null)
             {
-                HashSet<long> formSet = new HashSet<long>(FormList.SelectedItems.Cast<object>().Where(f => f is FormModel).Select(f => ((FormModel)f).Form.Value.UniId));
+                HashSet<long> formSet = new HashSet<long>(FormList.SelectedItems.OfType<FormModel>().Select(f => f.Form.Value.UniId));
                 if (formSet.Count == 0)
                 {
                     return;
@@ -312,7 +312,7 @@ namespace TelvoTra.Modules.Designer.Views
             {
                 // Only the selected forms are deleted; the row the command came from only has to
                 // be a form row.
-                var forms = FormList.SelectedItems.Cast<object>().Where(f => f is FormModel).Select(f => (FormModel)f);
+                var forms = FormList.SelectedItems.OfType<FormModel>();
                 (DataContext as FormsViewModel)?.DeleteForms(forms);
             }
         }
