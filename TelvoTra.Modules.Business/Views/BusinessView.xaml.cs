@@ -828,7 +828,7 @@ namespace TelvoTra.Modules.Business.Views
             RefreshListBox(element);
             // For the toolbar button, a node with children keeps the current list mode and a leaf
             // switches to detail. Any other sender always falls back to the card list.
-            if (sender is Button && ((Button)sender).Name.Equals("AddXMLNodeButton"))
+            if (sender is Button button && button.Name.Equals("AddXMLNodeButton"))
             {
                 if (element.HasElements)
                 {
