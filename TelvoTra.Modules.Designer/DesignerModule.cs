@@ -50,14 +50,14 @@ namespace TelvoTra.Modules.Designer
 
 
 
-            // Region names must match the names the shell declares, or the view is never shown.
-            RegionManager.RegisterViewWithRegion("FormListRegion", typeof(FormsView));
+            // The regions Designer declares, by the names it declares them under.
+            RegionManager.RegisterViewWithRegion(Views.Designer.FormListRegion, typeof(FormsView));
 
-            RegionManager.RegisterViewWithRegion("DesignCentralRegion", typeof(CentralDesignView));
-            RegionManager.RegisterViewWithRegion("ResourceListRegion", typeof(ResourceView));
-            RegionManager.RegisterViewWithRegion("PropertyRegion", typeof(PropertyView));
+            RegionManager.RegisterViewWithRegion(Views.Designer.CentralRegion, typeof(CentralDesignView));
+            RegionManager.RegisterViewWithRegion(Views.Designer.ResourceListRegion, typeof(ResourceView));
+            RegionManager.RegisterViewWithRegion(Views.Designer.PropertyRegion, typeof(PropertyView));
             // Both PropertyView and MemoView go into PropertyRegion.
-            RegionManager.RegisterViewWithRegion("PropertyRegion", typeof(MemoView));
+            RegionManager.RegisterViewWithRegion(Views.Designer.PropertyRegion, typeof(MemoView));
         }
     }
 }

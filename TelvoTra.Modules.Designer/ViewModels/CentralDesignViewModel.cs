@@ -414,7 +414,7 @@ namespace TelvoTra.Modules.Designer.ViewModels
             {
                 // The project may already be in the region context before this view model is
                 // built, so it is loaded here rather than waiting for the next UniProjectEvent.
-                ProjectReceived(_rm.Regions["DesignCentralRegion"].Context as ProjectFile);
+                ProjectReceived(_rm.Regions[Views.Designer.CentralRegion].Context as ProjectFile);
             }
 
             _ea.GetEvent<UniProjectEvent>().Subscribe(ProjectReceived);

@@ -58,9 +58,9 @@ namespace TelvoTra.Modules.Designer.ViewModels
         {
             this.Project = project;
             // The designer's views read the project from their regions when they are first made.
-            _rm.Regions["FormListRegion"].Context = project;
-            _rm.Regions["DesignCentralRegion"].Context = project;
-            _rm.Regions["ResourceListRegion"].Context = project;
+            _rm.Regions[Views.Designer.FormListRegion].Context = project;
+            _rm.Regions[Views.Designer.CentralRegion].Context = project;
+            _rm.Regions[Views.Designer.ResourceListRegion].Context = project;
         }
 
         private void FormSelected(FormModel form)

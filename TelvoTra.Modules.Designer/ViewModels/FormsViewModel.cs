@@ -115,7 +115,7 @@ namespace TelvoTra.Modules.Designer.ViewModels
             if (_Forms == null)
             {
                 // 最初の１回（下記でのSetup）
-                ProjectReceived(_rm.Regions["FormListRegion"].Context as ProjectFile);
+                ProjectReceived(_rm.Regions[Views.Designer.FormListRegion].Context as ProjectFile);
             }
 
             _ea.GetEvent<UniProjectEvent>()

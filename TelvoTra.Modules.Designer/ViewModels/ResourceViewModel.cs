@@ -48,7 +48,7 @@ namespace TelvoTra.Modules.Designer.ViewModels
             _rm = rm;
             _ea = ea;
             // As the other designer views do, the project is first read from the region.
-            Project = _rm.Regions["ResourceListRegion"].Context as ProjectFile;
+            Project = _rm.Regions[Views.Designer.ResourceListRegion].Context as ProjectFile;
             _ea.GetEvent<UniProjectEvent>().Subscribe(project => Project = project);
             ImportCommand = new DelegateCommand(ExecuteImport);
         }
