@@ -173,7 +173,7 @@ namespace TelvoTra.Infrastructure.Notifications
         public bool UniIdExists(long uniId)
         {
             // An id of 0 never matches, even if this instance's UniId is 0.
-            return uniId == 0 ? false : (this.UniId == uniId);
+            return uniId != 0 && this.UniId == uniId;
         }
         /// <summary>
         /// Shares the parent project's undo manager, so later edits join the project's undo

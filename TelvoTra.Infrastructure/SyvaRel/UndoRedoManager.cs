@@ -216,7 +216,7 @@ namespace SyvaRel
                 Capacity = capacity;
             }
             private bool IsLocked => Count > 0 &&
-                this[Count - 1] is UndoRedoCommandList group ? group.IsInitializing : false;
+                this[Count - 1] is UndoRedoCommandList group && group.IsInitializing;
 
             /// <summary>
             /// While the top entry is a group still initializing, the command joins that group

@@ -1520,12 +1520,10 @@ namespace SyvaRel
         /// </summary>
         public static long CheckAppVersion(byte[] importingBuff, string importedFileName)
         {
-            long result;
             //ファイル名はシフトJISのため
             byte[] encodedName = Encoding.GetEncoding("Shift_JIS").GetBytes(importedFileName);
-            // The status is ignored. result comes from the native out value, and the local it is
-            // read from starts at 0.
-            CsCppCheckAppVersion(importingBuff, encodedName, out result);
+            // The status is ignored; the result is the native out value.
+            CsCppCheckAppVersion(importingBuff, encodedName, out long result);
             return result;
         }
        
@@ -1543,8 +1541,7 @@ namespace SyvaRel
         /// </summary>
         public static bool GetWindowsMenuBarInfo()
         {
-            bool result;
-            CsCppGetWindowsMenuBarInfo(out result);
+            CsCppGetWindowsMenuBarInfo(out bool result);
 
             return result;
         }
@@ -1560,8 +1557,7 @@ namespace SyvaRel
         /// </summary>
         public static bool GetAcceptsTabInfo()
         {
-            bool result;
-            CsCppGetAcceptsTabInfo(out result);
+            CsCppGetAcceptsTabInfo(out bool result);
 
             return result;
         }
@@ -1639,8 +1635,7 @@ namespace SyvaRel
         /// <returns>存在する時True</returns>
         public static bool ResourceExists(long llId)
         {
-            bool result;
-            CsCppResourceExists(llId, out result);
+            CsCppResourceExists(llId, out bool result);
 			return result;
         }
 

@@ -42,8 +42,7 @@ namespace TelvoTra.Infrastructure.Views {
         public override object ConvertFrom( ITypeDescriptorContext context, CultureInfo culture, object value ) {
             var str = value as string;
             if( str != null ) {
-                ZoomType type;
-                if( Instances.TryGetValue( str, out type ) ) {
+                if( Instances.TryGetValue( str, out ZoomType type ) ) {
                     return type;
                 }
                 // Any other text is taken as a numeric ratio; double.Parse uses the culture the
