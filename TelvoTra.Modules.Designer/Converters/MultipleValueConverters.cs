@@ -50,7 +50,7 @@ namespace TelvoTra.Modules.Designer.Converters
             {
                 return null;
             }
-            return value is IConvertible ? System.Convert.ToBoolean(value) : false;
+            return value is IConvertible && System.Convert.ToBoolean(value);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
