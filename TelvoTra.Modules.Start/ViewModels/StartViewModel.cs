@@ -505,7 +505,7 @@ namespace TelvoTra.Modules.Start.ViewModels
                     var projectInfo = Dorrafen.GALoggerBase.getProjectInfo(Path.GetFileNameWithoutExtension(filepath), appHeader);
 
                     _ea.GetEvent<OpenProjectEvent>().Publish(  new RecentProjectInfo(projectInfo){
-                        Index = index < 0 ? null : (int?)index
+                        Index = index < 0 ? null : index
                     } );
                 }, null);
             }
