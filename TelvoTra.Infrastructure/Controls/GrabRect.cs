@@ -245,7 +245,7 @@ namespace TelvoTra.Infrastructure.Controls
             EdgeMoved?.Invoke(e);
         }
 
-        public System.Windows.Visibility Visibility
+        public Visibility Visibility
         {
             get => BoundingBox.Visibility;
             set {

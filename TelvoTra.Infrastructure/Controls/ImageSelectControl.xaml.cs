@@ -185,13 +185,13 @@ namespace TelvoTra.Infrastructure.Controls
             {
                 switch ((LayoutStyle)e.NewValue)
                 {
-                    case Infrastructure.Controls.LayoutStyle.Side:
+                    case LayoutStyle.Side:
                         control.Button1Panel.Visibility = Visibility.Visible;
                         control.Button2Panel.Visibility = Visibility.Hidden;
                         control.Title1Panel.Visibility = Visibility.Visible;
                         control.Title2Panel.Visibility = Visibility.Hidden;
                         break;
-                    case Infrastructure.Controls.LayoutStyle.Overlay:
+                    case LayoutStyle.Overlay:
                         control.Button1Panel.Visibility = Visibility.Hidden;
                         control.Button2Panel.Visibility = Visibility.Visible;
                         control.Title1Panel.Visibility = Visibility.Hidden;

@@ -11,12 +11,12 @@ namespace TelvoTra.Infrastructure.Converters
 {
     public class VersionConverter : IMultiValueConverter
     {
-        public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
             return string.Join(".", values);
         }
 
-        public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)
+        public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
         {
             var s = value?.ToString();
             if (string.IsNullOrWhiteSpace(s))

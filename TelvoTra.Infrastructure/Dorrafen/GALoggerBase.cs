@@ -192,13 +192,13 @@ namespace Dorrafen
 
         public void set_system_info(SystemInfo systemInfo)
         {
-            string json = GALoggerBase.Serialize(systemInfo);
+            string json = Serialize(systemInfo);
             InvokeScript("set_system_info", json);
         }
 
         public void set_user_info(UserInfo userInfo)
         {
-            string json = GALoggerBase.Serialize(userInfo);
+            string json = Serialize(userInfo);
             InvokeScript("set_user_info", json);
         }
         public void set_current_project()

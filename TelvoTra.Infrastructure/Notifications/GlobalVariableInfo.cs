@@ -35,7 +35,7 @@ namespace TelvoTra.Infrastructure.Notifications
             get { return _UniId; }
             set
             {
-                SetProperty<long>(val => { _UniId = val; }, _UniId, value);
+                SetProperty(val => { _UniId = val; }, _UniId, value);
             }
         }
 
@@ -48,7 +48,7 @@ namespace TelvoTra.Infrastructure.Notifications
             get { return _VariableName; }
             set
             {
-                SetProperty<String>(val => { _VariableName = val; }, _VariableName, value);
+                SetProperty(val => { _VariableName = val; }, _VariableName, value);
             }
         }
 
@@ -61,7 +61,7 @@ namespace TelvoTra.Infrastructure.Notifications
             get { return _InitialValue; }
             set
             {
-                SetProperty<String>(val => { _InitialValue = val; }, _InitialValue, value);
+                SetProperty(val => { _InitialValue = val; }, _InitialValue, value);
             }
         }
 
@@ -74,7 +74,7 @@ namespace TelvoTra.Infrastructure.Notifications
             get { return _VariableType; }
             set
             {
-                SetProperty<long>(val => { _VariableType = val; }, _VariableType, value);
+                SetProperty(val => { _VariableType = val; }, _VariableType, value);
             }
         }
 
@@ -87,7 +87,7 @@ namespace TelvoTra.Infrastructure.Notifications
             get { return _Description; }
             set
             {
-                SetProperty<String>(val => { _Description = val; }, _Description, value);
+                SetProperty(val => { _Description = val; }, _Description, value);
             }
         }
 
@@ -99,7 +99,7 @@ namespace TelvoTra.Infrastructure.Notifications
         {
             // This runs before SetupParent, so Rollbacker is still null here and these assignments
             // are not recorded as undo steps.
-            UniId = SyvaRel.Util.GenerateUniId(); ;
+            UniId = Util.GenerateUniId(); ;
             VariableName = "";
             InitialValue = "";
             VariableType = (long)UNBOXING_TYPE.STRING;

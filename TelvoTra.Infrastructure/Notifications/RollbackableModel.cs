@@ -68,7 +68,7 @@ namespace TelvoTra.Infrastructure.Notifications
         {
             // Object.Equals handles nulls, so setting null over null counts as unchanged. Nothing
             // is recorded or raised in that case.
-            var changed = !Object.Equals(oldValue, newValue);
+            var changed = !Equals(oldValue, newValue);
 
             if (changed)
             {

@@ -219,7 +219,7 @@ namespace SyvaRel
             // re-encoded as PNG, so JPEG or BMP input comes out as PNG bytes.
             if ((ext == ".pdf") || (ext == ".mp4") || (ext == ".mp3"))
             {
-                using (var fs = new System.IO.FileStream(fileName, FileMode.Open, FileAccess.Read))
+                using (var fs = new FileStream(fileName, FileMode.Open, FileAccess.Read))
                 {
                     bytes = new byte[fs.Length];
                     // A single Read call is relied on to fill the whole buffer.
@@ -436,7 +436,7 @@ namespace SyvaRel
         /// <summary>色をDorrafen用のAARRGGBB形式の32ビット整数値に変換</summary>
         /// <param name="color"></param>
         /// <returns></returns>
-        public static int ToArgb(this System.Windows.Media.Color color)
+        public static int ToArgb(this Color color)
         {
             // A = 0x80 or higher sets the sign bit, so semi-transparent and opaque colours come
             // out negative. Example: opaque white gives -1.
@@ -445,7 +445,7 @@ namespace SyvaRel
         /// <summary>Dorrafen用のAARRGGBB形式の32ビット整数値を色に変換</summary>
         /// <param name="value"></param>
         /// <returns></returns>
-        public static System.Windows.Media.Color ToColor(this uint value)
+        public static Color ToColor(this uint value)
         {
             // Each byte is masked before shifting, so input from the int overload with a negative
             // value still splits correctly.
@@ -453,12 +453,12 @@ namespace SyvaRel
             var r = (byte)((value & 0x00ff0000) >> 16);
             var g = (byte)((value & 0x0000ff00) >> 8);
             var b = (byte)(value & 0x000000ff);
-            return System.Windows.Media.Color.FromArgb(a, r, g, b);
+            return Color.FromArgb(a, r, g, b);
         }
         /// <summary>Dorrafen用のAARRGGBB形式の32ビット整数値を色に変換</summary>
         /// <param name="value"></param>
         /// <returns></returns>
-        public static System.Windows.Media.Color ToColor(this int value)
+        public static Color ToColor(this int value)
         {
             // Reinterprets the bits unchanged, so -1 becomes 0xFFFFFFFF, which is opaque white.
             return ((uint)value).ToColor();

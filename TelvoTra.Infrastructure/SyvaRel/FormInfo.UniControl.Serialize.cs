@@ -764,7 +764,7 @@ namespace SyvaRel
                     // This loop runs only for grids with a non-null column list, and it uses the
                     // same condition and list as the id array written earlier. It therefore
                     // produces exactly one column object per id in that array.
-                    foreach (UniControl.GridColumn column in GridColumns)
+                    foreach (GridColumn column in GridColumns)
                     {
                         // Each column gets its own buffer and becomes a separate object of type
                         // CONTROL_GRID_COLUMN. Its own id is column.ColumnId, and its parent id is

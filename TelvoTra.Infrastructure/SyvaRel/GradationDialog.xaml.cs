@@ -60,7 +60,7 @@ namespace SyvaRel
                     // Every radio button binds the same path on the same source. Only the
                     // converter parameter differs, which is the button's own BRUSH_DIRECTION.
                     control.SetBinding(property,
-                        new System.Windows.Data.Binding(path)
+                        new Binding(path)
                         {
                             Source = source,
                             Converter = converter,

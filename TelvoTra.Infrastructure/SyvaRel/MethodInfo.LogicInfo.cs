@@ -37,7 +37,7 @@ namespace SyvaRel
             [XmlIgnore]
             public bool IsCommentComponent
             {
-                get { return UniId != 0 && ComponentId == MethodInfo.COMPONENT_ID.COMPID_SYTX_COMMENT; }
+                get { return UniId != 0 && ComponentId == COMPONENT_ID.COMPID_SYTX_COMMENT; }
             }
 
             /// <summary>
@@ -70,9 +70,9 @@ namespace SyvaRel
                 set { SetProperty(val => _MinorVersion = val, _MinorVersion, value); }
             }
 
-            private MethodInfo.COMPONENT_ID _ComponentId;
+            private COMPONENT_ID _ComponentId;
             [XmlIgnore]
-            public MethodInfo.COMPONENT_ID ComponentId
+            public COMPONENT_ID ComponentId
             {
                 get { return _ComponentId; }
                 set { SetProperty(val => _ComponentId = val, _ComponentId, value); }
@@ -86,7 +86,7 @@ namespace SyvaRel
             public uint ComponentIdInt
             {
                 get { return (uint)ComponentId; }
-                set { ComponentId = (MethodInfo.COMPONENT_ID)value; }
+                set { ComponentId = (COMPONENT_ID)value; }
             }
 
             private string _Name;
@@ -161,7 +161,7 @@ namespace SyvaRel
                 UniId = Util.GenerateUniId();
                 MajorVersion = 0;
                 MinorVersion = 0;
-                ComponentId = MethodInfo.COMPONENT_ID.COMPID_UNKNOWN;
+                ComponentId = COMPONENT_ID.COMPID_UNKNOWN;
                 Name = "";
                 ComponentName = "";
                 AutoExplanation = true;

@@ -28,9 +28,9 @@ namespace SyvaRel
             }
 
 
-            private MethodInfo.PARAM_TYPE _ParamType;
+            private PARAM_TYPE _ParamType;
             [XmlIgnore]
-            public MethodInfo.PARAM_TYPE ParamType
+            public PARAM_TYPE ParamType
             {
                 get { return _ParamType; }
                 set { SetProperty(val => _ParamType = val, _ParamType, value); }
@@ -44,7 +44,7 @@ namespace SyvaRel
             public byte ParamTypeByte
             {
                 get { return (byte)ParamType; }
-                set { ParamType = (MethodInfo.PARAM_TYPE)value; }
+                set { ParamType = (PARAM_TYPE)value; }
             }
 
             /// <summary>
@@ -87,7 +87,7 @@ namespace SyvaRel
             public ParamInfo()
             {
                 UniId = Util.GenerateUniId();
-                ParamType = MethodInfo.PARAM_TYPE.UNKNOWN;
+                ParamType = PARAM_TYPE.UNKNOWN;
                 TargetId1 = 0;
                 TargetId2 = 0;
                 Text = "";

@@ -366,7 +366,7 @@ namespace SyvaRel
         public override bool CheckDirty()
         {
             return
-                base.IsDirty ||
+                IsDirty ||
                 // PROJECT
                 this.FormFiles.CheckFileDirty() ||
                 this.TableFiles.CheckFileDirty() ||
@@ -789,7 +789,7 @@ namespace SyvaRel
             }
             else
             {
-                originalName = ProjectInfo.RenamePattern.Replace(originalName, string.Empty);
+                originalName = RenamePattern.Replace(originalName, string.Empty);
                 startSequence= 2;
             }
 

@@ -260,7 +260,7 @@ namespace SyvaRel
         public static BitmapImage ByteArrayToBitmapImage(byte[] b)
         {
             var img = new BitmapImage();
-            using (var stream = new System.IO.MemoryStream(b))
+            using (var stream = new MemoryStream(b))
             {
                 img.BeginInit();
                 // OnLoad decodes the image inside EndInit, so the stream can be disposed when the

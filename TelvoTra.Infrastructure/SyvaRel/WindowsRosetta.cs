@@ -457,12 +457,12 @@ namespace SyvaRel
         public static int SetRootDirectory(string path)
         {
             //sqlite、uap、iconのファイルパスの拡張子をかえる
-            byte[] byteSqlitePath = Encoding.UTF8.GetBytes(System.IO.Path.ChangeExtension(path, ".sqlite"));
-            byte[] bytesObjectPath = Encoding.GetEncoding("Shift_JIS").GetBytes(System.IO.Path.ChangeExtension(path, ".uap"));
-            byte[] bytesIconPath = Encoding.GetEncoding("Shift_JIS").GetBytes(System.IO.Path.ChangeExtension(path, ".png"));
+            byte[] byteSqlitePath = Encoding.UTF8.GetBytes(Path.ChangeExtension(path, ".sqlite"));
+            byte[] bytesObjectPath = Encoding.GetEncoding("Shift_JIS").GetBytes(Path.ChangeExtension(path, ".uap"));
+            byte[] bytesIconPath = Encoding.GetEncoding("Shift_JIS").GetBytes(Path.ChangeExtension(path, ".png"));
             // フォルダ名, ファイル名を分解して渡す
-            byte[] bytesDirPath = Encoding.GetEncoding("Shift_JIS").GetBytes(System.IO.Path.GetDirectoryName(path));
-            byte[] bytesProjName = Encoding.GetEncoding("UTF-8").GetBytes(System.IO.Path.GetFileNameWithoutExtension(path));
+            byte[] bytesDirPath = Encoding.GetEncoding("Shift_JIS").GetBytes(Path.GetDirectoryName(path));
+            byte[] bytesProjName = Encoding.GetEncoding("UTF-8").GetBytes(Path.GetFileNameWithoutExtension(path));
 
             return CsCppSetRootDirectory(byteSqlitePath, bytesObjectPath, bytesIconPath, bytesDirPath, bytesProjName);
         }
@@ -671,7 +671,7 @@ namespace SyvaRel
             if (length > 0)
             {
                 byte[] uBuffer = new byte[length];
-                System.Runtime.InteropServices.Marshal.Copy(p, uBuffer, 0, length);
+                Marshal.Copy(p, uBuffer, 0, length);
                 // Records are split on '\n' and fields on '\t'. An empty trailing record or any
                 // record without exactly one tab is skipped. For example, "a\t2011-10-01\nb\n"
                 // yields only a → 2011-10-01.
@@ -804,7 +804,7 @@ namespace SyvaRel
                 //文字列用のマスページを確保
                 byte[] uBuffer = new byte[iResultLength];
                 //文字列用のマスページから文字列を取得
-                System.Runtime.InteropServices.Marshal.Copy(pResult, uBuffer, 0, iResultLength);
+                Marshal.Copy(pResult, uBuffer, 0, iResultLength);
                 data = Encoding.UTF8.GetString(uBuffer);
             }
             return data;
@@ -954,7 +954,7 @@ namespace SyvaRel
             if (iLength > 0)
             {
                 uBuffer = new byte[iLength];
-                System.Runtime.InteropServices.Marshal.Copy(pis, uBuffer, 0, iLength);
+                Marshal.Copy(pis, uBuffer, 0, iLength);
             }
             return uBuffer;
         }
@@ -1053,7 +1053,7 @@ namespace SyvaRel
                 //文字列用のマスページを確保
                 byte[] uBuffer = new byte[iLength];
                 //文字列用のマスページから文字列を取得
-                System.Runtime.InteropServices.Marshal.Copy(pis, uBuffer, 0, iLength);
+                Marshal.Copy(pis, uBuffer, 0, iLength);
                 //データバッファーをデータに渡す
                 data = Encoding.UTF8.GetString(uBuffer);
             }
@@ -1608,7 +1608,7 @@ namespace SyvaRel
         /// </summary>
         protected static void NativeCall(Action func)
         {
-            NativeCall<int>(() => { func(); return 0; });
+            NativeCall(() => { func(); return 0; });
         }
 
         private static int CsCppImportBigDorrafenApplicationPostExecute(long llSize)
@@ -1730,9 +1730,9 @@ namespace SyvaRel
             private static string GetPointerStringUTF8(IntPtr pStr, int length)
             {
                 byte[] buffer = new byte[length];
-                if (pStr != System.IntPtr.Zero && length>0)
+                if (pStr != IntPtr.Zero && length>0)
                 {
-                    System.Runtime.InteropServices.Marshal.Copy(pStr, buffer, 0, length);
+                    Marshal.Copy(pStr, buffer, 0, length);
                 }
                 return Encoding.UTF8.GetString(buffer);
             }
@@ -1886,7 +1886,7 @@ namespace SyvaRel
 
         private static int CsCppComPortRecv(string name, byte[] data)
         {
-            var nameBytes = System.Text.Encoding.UTF8.GetBytes(name);
+            var nameBytes = Encoding.UTF8.GetBytes(name);
             // A null data array throws NullReferenceException at data.Length. A null name throws
             // earlier, at GetBytes.
             return NativeCall(() => { return NativeMethod.CsCppComPortRecv(nameBytes, data, data.Length); });

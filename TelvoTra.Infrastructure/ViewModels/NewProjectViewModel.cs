@@ -335,13 +335,13 @@ namespace TelvoTra.Infrastructure.ViewModels
                 Settings.Default.Save();
 
                 //保存場所がなければ
-                if (!string.IsNullOrWhiteSpace(Location) && !System.IO.Directory.Exists(Location))
+                if (!string.IsNullOrWhiteSpace(Location) && !Directory.Exists(Location))
                 {
                     // Answering No, or a failed create, leaves the dialog open with
                     // FinishInteraction not called.
                     if (System.Windows.MessageBox.Show("指定されたフォルダーは存在しません。作成しますか？", messageBoxTitle, MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.Yes) == MessageBoxResult.Yes)
                     {
-                        try { System.IO.Directory.CreateDirectory(Location); }
+                        try { Directory.CreateDirectory(Location); }
                         catch
                         {
                             System.Windows.MessageBox.Show("フォルダーの作成に失敗しました。", messageBoxTitle, MessageBoxButton.OK, MessageBoxImage.Error);
@@ -360,7 +360,7 @@ namespace TelvoTra.Infrastructure.ViewModels
                     // project folder is reused. Location is changed only after the folder exists,
                     // so both output files below are written inside it. Example: "C:\Work" with
                     // the name "Demo" gives "C:\Work\Demo".
-                    System.IO.Directory.CreateDirectory(Location + "\\" + ProjectName);
+                    Directory.CreateDirectory(Location + "\\" + ProjectName);
                     Location = Location + "\\" + ProjectName;
                 }
 

@@ -134,7 +134,7 @@ namespace TelvoTra.Infrastructure.Manager.UserTracking
 		}
 		public void send_view_launch_event(LauncherInfo launcherInfo)
 		{
-			SendEvent<LauncherInfo>(@"view.launch", launcherInfo);
+			SendEvent(@"view.launch", launcherInfo);
 		}
 		public void send_view_start_event()
 		{
@@ -148,7 +148,7 @@ namespace TelvoTra.Infrastructure.Manager.UserTracking
 
 		public void send_reqauth_event(RequestAuthInfo info)
 		{
-			SendEvent<RequestAuthInfo>(@"event.reqauth", info);
+			SendEvent(@"event.reqauth", info);
 		}
 
 		public void send_auth_event(bool isSucceed)
@@ -173,12 +173,12 @@ namespace TelvoTra.Infrastructure.Manager.UserTracking
 
 		public void send_genuap_event(ProjectInfo info)
 		{
-			SendEvent<ProjectInfo>(@"event.genuap", info);
+			SendEvent(@"event.genuap", info);
 		}
 
 		public void send_save_event(ProjectInfo info)
 		{
-			SendEvent<ProjectInfo>(@"event.save", info);
+			SendEvent(@"event.save", info);
 		}
 
 		public void send_view_quit_event()
@@ -193,22 +193,22 @@ namespace TelvoTra.Infrastructure.Manager.UserTracking
 
 		public void send_create_project_event(NewProjectInfo info)
 		{
-			SendEvent<NewProjectInfo>(@"event.create_project", info);
+			SendEvent(@"event.create_project", info);
 		}
 
 		public void send_open_project_event(RecentProjectInfo info)
 		{
-			SendEvent<RecentProjectInfo>(@"event.open_project", info);
+			SendEvent(@"event.open_project", info);
 		}
 
 		public void send_url_event(NewsInfo info)
 		{
-			SendEvent<NewsInfo>(@"event.url", info);
+			SendEvent(@"event.url", info);
 		}
 
 		public void send_template_project_event(TemplateProjectInfo info)
 		{
-			SendEvent<TemplateProjectInfo>(@"event.template_project", info);
+			SendEvent(@"event.template_project", info);
 		}
 		#endregion
 	}

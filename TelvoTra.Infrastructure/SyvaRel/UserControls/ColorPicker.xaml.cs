@@ -167,7 +167,7 @@ namespace SyvaRel.UserControls {
 
         // SelectionChanged発生処理
         protected virtual void OnSelectedColorChanged(RoutedPropertyChangedEventArgs<Color> args) {
-            base.RaiseEvent(args);
+            RaiseEvent(args);
         }
 
         // SelectionChangedイベント
@@ -310,7 +310,7 @@ namespace SyvaRel.UserControls {
     } //name class
 
     // Colorデータを引数で受け取り、Brushデータを返す。
-    public class ColorToBrushConverter : System.Windows.Data.IValueConverter {
+    public class ColorToBrushConverter : IValueConverter {
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture) {
             Color baseColor = (Color)value;
             // Any colour with alpha 0 is transparent, such as the last preset and an unset colour
@@ -335,7 +335,7 @@ namespace SyvaRel.UserControls {
     } //name class
 
     // Colorデータを引数で受け取り、Brushデータを返す。
-    public class ColorToBrushCheckConverter : System.Windows.Data.IValueConverter {
+    public class ColorToBrushCheckConverter : IValueConverter {
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture) {
             Color baseColor = (Color)value;
             if (baseColor.A != 0) {

@@ -54,7 +54,7 @@ namespace SyvaRel.UserControls {
         private static void OnMinimumPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
             // Re-coercing Value makes an existing value obey the new limit at once, not only on
             // its next change.
-            d.CoerceValue(NumericUpDown.ValueProperty);
+            d.CoerceValue(ValueProperty);
         }
 
         private static object CoerceMinimumValue(DependencyObject d, object baseValue) {
@@ -77,7 +77,7 @@ namespace SyvaRel.UserControls {
 
         private static void OnMaximumPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
             // Same re-coercion for the upper limit, so lowering Maximum pulls Value down with it.
-            d.CoerceValue(NumericUpDown.ValueProperty);
+            d.CoerceValue(ValueProperty);
         }
 
         private static object CoerceMaximumValue(DependencyObject d, object baseValue) {
