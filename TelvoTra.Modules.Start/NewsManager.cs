@@ -91,7 +91,7 @@ namespace TelvoTra.Modules.Start
                 }
                 catch (Exception ex)
                 {
-                    System.Console.WriteLine(ex.Message);
+                    Console.WriteLine(ex.Message);
                 }
             }
         }
@@ -122,7 +122,7 @@ namespace TelvoTra.Modules.Start
             }
             catch (Exception ex)
             {
-                System.Console.WriteLine(ex.Message);
+                Console.WriteLine(ex.Message);
             }
         }
 

@@ -539,7 +539,7 @@ namespace TelvoTra.Modules.Business.Views
             // 10 units on either axis from _lastMouseDown.
             try
             {
-                if (e.LeftButton == System.Windows.Input.MouseButtonState.Pressed)
+                if (e.LeftButton == MouseButtonState.Pressed)
                 {
                     // ウィンドウサイズに対してクリック位置を取得する
                     Point currentPosition = e.GetPosition(this.treeView);

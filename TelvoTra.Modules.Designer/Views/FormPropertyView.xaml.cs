@@ -35,7 +35,7 @@ namespace TelvoTra.Modules.Designer.Views
 			void WatermarkBinding(string path, FrameworkElement control, FrameworkElement watermark, bool notifySourceUpdate)
 			{
 				control.SetBinding(TextBox.TextProperty, new Binding("DataContext.Form[" + path + "]") { Source = this, Converter = new MultipleValueToTextConverter(), NotifyOnSourceUpdated = notifySourceUpdate });
-				watermark.SetBinding(UIElement.VisibilityProperty, new Binding("DataContext.Form[" + path + "]") { Source = this, Converter = new WatermarkVisibilityConverter() });
+				watermark.SetBinding(VisibilityProperty, new Binding("DataContext.Form[" + path + "]") { Source = this, Converter = new WatermarkVisibilityConverter() });
 			}
 
 			// Only group and size pass true, so only those edits raise SourceUpdated and reach
@@ -48,8 +48,8 @@ namespace TelvoTra.Modules.Designer.Views
 			MakeSimpleBinding("Form.Value.ActiveLayout.BackgroundColor", NormalBackColor, ColorPicker.SelectedColorProperty, null, new ColorConverter());
 			MakeSimpleBinding("Form.Value.ActiveLayout.PictImage", NormalBackImage, ImageSelectControl.ImageDataProperty, null, null);
 			// The alignment header and buttons are hidden when there is no background image.
-			MakeSimpleBinding("Form.Value.ActiveLayout.PictImage", ImageAlignmentHeader, UIElement.VisibilityProperty, null, ImageAlignVisibilityConverter);
-			MakeSimpleBinding("Form.Value.ActiveLayout.PictImage", ImageAlignmentPanel, UIElement.VisibilityProperty, null, ImageAlignVisibilityConverter);
+			MakeSimpleBinding("Form.Value.ActiveLayout.PictImage", ImageAlignmentHeader, VisibilityProperty, null, ImageAlignVisibilityConverter);
+			MakeSimpleBinding("Form.Value.ActiveLayout.PictImage", ImageAlignmentPanel, VisibilityProperty, null, ImageAlignVisibilityConverter);
 			// RadioConverter compares PictAlign with the parameter, so exactly one button is
 			// checked for a single value.
 			MakeSimpleBinding("Form.Value.ActiveLayout.PictAlign", BackImageAlignmentNoneButton, ToggleButton.IsCheckedProperty, FormLayout.PICT_ALIGN_TYPE.NONE, new RadioConverter());

@@ -71,7 +71,7 @@ namespace TelvoTra.Modules.Designer.Views
                 foreach (var item in memoList.Items)
                 {
                     // Assumes every list item is a FlowMemo; any other item type throws here.
-                    if (((SyvaRel.FormInfo.FlowMemo) item).MemoId == id)
+                    if (((FlowMemo) item).MemoId == id)
                     {
                         (this.DataContext as MemoViewModel)?.CreateNewReplyFor(count, textBox.Text);
                         // Cleared only after a match, so text for an id missing from the list

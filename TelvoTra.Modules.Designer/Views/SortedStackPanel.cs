@@ -16,12 +16,12 @@ namespace TelvoTra.Modules.Designer.Views
 
         public static double GetSortOrder(UIElement elem)
         {
-            return (double)elem.GetValue(SortedStackPanel.SortOrderProperty);
+            return (double)elem.GetValue(SortOrderProperty);
         }
 
         public static void SetSortOrder(UIElement elem, double value)
         {
-            elem.SetValue(SortedStackPanel.SortOrderProperty, value);
+            elem.SetValue(SortOrderProperty, value);
         }
 
         public void AddChild(UIElement value)

@@ -312,7 +312,7 @@ namespace TelvoTra.Views
                 sysInfo.window_size = Width + "x" + Height;
 
                 // dpi
-                int screenDpiX = (int)typeof(System.Windows.SystemParameters).GetProperty("DpiX", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null, null);
+                int screenDpiX = (int)typeof(SystemParameters).GetProperty("DpiX", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null, null);
                 sysInfo.dpi = screenDpiX.ToString();
             }
             catch (Exception ex)

@@ -222,7 +222,7 @@ namespace TelvoTra.Modules.Previewer.Views
                     Background = Brushes.Gray,
                     Margin = new Thickness(2),
                     Padding = new Thickness(5),
-                    CornerRadius = new System.Windows.CornerRadius(5),
+                    CornerRadius = new CornerRadius(5),
                 };
                 border.SetValue(DockPanel.DockProperty, Dock.Bottom);
                 toasts.Children.Add(border);
