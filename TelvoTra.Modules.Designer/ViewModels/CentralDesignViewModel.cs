@@ -126,7 +126,7 @@ namespace TelvoTra.Modules.Designer.ViewModels
         int _GuideSizeX = 10;
         int _GuideSizeY = 10;
         bool _ShowGuideLine = true;
-        bool _AdjustGuildLine = true;
+        bool _AdjustGuideLine = true;
 
         /// <summary>
         /// Switching projects runs inside a discard-changes region, so applying the background
@@ -323,10 +323,10 @@ namespace TelvoTra.Modules.Designer.ViewModels
             set { if (SetProperty(ref _ShowGuideLine, value)) DrawGuideLine(); }
         }
 
-        public bool AdjustGuildLine
+        public bool AdjustGuideLine
         {
-            get => _AdjustGuildLine;
-            set => SetProperty(ref _AdjustGuildLine, value);
+            get => _AdjustGuideLine;
+            set => SetProperty(ref _AdjustGuideLine, value);
         }
 
         /// <summary>
@@ -336,8 +336,8 @@ namespace TelvoTra.Modules.Designer.ViewModels
         /// to even.
         /// </summary>
         internal Point AdjustPosition(Point position) => new Point(
-            AdjustGuildLine && GuideSizeX > 0 ? Math.Round(position.X / GuideSizeX) * GuideSizeX : position.X,
-            AdjustGuildLine && GuideSizeY > 0 ? Math.Round(position.Y / GuideSizeY) * GuideSizeY : position.Y);
+            AdjustGuideLine && GuideSizeX > 0 ? Math.Round(position.X / GuideSizeX) * GuideSizeX : position.X,
+            AdjustGuideLine && GuideSizeY > 0 ? Math.Round(position.Y / GuideSizeY) * GuideSizeY : position.Y);
         #endregion
 
         #region background image
