@@ -1081,17 +1081,17 @@ namespace SyvaRel
             if (iResultLength > 0)
             {
                 //文字列用のマスページを確保
-                byte[] tmpRecvData = new byte[iResultLength + 1];
+                byte[] receivedData = new byte[iResultLength + 1];
                 //文字列用のマスページから文字列を取得
-                Marshal.Copy(pResult, tmpRecvData, 0, iResultLength);
-                tmpRecvData[iResultLength] = 0;
+                Marshal.Copy(pResult, receivedData, 0, iResultLength);
+                receivedData[iResultLength] = 0;
 
                 // The native side allocated this result buffer, and it is released through the
                 // library's own free function. The return value of that call is ignored.
                 NativeCall(() => { return NativeMethod.CsCppFree(pResult); });
 
                 // Only the text is decoded, not the added zero byte.
-                strData = Encoding.UTF8.GetString(tmpRecvData, 0, iResultLength);
+                strData = Encoding.UTF8.GetString(receivedData, 0, iResultLength);
             }
             return strData;
         }
@@ -1508,10 +1508,10 @@ namespace SyvaRel
 
         private static int CsCppCheckAppVersion(byte[] importingBuff, byte[] importedFileName, out long result)
         {
-            long out_result = 0;
-            int _result = NativeCall(() => { return NativeMethod.CsCppCheckAppVersion(importingBuff, importedFileName, out out_result); });
-            result = out_result;
-            return _result;
+            long value = 0;
+            int status = NativeCall(() => { return NativeMethod.CsCppCheckAppVersion(importingBuff, importedFileName, out value); });
+            result = value;
+            return status;
         }
         /// <summary>
         /// インポートアプリとインポートされたアプリのバージョンを比較する
@@ -1529,12 +1529,12 @@ namespace SyvaRel
        
         private static int CsCppGetWindowsMenuBarInfo(out bool result)
         {
-            bool out_result = false;
-            // out_result starts false, so a call that writes nothing reports false.
+            bool value = false;
+            // value starts false, so a call that writes nothing reports false.
             // GetAcceptsTabInfo and ResourceExists follow the same rule.
-            int _result = NativeCall(() => { return NativeMethod.CsCppGetWindowsMenuBarInfo(out out_result); });
-            result = out_result;
-            return _result;
+            int status = NativeCall(() => { return NativeMethod.CsCppGetWindowsMenuBarInfo(out value); });
+            result = value;
+            return status;
         }
         /// <summary>
         /// メニューバーを表示する
@@ -1547,10 +1547,10 @@ namespace SyvaRel
         }
         private static int CsCppGetAcceptsTabInfo(out bool result)
         {
-            bool out_result = false;
-            int _result = NativeCall(() => { return NativeMethod.CsCppGetAcceptsTabInfo(out out_result); });
-            result = out_result;
-            return _result;
+            bool value = false;
+            int status = NativeCall(() => { return NativeMethod.CsCppGetAcceptsTabInfo(out value); });
+            result = value;
+            return status;
         }
         /// <summary>
         /// スナップタブ・２画面表示を利用する
@@ -1623,10 +1623,10 @@ namespace SyvaRel
 
         private static int CsCppResourceExists(long llId, out bool result)
         {
-            bool out_result = false;
-            int _result = NativeCall(() => { return NativeMethod.CsCppResourceExists(llId , out out_result); });
-            result = out_result;
-            return _result;
+            bool value = false;
+            int status = NativeCall(() => { return NativeMethod.CsCppResourceExists(llId , out value); });
+            result = value;
+            return status;
         }
         /// <summary>
         /// 指定したIDのリソースが存在するか
