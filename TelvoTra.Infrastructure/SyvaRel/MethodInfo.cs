@@ -802,16 +802,16 @@ namespace SyvaRel
             {
                 // The step id list holds 8 bytes per step, in filtered order. For example, 3
                 // executable steps give a 24-byte array.
-                byte[] wLstByeData = new byte[newLogList.Count * 8];
+                byte[] logicIdBytes = new byte[newLogList.Count * 8];
 
                 for (int i = 0; i < newLogList.Count; i++)
                 {
                     // BitConverter uses the machine's byte order, so ids are written in that
                     // order.
-                    BitConverter.GetBytes(newLogList[i].UniId).CopyTo(wLstByeData, i * 8);
+                    BitConverter.GetBytes(newLogList[i].UniId).CopyTo(logicIdBytes, i * 8);
                 }
 
-                lms.WriteProperty(UNIJID.METHOD_LOGIC_ID_LIST, wLstByeData);
+                lms.WriteProperty(UNIJID.METHOD_LOGIC_ID_LIST, logicIdBytes);
                 // ParentProject must already be set through SetupParent, because the method's
                 // position in the project is read from it here.
                 stream.WriteObject(UNIJID.METHOD, UniId, 1, ParentProject.IndexOf(this), lms);
@@ -911,20 +911,17 @@ namespace SyvaRel
                                         case PARAM_VALUE_TYPE_NUMBER:
                                             lms.WriteProperty(UNIJID.PARAM_TARGET_ID2, param.TargetId2);
 
-                                            long wvalueL = 0;
-                                            double wvalueD = 0;
-
                                             // Try long first so whole numbers such as "42" stay
                                             // integers. "4.5" falls through to double, and
                                             // anything else is written as the raw text. Both
                                             // parses read the text the same on every machine.
-                                            if (long.TryParse(param.Text, NumberStyles.Integer, CultureInfo.InvariantCulture, out wvalueL))
+                                            if (long.TryParse(param.Text, NumberStyles.Integer, CultureInfo.InvariantCulture, out long longValue))
                                             {
-                                                lms.WriteProperty(UNIJID.PARAM_VALUE, wvalueL);
+                                                lms.WriteProperty(UNIJID.PARAM_VALUE, longValue);
                                             }
-                                            else if (double.TryParse(param.Text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out wvalueD))
+                                            else if (double.TryParse(param.Text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double doubleValue))
                                             {
-                                                lms.WriteProperty(UNIJID.PARAM_VALUE, wvalueD);
+                                                lms.WriteProperty(UNIJID.PARAM_VALUE, doubleValue);
                                             }
                                             else 
                                             {
@@ -935,13 +932,12 @@ namespace SyvaRel
                                         case PARAM_VALUE_TYPE_DATETIME:
                                             lms.WriteProperty(UNIJID.PARAM_TARGET_ID2, param.TargetId2);
 
-                                            DateTime wvalue = default(DateTime);
-                                            // When parsing fails, TryParse leaves wvalue at
+                                            // When parsing fails, TryParse leaves dateValue at
                                             // DateTime.MinValue, and that value is written instead
                                             // of an error.
-                                            DateTime.TryParse(param.Text, out wvalue);
+                                            DateTime.TryParse(param.Text, out DateTime dateValue);
 
-                                            lms.WriteProperty(UNIJID.PARAM_VALUE, wvalue);
+                                            lms.WriteProperty(UNIJID.PARAM_VALUE, dateValue);
                                             break;
 
                                         case PARAM_VALUE_TYPE_EXCEL:
